@@ -1,0 +1,13 @@
+using Assets.Scripts.Manual;
+using TMPro;
+using UnityEngine;
+
+public class BombClassification : MonoBehaviour
+{
+    void Awake()
+    {
+        // Replaces whatever text the label had with the manual's classification.
+        TextMeshPro tmPro = GetComponent<TextMeshPro>();
+        tmPro.text = ManualMetaData.BOMB_CLASSIFICATION;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker component with no members; only its presence matters.
+/// </summary>
+public class ExcludeFromRenderQueueOffset : MonoBehaviour
+{
+
+}
