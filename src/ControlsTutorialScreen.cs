@@ -19,7 +19,8 @@ public class ControlsTutorialScreen : MenuScreen
         PressButton,
         PressButtonDeselectWires,
         Rotate,
-        DeselectAndFinish
+        DeselectAndFinish,
+        Idle
     }
 
     public Color AmbientLight;

@@ -88,7 +88,7 @@ public class SetupState : MonoBehaviour
         SceneManager.Instance.KTInputManager.RootSelectable = rootSelectable;
         // The default selection is taken after the root is switched, so it comes from the setup
         // room.
-        KTInputManager.Instance.SelectRootDefault(includeModalSelectables: true);
+        KTInputManager.Instance.SelectRootDefault(true);
         SceneManager.Instance.MusicController.PlaySetupMusic();        
     }
 

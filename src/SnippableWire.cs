@@ -209,7 +209,7 @@ public class SnippableWire : InteractiveObject
             // The highlight is turned back on, now on the snipped model's Highlightable.
             GetComponent<Selectable>().Highlight.On(Highlightable.HighlightType.Selection);
 
-            KTInputManager.Instance.AddInteractionPunch(transform.position, magnitude: 1f, directionalMagnitude: 0.75f, time: 0.3f);
+            KTInputManager.Instance.AddInteractionPunch(transform.position, 1f, 0.75f, 0.3f);
             MasterAudio.PlaySound3DFollowTransformAndForget("snip", transform);
         }
     }

@@ -14,7 +14,7 @@ namespace Assets.Scripts.BombBinder
             Sections = new List<SectionMetaData>();
         }
 
-        public void AddSection(string title, List<string> missionIDs, bool isDebug = false)
+        public void AddSection(string title, List<string> missionIDs, bool addUnlockArrow = true)
         {
             SectionMetaData section = new SectionMetaData();
             // Section numbers are 1-based and follow insertion order, so the third section added

@@ -3,6 +3,8 @@ using UnityEngine;
 
 namespace Assets.Scripts.Test
 {
+	using Input = UnityEngine.Input;
+
 	/// <summary>
 	/// Logs per-frame button state after a deliberately long frame, to show whether presses made
 	/// during a stall are buffered or lost.

@@ -2,6 +2,8 @@ using UnityEngine;
 
 namespace Assets.Scripts.Test
 {
+	using Input = UnityEngine.Input;
+
 	/// <summary>
 	/// Colours itself with Color while the chosen event is true for button ButtonNum, and grey
 	/// otherwise.

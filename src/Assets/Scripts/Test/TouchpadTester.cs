@@ -5,6 +5,8 @@ using UnityEngine;
 
 namespace Assets.Scripts.Test
 {
+    using Input = UnityEngine.Input;
+
     /// <summary>
     /// Shows the live state of one chosen input by tinting this object's material: red while held,
     /// green otherwise.

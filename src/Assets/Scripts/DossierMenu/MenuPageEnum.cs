@@ -1,0 +1,7 @@
+namespace Assets.Scripts.DossierMenu
+{
+	public enum MenuPageEnum
+	{
+		SetupMenu
+	}
+}

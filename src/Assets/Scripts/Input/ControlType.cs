@@ -1,0 +1,9 @@
+namespace Assets.Scripts.Input
+{
+	public enum ControlType
+	{
+		Gaze,
+		Gamepad,
+		Mouse
+	}
+}

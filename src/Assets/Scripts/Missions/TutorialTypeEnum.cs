@@ -1,0 +1,9 @@
+namespace Assets.Scripts.Missions
+{
+	public enum TutorialTypeEnum
+	{
+		None,
+		Controls,
+		GameOverview
+	}
+}

@@ -1,0 +1,11 @@
+namespace Assets.Scripts.Records
+{
+	public enum InteractionTypeEnum
+	{
+		PushButton,
+		CutWire,
+		Needy,
+		BigButton,
+		Rhythm
+	}
+}

@@ -1,0 +1,9 @@
+namespace Assets.Scripts.Rules
+{
+	public enum CutInstruction
+	{
+		Cut,
+		DoNotCut,
+		CutIfSerialEven
+	}
+}

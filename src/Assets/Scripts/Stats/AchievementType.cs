@@ -1,0 +1,8 @@
+namespace Assets.Scripts.Stats
+{
+	public enum AchievementType
+	{
+		OneTime,
+		StatProgress
+	}
+}

@@ -1,0 +1,10 @@
+namespace BombGame
+{
+	public enum BigButtonLEDColor
+	{
+		Red,
+		Blue,
+		Yellow,
+		White
+	}
+}

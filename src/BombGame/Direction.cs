@@ -1,0 +1,11 @@
+namespace BombGame
+{
+	public enum Direction
+	{
+		None,
+		Up,
+		Down,
+		Left,
+		Right
+	}
+}

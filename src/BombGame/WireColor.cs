@@ -1,0 +1,11 @@
+namespace BombGame
+{
+	public enum WireColor
+	{
+		black,
+		blue,
+		red,
+		white,
+		yellow
+	}
+}

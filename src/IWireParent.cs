@@ -1,0 +1,4 @@
+public interface IWireParent
+{
+	void WireSnipped(int index);
+}

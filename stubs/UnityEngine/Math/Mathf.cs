@@ -1,0 +1,185 @@
+// Stand-in for the engine's Mathf math type.
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+    /// <summary>Float math helpers with the engine's semantics (clamped Lerp, Sign(0) = 1,
+    /// banker's rounding in Round/RoundToInt, relative Approximately).</summary>
+    public struct Mathf
+    {
+        public const float PI = 3.14159274f;
+        public const float Infinity = float.PositiveInfinity;
+        public const float NegativeInfinity = float.NegativeInfinity;
+        public const float Deg2Rad = PI / 180f;
+        public const float Rad2Deg = 180f / PI;
+        /// <summary>The smallest positive float, as the engine's Mathf.Epsilon on desktop.</summary>
+        public static readonly float Epsilon = float.Epsilon;
+
+        public static float Sin(float f) { return (float)Math.Sin(f); }
+        public static float Cos(float f) { return (float)Math.Cos(f); }
+        public static float Tan(float f) { return (float)Math.Tan(f); }
+        public static float Asin(float f) { return (float)Math.Asin(f); }
+        public static float Acos(float f) { return (float)Math.Acos(f); }
+        public static float Atan(float f) { return (float)Math.Atan(f); }
+        public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
+        public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
+        public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
+        public static float Exp(float power) { return (float)Math.Exp(power); }
+        public static float Log(float f) { return (float)Math.Log(f); }
+        public static float Log(float f, float p) { return (float)Math.Log(f, p); }
+        public static float Log10(float f) { return (float)Math.Log10(f); }
+
+        public static float Abs(float f) { return Math.Abs(f); }
+        public static int Abs(int value) { return Math.Abs(value); }
+
+        public static float Min(float a, float b) { return a < b ? a : b; }
+        public static int Min(int a, int b) { return a < b ? a : b; }
+        public static float Min(params float[] values)
+        {
+            if (values.Length == 0) return 0f;
+            float m = values[0];
+            for (int i = 1; i < values.Length; i++) if (values[i] < m) m = values[i];
+            return m;
+        }
+        public static int Min(params int[] values)
+        {
+            if (values.Length == 0) return 0;
+            int m = values[0];
+            for (int i = 1; i < values.Length; i++) if (values[i] < m) m = values[i];
+            return m;
+        }
+
+        public static float Max(float a, float b) { return a > b ? a : b; }
+        public static int Max(int a, int b) { return a > b ? a : b; }
+        public static float Max(params float[] values)
+        {
+            if (values.Length == 0) return 0f;
+            float m = values[0];
+            for (int i = 1; i < values.Length; i++) if (values[i] > m) m = values[i];
+            return m;
+        }
+        public static int Max(params int[] values)
+        {
+            if (values.Length == 0) return 0;
+            int m = values[0];
+            for (int i = 1; i < values.Length; i++) if (values[i] > m) m = values[i];
+            return m;
+        }
+
+        public static float Clamp(float value, float min, float max)
+        {
+            if (value < min) return min;
+            if (value > max) return max;
+            return value;
+        }
+        public static int Clamp(int value, int min, int max)
+        {
+            if (value < min) return min;
+            if (value > max) return max;
+            return value;
+        }
+        public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
+
+        public static float Floor(float f) { return (float)Math.Floor(f); }
+        public static float Ceil(float f) { return (float)Math.Ceiling(f); }
+        /// <summary>Round half to even, as System.Math.Round.</summary>
+        public static float Round(float f) { return (float)Math.Round(f); }
+        public static int FloorToInt(float f) { return (int)Math.Floor(f); }
+        public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
+        public static int RoundToInt(float f) { return (int)Math.Round(f); }
+
+        /// <summary>1 for zero and positive values, -1 for negative ones.</summary>
+        public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
+
+        /// <summary>Equal within a millionth of the larger magnitude (or a tiny absolute floor).</summary>
+        public static bool Approximately(float a, float b)
+        {
+            return Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), Epsilon * 8f);
+        }
+
+        public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
+        public static float LerpUnclamped(float a, float b, float t) { return a + (b - a) * t; }
+        public static float InverseLerp(float a, float b, float value)
+        {
+            if (a != b) return Clamp01((value - a) / (b - a));
+            return 0f;
+        }
+        public static float LerpAngle(float a, float b, float t)
+        {
+            float delta = Repeat(b - a, 360f);
+            if (delta > 180f) delta -= 360f;
+            return a + delta * Clamp01(t);
+        }
+
+        public static float MoveTowards(float current, float target, float maxDelta)
+        {
+            if (Abs(target - current) <= maxDelta) return target;
+            return current + Sign(target - current) * maxDelta;
+        }
+        public static float MoveTowardsAngle(float current, float target, float maxDelta)
+        {
+            float delta = DeltaAngle(current, target);
+            if (-maxDelta < delta && delta < maxDelta) return target;
+            return MoveTowards(current, current + delta, maxDelta);
+        }
+
+        /// <summary>t wrapped into 0..length (never negative).</summary>
+        public static float Repeat(float t, float length)
+        {
+            return Clamp(t - Floor(t / length) * length, 0f, length);
+        }
+        public static float PingPong(float t, float length)
+        {
+            t = Repeat(t, length * 2f);
+            return length - Abs(t - length);
+        }
+        public static float SmoothStep(float from, float to, float t)
+        {
+            t = Clamp01(t);
+            t = -2f * t * t * t + 3f * t * t;
+            return to * t + from * (1f - t);
+        }
+        /// <summary>Shortest signed difference target - current in degrees, in -180..180.</summary>
+        public static float DeltaAngle(float current, float target)
+        {
+            float delta = Repeat(target - current, 360f);
+            if (delta > 180f) delta -= 360f;
+            return delta;
+        }
+
+        public static bool IsPowerOfTwo(int value) { return value > 0 && (value & (value - 1)) == 0; }
+        public static int NextPowerOfTwo(int value)
+        {
+            if (value <= 0) return 0;
+            int p = 1;
+            while (p < value && p < (1 << 30)) p <<= 1;
+            return p;
+        }
+        public static int ClosestPowerOfTwo(int value)
+        {
+            if (value <= 0) return 0;
+            int next = NextPowerOfTwo(value);
+            int prev = next >> 1;
+            if (prev == 0) return next;
+            return (next - value) > (value - prev) ? prev : next;
+        }
+
+        /// <summary>Hash of the components that is the same in every run (System.HashCode is seeded
+        /// per process); equal floats (also 0 and -0) hash alike.</summary>
+        internal static int HashOf(params float[] values)
+        {
+            int h = 17;
+            for (int i = 0; i < values.Length; i++) h = unchecked(h * 31 + values[i].GetHashCode());
+            return h;
+        }
+
+        /// <summary>Formats a component for the value types' ToString (invariant culture, no "-0").</summary>
+        internal static string Fmt(float value, string format)
+        {
+            string s = value.ToString(format, CultureInfo.InvariantCulture);
+            if (s.Length > 0 && s[0] == '-' && s.Trim('-', '0', '.') == string.Empty) s = s.Substring(1);
+            return s;
+        }
+    }
+}
