@@ -104,17 +104,19 @@ public class StrikeIndicator : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Subscribed only while enabled, so a disabled or destroyed indicator receives no solve
-	/// events.
+	/// Subscribed only while enabled, so a disabled or destroyed indicator receives no solve or
+	/// detonation events.
 	/// </summary>
 	protected void OnEnable()
 	{
 		BombEvents.OnBombSolved += this.OnBombSolved;
+		BombEvents.OnBombDetonated += this.OnBomDetonated;
     }
 
 	protected void OnDisable()
 	{
 		BombEvents.OnBombSolved -= this.OnBombSolved;
+		BombEvents.OnBombDetonated -= this.OnBomDetonated;
     }
 
 	protected void StartPanic()

@@ -130,6 +130,7 @@ namespace UnityEngine
 			Application.loadedLevelName = name;
 			Time.LevelLoaded();
 			EngineHost.BuildScene(name);
+			Lifecycle.Broadcast("OnLevelWasLoaded", EngineHost.SceneIndex(name));
 		}
 
 		internal static void Reset()

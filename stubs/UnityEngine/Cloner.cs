@@ -90,7 +90,7 @@ namespace UnityEngine
 				bool engine = IsEngineType(t);
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsNotSerialized || f.IsInitOnly) continue;
+					if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly) continue;
 					if (!engine && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
 					if (!engine && !SerializableType(f.FieldType)) continue;
 					if (engine && typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;

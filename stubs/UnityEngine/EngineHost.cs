@@ -30,6 +30,8 @@ namespace UnityEngine
 
 		public static bool HasScene(string name) { return scenes.ContainsKey(name); }
 
+		internal static int SceneIndex(string name) { return scenes.Keys.ToList().IndexOf(name); }
+
 		/// <summary>Puts a prefab (or other asset) into the resource table under its Resources path.</summary>
 		public static void RegisterResource(string path, Func<Object> build)
 		{

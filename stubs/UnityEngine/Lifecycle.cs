@@ -85,6 +85,19 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>A message with one argument to every behaviour of an active scene object (OnLevelWasLoaded).</summary>
+		internal static void Broadcast(string methodName, object value)
+		{
+			foreach (MonoBehaviour b in behaviours.ToArray())
+			{
+				if (b.destroyed || !b.awoken || !b.gameObject.activeInHierarchy) continue;
+				MethodInfo m = b.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { value.GetType() }, null);
+				if (m == null) continue;
+				try { m.Invoke(b, new[] { value }); }
+				catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
+			}
+		}
+
 		static IEnumerable<GameObject> Tree(GameObject go)
 		{
 			yield return go;
