@@ -1,0 +1,135 @@
+using DarkTonic.MasterAudio;
+using TMPro;
+using UnityEngine;
+
+namespace Assets.Scenes
+{
+    /// <summary>
+    /// The engine's first scene, the title screen, and the prefabs every scene shares: the input
+    /// manager, the player controller and its camera rigs, the loading overlay and the highlight.
+    /// </summary>
+    public static class LoadingScene
+    {
+        public static void Register()
+        {
+            EngineHost.RegisterScene("loadingScene", Build);
+            EngineHost.RegisterResource("All/Prefabs/KTPlayerController", PlayerControllerPrefab);
+            EngineHost.RegisterResource("All/Prefabs/FixedCameraRig", FixedCameraRigPrefab);
+            EngineHost.RegisterResource("Oculus/Prefabs/KTOVRCameraRig", OVRCameraRigPrefab);
+            EngineHost.RegisterResource("All/Prefabs/LoadingOverlay", LoadingOverlayPrefab);
+            EngineHost.RegisterResource("Highlight", HighlightPrefab);
+        }
+
+        static void Build()
+        {
+            GameObject root = SceneKit.Obj("LoadingManager");
+            root.SetActive(false);
+            GameObject titleMusic = SceneKit.Obj("TitleMusic", root.transform);
+            PlaylistController playlist = titleMusic.Add<PlaylistController>();
+            playlist.Playlists.Add(SceneKit.Playlist("Title", 150f));
+
+            TextMeshPro loadingText = SceneKit.Text("LoadingText", root.transform, new Vector3(0f, 0f, 2f), "Loading...");
+            GameObject continueText = SceneKit.Obj("ContinueText", root.transform, new Vector3(0f, -0.3f, 2f));
+            PulseChildOpacity continuePulse = continueText.Add<PulseChildOpacity>();
+            TextMeshPro continuePrompt = SceneKit.Text("ContinuePrompt", continueText.transform, Vector3.zero, "");
+            TextMeshPro manualVersionText = SceneKit.Text("ManualVersionText", root.transform, new Vector3(0f, -0.6f, 2f), "");
+            GameObject skySphere = SceneKit.Box("SkySphere", root.transform, Vector3.zero, Vector3.one * 50f);
+            GameObject followCamera = SceneKit.Obj("TitleFollowCamera", root.transform);
+            FollowCamera follow = followCamera.Add<FollowCamera>();
+            follow.FollowDistance = 2f;
+
+            LoadingManager loadingManager = root.Add<LoadingManager>();
+            loadingManager.InputManagerPrefab = InputManagerPrefab();
+            loadingManager.PlaylistController = playlist;
+            loadingManager.LoadingText = loadingText;
+            loadingManager.ContinueText = continuePulse;
+            loadingManager.ManualVersionText = manualVersionText;
+            loadingManager.SkySphere = skySphere;
+            loadingManager.TitleFollowCamera = follow;
+
+            TitleScreen titleScreen = root.Add<TitleScreen>();
+            titleScreen.ManualVersionText = manualVersionText;
+            titleScreen.ContinuePromptText = continuePrompt;
+
+            root.SetActive(true);
+        }
+
+        /// <summary>The input subsystem: selection, gamepad and mouse controls.</summary>
+        public static GameObject InputManagerPrefab()
+        {
+            return EngineHost.Prefab(() =>
+            {
+                GameObject go = SceneKit.Obj("InputManager");
+                KTInputManager inputManager = go.Add<KTInputManager>();
+
+                GameObject selectableManager = SceneKit.Obj("SelectableManager");
+                selectableManager.Add<SelectableManager>();
+                inputManager.SelectableManagerPrefab = selectableManager;
+
+                GameObject gamepadControls = SceneKit.Obj("GamepadControls");
+                gamepadControls.Add<GamepadControls>().RotateMode = GamepadControls.RotateModeEnum.FreeHorizontalSnapVertical;
+                inputManager.GamepadControlsPrefab = gamepadControls;
+
+                GameObject mouseControls = SceneKit.Obj("MouseControls");
+                mouseControls.Add<MouseControls>();
+                inputManager.MouseControlsPrefab = mouseControls;
+                return go;
+            });
+        }
+
+        static Object PlayerControllerPrefab()
+        {
+            GameObject go = SceneKit.Obj("KTPlayerController");
+            PlayerController playerController = go.Add<PlayerController>();
+            HoldableTarget target = SceneKit.Obj("HoldableTarget", go.transform).Add<HoldableTarget>();
+            target.AnimationIndex = -1;
+            playerController.FloatingHoldableTargetTransform = target;
+            return go;
+        }
+
+        static GameObject CameraObject(string name, Transform parent)
+        {
+            GameObject go = SceneKit.Obj(name, parent);
+            go.tag = "MainCamera";
+            go.Add<Camera>();
+            go.Add<ScreenFader>();
+            return go;
+        }
+
+        static Object FixedCameraRigPrefab()
+        {
+            GameObject go = SceneKit.Obj("FixedCameraRig");
+            FixedCameraRig rig = go.Add<FixedCameraRig>();
+            rig.MainCamera = CameraObject("MainCamera", go.transform).GetComponent<Camera>();
+            return go;
+        }
+
+        static Object OVRCameraRigPrefab()
+        {
+            GameObject go = SceneKit.Obj("KTOVRCameraRig");
+            KTOVRCameraRig rig = go.Add<KTOVRCameraRig>();
+            rig.CenterEyeAnchor = CameraObject("CenterEyeAnchor", go.transform).transform;
+            return go;
+        }
+
+        static Object LoadingOverlayPrefab()
+        {
+            GameObject go = SceneKit.Obj("LoadingOverlay");
+            GameObject label = SceneKit.Obj("LoadingLabel", go.transform, new Vector3(0f, -0.4f, 1f));
+            PulseChildOpacity pulse = label.Add<PulseChildOpacity>();
+            SceneKit.Text("Text", label.transform, Vector3.zero, "Loading...");
+            label.Add<LoadingOverlayLabel>().ChildOpacity = pulse;
+            return go;
+        }
+
+        /// <summary>The outline a Highlightable shows: a renderer and the pulse animator, no mesh of its own.</summary>
+        static Object HighlightPrefab()
+        {
+            GameObject go = SceneKit.Obj("Highlight");
+            go.Add<MeshRenderer>().sharedMaterial = SceneKit.BlankMaterial();
+            go.GetComponent<Renderer>().sharedMaterial.SetFloat("_Outline", 0f);
+            go.Add<Animator>();
+            return go;
+        }
+    }
+}
