@@ -27,6 +27,7 @@ public class GameplayMusicController : MonoBehaviour
     {
         isPlaying = false;
         controller = GetComponent<PlaylistController>();
+        SetVolume(SceneManager.Instance.KTInputManager.PlayerSettings.MusicVolume / 100f, true);
 
         // Without crossfade, the song changes only when one ends. With crossfade, Update switches
         // songs as soon as the target index changes.

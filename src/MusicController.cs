@@ -18,6 +18,7 @@ public class MusicController : MonoBehaviour
     {
         playlistController = GetComponent<PlaylistController>();
         ShouldFade = true;
+        SetVolume(SceneManager.Instance.KTInputManager.PlayerSettings.MusicVolume / 100f, true);
     }
 
     public void PlayTitleMusic()

@@ -66,7 +66,6 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			logCallbacks.Clear();
 			loadedLevelName = "";
 		}
 	}

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scenes;
+using Assets.Scripts.Logging;
 using TMPro;
 using UnityEngine;
 
@@ -91,6 +92,29 @@ namespace Game.Tests
         public static bool Shows(string text)
         {
             return Texts().Values.Any(t => t != null && t.Contains(text));
+        }
+
+        static SaveOnRequestAppender LogAppender()
+        {
+            return log4net.LogManager.GetRepository().GetAppenders().OfType<SaveOnRequestAppender>().FirstOrDefault();
+        }
+
+        /// <summary>The game's log since the test began (once the game has set up its logging).</summary>
+        public static List<string> Log()
+        {
+            SaveOnRequestAppender appender = LogAppender();
+            return appender == null ? new List<string>() : appender.GetEvents().Select(e => e.RenderedMessage).ToList();
+        }
+
+        public static bool Logged(string text)
+        {
+            return Log().Any(m => m.Contains(text));
+        }
+
+        public static void ClearLog()
+        {
+            SaveOnRequestAppender appender = LogAppender();
+            if (appender != null) appender.Clear();
         }
 
         public static string PathOf(Transform t)

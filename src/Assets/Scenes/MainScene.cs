@@ -1,15 +1,115 @@
+using Assets.Scripts.DossierMenu;
+using DarkTonic.MasterAudio;
 using UnityEngine;
 
 namespace Assets.Scenes
 {
     /// <summary>
-    /// mainScene: the scene manager, the setup room with the freeplay briefcase and the binder, the
-    /// unlock room with the menu screens, and the menu music.
+    /// mainScene: the scene manager, the setup room with the freeplay briefcase, the binder and the
+    /// dossier, the unlock room with the menu screens, and the menu music.
     /// </summary>
     public static class MainScene
     {
+        /// <summary>Where the objects lie in the rooms: on a table below and in front of the player.</summary>
+        static readonly float TableHeight = -0.3f;
+        static readonly float TableDistance = 1f;
+
         public static void Register()
         {
+            EngineHost.RegisterScene("mainScene", Build);
+        }
+
+        static void Build()
+        {
+            GameObject sceneManagerGO = SceneKit.Obj("SceneManager");
+            sceneManagerGO.SetActive(false);
+            sceneManagerGO.Add<SceneManager>().InputManagerPrefab = LoadingScene.InputManagerPrefab();
+
+            GameObject prefabsGO = SceneKit.Obj("Prefabs");
+            prefabsGO.SetActive(false);
+            GameplayScenes.ConfigurePrefabs(prefabsGO.Add<Prefabs>());
+
+            GameObject musicGO = SceneKit.Obj("MusicController");
+            musicGO.SetActive(false);
+            PlaylistController playlists = musicGO.Add<PlaylistController>();
+            playlists.Playlists.Add(SceneKit.Playlist("Intro", 30f, 240f));
+            playlists.Playlists.Add(SceneKit.Playlist("Title", 150f));
+            playlists.Playlists.Add(SceneKit.Playlist("PostGameWin", 60f));
+            playlists.Playlists.Add(SceneKit.Playlist("PostGameLose", 60f));
+            musicGO.Add<MusicController>();
+
+            GameObject menuGO = SceneKit.Obj("MenuManager", (Transform)null, new Vector3(0f, 0f, 0.8f));
+            menuGO.SetActive(false);
+            MenuScreens.Configure(menuGO.Add<MenuManager>());
+
+            GameObject setupGO = SceneKit.Obj("SetupState");
+            setupGO.SetActive(false);
+            setupGO.Add<SetupState>().RoomPrefab = EngineHost.Prefab(SetupRoomPrefab);
+
+            GameObject unlockGO = SceneKit.Obj("UnlockState");
+            unlockGO.SetActive(false);
+            unlockGO.Add<UnlockState>().RoomPrefab = EngineHost.Prefab(UnlockRoomPrefab);
+
+            // The scene manager wakes first: the states reach the input manager through it.
+            sceneManagerGO.SetActive(true);
+            prefabsGO.SetActive(true);
+            musicGO.SetActive(true);
+            menuGO.SetActive(true);
+            setupGO.SetActive(true);
+            unlockGO.SetActive(true);
+        }
+
+        /// <summary>
+        /// The setup room: its root Selectable has three empty slots that SetupState fills with the
+        /// briefcase (when freeplay is open), the binder and the dossier.
+        /// </summary>
+        static GameObject SetupRoomPrefab()
+        {
+            GameObject room = SceneKit.Obj("SetupRoom");
+            SetupRoom setupRoom = room.Add<SetupRoom>();
+            setupRoom.PlayerSpawnPosition = SceneKit.Obj("PlayerSpawn", room.transform).transform;
+            Selectable root = room.Add<Selectable>();
+            root.Children = new Selectable[3];
+            root.ChildRowLength = 3;
+
+            GameObject briefcase = FreeplayDevicePrefab.Build();
+            Place(briefcase, room.transform, -0.45f);
+            setupRoom.FreeplayDevice = briefcase.GetComponent<FreeplayDevice>();
+
+            GameObject binder = BinderPrefab.Build();
+            Place(binder, room.transform, 0f);
+            setupRoom.BombBinder = binder.GetComponent<BombBinder>();
+            setupRoom.BombBinderSpawn = SceneKit.Obj("BombBinderSpawn", room.transform, binder.transform.localPosition).Add<HoldableSpawnPoint>();
+
+            GameObject dossier = MenuScreens.Dossier();
+            Place(dossier, room.transform, 0.45f);
+            setupRoom.MainMenu = dossier.GetComponent<MainMenu>();
+
+            foreach (Selectable child in new[] { briefcase.GetComponent<Selectable>(), binder.GetComponent<Selectable>(), dossier.GetComponent<Selectable>() })
+            {
+                child.Parent = root;
+            }
+            return room;
+        }
+
+        /// <summary>Lays a holdable on the table, and makes the player stand at the spawn point while holding it.</summary>
+        static void Place(GameObject holdable, Transform room, float x)
+        {
+            holdable.transform.parent = room;
+            holdable.transform.localPosition = new Vector3(x, TableHeight, TableDistance);
+            FloatingHoldable floatingHoldable = holdable.GetComponent<FloatingHoldable>();
+            if (floatingHoldable.HoldableTarget == null)
+            {
+                floatingHoldable.HoldableTarget = SceneKit.Obj(holdable.name + "HoldableTarget", room).Add<HoldableTarget>();
+            }
+        }
+
+        /// <summary>The room the menu screens show in.</summary>
+        static GameObject UnlockRoomPrefab()
+        {
+            GameObject room = SceneKit.Obj("UnlockRoom");
+            room.Add<Room>().PlayerSpawnPosition = SceneKit.Obj("PlayerSpawn", room.transform).transform;
+            return room;
         }
     }
 }

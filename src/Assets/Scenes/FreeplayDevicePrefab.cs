@@ -1,0 +1,98 @@
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+
+namespace Assets.Scenes
+{
+    /// <summary>
+    /// The freeplay briefcase. It lies flat; its controls are on its top face (local +y), laid out
+    /// in x (across) and z (up the case), which faces the player while it is held.
+    /// </summary>
+    public static class FreeplayDevicePrefab
+    {
+        static readonly Vector3 CaseSize = new Vector3(0.36f, 0.06f, 0.24f);
+        static readonly Vector3 ButtonSize = new Vector3(0.03f, 0.015f, 0.03f);
+        static readonly float Top = 0.035f;
+
+        public static GameObject Build()
+        {
+            GameObject go = SceneKit.Obj("FreeplayDevice");
+            Selectable selectable = SceneKit.Selectable(go, CaseSize);
+            go.Add<Rigidbody>().isKinematic = true;
+            go.Add<FloatingHoldable>();
+            go.Add<Animator>();
+            FreeplayDevice device = go.Add<FreeplayDevice>();
+
+            GameObject contents = SceneKit.Obj("Contents", go.transform);
+            device.ObjectsToDisableOnLidClose = new List<GameObject> { contents };
+
+            device.TimeDecrement = Button(contents, "TimeDecrement", -0.14f, 0.07f);
+            device.TimeText = Label(contents, "TimeText", -0.09f, 0.07f);
+            device.TimeIncrement = Button(contents, "TimeIncrement", -0.04f, 0.07f);
+            device.ModuleCountDecrement = Button(contents, "ModuleCountDecrement", -0.14f, 0f);
+            device.ModuleCountText = Label(contents, "ModuleCountText", -0.09f, 0f);
+            device.ModuleCountIncrement = Button(contents, "ModuleCountIncrement", -0.04f, 0f);
+            device.NeedyToggle = Toggle(contents, "NeedyToggle", -0.14f, -0.07f);
+            device.NeedyText = Label(contents, "NeedyText", -0.1f, -0.07f);
+            device.HardcoreToggle = Toggle(contents, "HardcoreToggle", -0.06f, -0.07f);
+            device.HardcoreText = Label(contents, "HardcoreText", -0.02f, -0.07f);
+            device.StartButton = Button(contents, "StartButton", 0.1f, -0.07f);
+
+            GameObject screenGO = SceneKit.Obj("Screen", contents.transform, new Vector3(0.1f, Top, 0.06f));
+            FreeplayScreen screen = screenGO.Add<FreeplayScreen>();
+            screen.ScreenText = SceneKit.Text("ScreenText", screenGO.transform, Vector3.zero, "");
+            screen.TimeLED = Led(screenGO, "TimeLED", -0.04f);
+            screen.ModuleCountLED = Led(screenGO, "ModuleCountLED", -0.02f);
+            screen.NeedyLED = Led(screenGO, "NeedyLED", 0f);
+            screen.HardcoreLED = Led(screenGO, "HardcoreLED", 0.02f);
+            device.Screen = screen;
+
+            GameObject indicatorGO = SceneKit.Obj("DifficultyIndicator", contents.transform, new Vector3(0.1f, Top, 0f));
+            DifficultyIndicator indicator = indicatorGO.Add<DifficultyIndicator>();
+            indicator.Needle = SceneKit.Obj("Needle", indicatorGO.transform);
+            indicator.MinDifficultyRotation = -60f;
+            indicator.MaxDifficultyRotation = 60f;
+            GameObject redLED = SceneKit.Box("RedLED", indicatorGO.transform, new Vector3(0.03f, 0f, 0f), Vector3.one * 0.005f);
+            AdjustableIntensityLED led = redLED.Add<AdjustableIntensityLED>();
+            led.LEDRenderer = redLED.GetComponent<MeshRenderer>();
+            led.LightGlow = SceneKit.Obj("Glow", redLED.transform);
+            device.DifficultyIndicator = indicator;
+
+            // The controls in rows of two, for the gamepad's D-pad.
+            SceneKit.Children(selectable, 2,
+                device.TimeDecrement.GetComponent<Selectable>(), device.TimeIncrement.GetComponent<Selectable>(),
+                device.ModuleCountDecrement.GetComponent<Selectable>(), device.ModuleCountIncrement.GetComponent<Selectable>(),
+                device.NeedyToggle.GetComponent<Selectable>(), device.HardcoreToggle.GetComponent<Selectable>(),
+                device.StartButton.GetComponent<Selectable>());
+            return go;
+        }
+
+        static KeypadButton Button(GameObject parent, string name, float x, float z)
+        {
+            GameObject go = SceneKit.Obj(name, parent.transform, new Vector3(x, Top, z));
+            SceneKit.Selectable(go, ButtonSize);
+            return go.Add<KeypadButton>();
+        }
+
+        static ToggleSwitch Toggle(GameObject parent, string name, float x, float z)
+        {
+            GameObject go = SceneKit.Obj(name, parent.transform, new Vector3(x, Top, z));
+            SceneKit.Selectable(go, ButtonSize);
+            return go.Add<ToggleSwitch>();
+        }
+
+        static TextMeshPro Label(GameObject parent, string name, float x, float z)
+        {
+            return SceneKit.Text(name, parent.transform, new Vector3(x, Top, z), "");
+        }
+
+        static LED Led(GameObject screen, string name, float x)
+        {
+            GameObject go = SceneKit.Obj(name, screen.transform, new Vector3(x, 0f, -0.03f));
+            LED led = go.Add<LED>();
+            led.LEDOn = SceneKit.Obj("On", go.transform);
+            led.LEDOff = SceneKit.Obj("Off", go.transform);
+            return led;
+        }
+    }
+}
