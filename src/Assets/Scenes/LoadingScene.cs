@@ -73,8 +73,28 @@ namespace Assets.Scenes
                 GameObject mouseControls = SceneKit.Obj("MouseControls");
                 mouseControls.Add<MouseControls>();
                 inputManager.MouseControlsPrefab = mouseControls;
+                inputManager.GazeControlsPrefab = GazeControlsPrefab();
                 return go;
             });
+        }
+
+        /// <summary>Gaze and touchpad control, for the platforms that support it (not this one).</summary>
+        static GameObject GazeControlsPrefab()
+        {
+            GameObject go = SceneKit.Obj("GazeControls");
+            GazeTracker tracker = go.Add<GazeTracker>();
+            GazeControls gazeControls = go.Add<GazeControls>();
+            tracker.GazeControls = gazeControls;
+            gazeControls.Tracker = tracker;
+
+            GameObject crosshairGO = SceneKit.Box("Crosshair", go.transform, Vector3.zero, Vector3.one * 0.01f);
+            Crosshair crosshair = crosshairGO.Add<Crosshair>();
+            crosshair.GazeTracker = tracker;
+            crosshair.HitMaterial = SceneKit.BlankMaterial();
+            crosshair.TimerMaterial = SceneKit.BlankMaterial();
+            crosshair.VolumeControl = SceneKit.Box("VolumeControl", crosshairGO.transform, Vector3.zero, Vector3.one * 0.01f).Add<KTVolumeControl>();
+            gazeControls.Crosshair = crosshair;
+            return go;
         }
 
         static Object PlayerControllerPrefab()
@@ -109,6 +129,15 @@ namespace Assets.Scenes
             GameObject go = SceneKit.Obj("KTOVRCameraRig");
             KTOVRCameraRig rig = go.Add<KTOVRCameraRig>();
             rig.CenterEyeAnchor = CameraObject("CenterEyeAnchor", go.transform).transform;
+
+            // What spectators see on the monitor while the headset is mirrored.
+            GameObject overlay = SceneKit.Obj("MirroredDisplayOverlay", rig.CenterEyeAnchor, new Vector3(0f, 0f, 0.5f));
+            GameObject warning = SceneKit.Obj("SpectatorWarning", overlay.transform);
+            SceneKit.Text("Text", warning.transform, Vector3.zero, "The player is wearing a headset: what you see is what they see.");
+            MirroredDisplayOverlay mirrored = overlay.Add<MirroredDisplayOverlay>();
+            mirrored.SpectatorWarning = warning.Add<PulseChildOpacity>();
+            overlay.Add<MirroredScreen>().ManualVersionText = SceneKit.Text("ManualVersionText", overlay.transform, new Vector3(0f, -0.2f, 0f), "");
+            rig.MirroredDisplayOverlay = mirrored;
             return go;
         }
 

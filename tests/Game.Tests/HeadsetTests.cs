@@ -1,0 +1,44 @@
+using Assets.Scripts.Platform;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The start with a headset requested: the headset rig when one is present, else the fallback.</summary>
+    public class HeadsetTests : EngineTest
+    {
+        public override void Dispose()
+        {
+            OVRManager.HmdPresentOverride = null;
+            base.Dispose();
+        }
+
+        [Fact]
+        public void AHeadsetGivesVRModeAndItsPrompt()
+        {
+            OVRManager.HmdPresentOverride = true;
+
+            Play.Start();
+            Play.Wait(8f);
+
+            Assert.True(Play.Logged("HMD Detected"));
+            Assert.True(AbstractPlatformUtil.Instance.IsVRMode());
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<KTOVRCameraRig>());
+            Assert.True(Play.Shows("Press a button to continue"));
+            Assert.False(Play.Shows("or click"));
+        }
+
+        [Fact]
+        public void NoHeadsetFallsBackToTheMonitor()
+        {
+            OVRManager.HmdPresentOverride = false;
+
+            Play.Start();
+            Play.Wait(8f);
+
+            Assert.True(Play.Logged("No HMD detected. Falling back to non-VR mode."));
+            Assert.False(AbstractPlatformUtil.Instance.IsVRMode());
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<FixedCameraRig>());
+            Assert.True(Play.Shows("Press a button or click to continue"));
+        }
+    }
+}
