@@ -43,8 +43,9 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// A scene manager (it makes the input manager and the player) and a room holding the
-		/// binder in front of the player; the room is the input root, the mouse in control.
+		/// Until the setup room can be built (it waits on the dossier): a scene manager, which makes
+		/// the input manager and the player, and a room laid out as mainScene's setup room, with only
+		/// the binder, the input root; the mouse in control.
 		/// </summary>
 		static BombBinder OpenRoom()
 		{
@@ -56,15 +57,15 @@ namespace Game.Tests
 			managerObject.SetActive(true);
 			KTInputManager input = SceneManager.Instance.KTInputManager;
 			input.SetControlType(ControlType.Mouse);
-			SceneManager.Instance.PlayerController.SetPosition(new Vector3(0f, 1.6f, 0f));
 
 			GameObject room = Object.Instantiate(EngineHost.Prefab(() =>
 			{
 				GameObject go = SceneKit.Obj("Room");
-				Selectable selectable = go.AddComponent<Selectable>();
 				GameObject binder = BinderPrefab.Build();
-				BinderPrefab.Place(binder, selectable, new Vector3(0f, 1.4f, 1.2f));
-				SceneKit.Children(selectable, 1, binder.GetComponent<Selectable>());
+				binder.transform.parent = go.transform;
+				binder.transform.localPosition = new Vector3(0f, -0.3f, 1f);
+				binder.GetComponent<FloatingHoldable>().HoldableTarget = SceneKit.Obj("HoldableTarget", go.transform).AddComponent<HoldableTarget>();
+				SceneKit.Children(go.AddComponent<Selectable>(), 1, binder.GetComponent<Selectable>());
 				return go;
 			})) as GameObject;
 			room.name = "Room";
@@ -102,7 +103,7 @@ namespace Game.Tests
 
 			Assert.True(binder.GetComponent<Animator>().GetBool("IsOpen"));
 			Assert.True(binder.FrontCoverOccluder.gameObject.activeSelf);
-			Assert.Equal(new Vector3(0f, 1.4f, 1.2f - 0.63f), SceneManager.Instance.PlayerController.transform.position);
+			Assert.Equal(new Vector3(0f, 0f, 0.63f), binder.transform.position);
 			Assert.Equal(new[]
 			{
 				"Section 1: Introduction", "1.1", "How to Play", "1.2", "Controls",

@@ -6,9 +6,9 @@ namespace Assets.Scenes
     /// <summary>
     /// The bomb binder that lies in the setup room: the missions' table of contents, their detail
     /// pages and the round's result pages.
-    /// The binder stands upright with its pages in its x-y plane, facing -z (the player); its
-    /// FloatingHoldable's BaseRotation turns the holdables' face-up convention to that, so held it
-    /// faces the camera whatever the control type. The open front cover lies left of the pages, and
+    /// The binder stands upright with its pages in its x-y plane, facing -z (the player), so a room
+    /// lays it unrotated; its FloatingHoldable's BaseRotation turns the holdables' face-up
+    /// convention to that, so held it faces the camera whatever the control type. The open front cover lies left of the pages, and
     /// the pages lie inside the closed binder's box, which the mouse hits first while it is closed.
     /// </summary>
     public static class BinderPrefab
@@ -45,28 +45,6 @@ namespace Assets.Scenes
             binder.ResultFreeplayDefusedPage = ResultFreeplayDefused(root.transform, binder);
             binder.ResultFreeplayExplodedPage = ResultFreeplayExploded(root.transform, binder);
             return root;
-        }
-
-        /// <summary>
-        /// Puts the binder into a room template, upright and facing -z, under the room's Selectable.
-        /// Returns its spawn point (SetupRoom.BombBinderSpawn: where it goes back to when the room
-        /// is left) whose hold target, FocusDistance in front of it, is where the player stands
-        /// while holding the binder.
-        /// </summary>
-        public static HoldableSpawnPoint Place(GameObject binder, Selectable room, Vector3 localPosition)
-        {
-            binder.transform.parent = room.transform;
-            binder.transform.localPosition = localPosition;
-            binder.transform.localRotation = Quaternion.identity;
-            binder.GetComponent<Selectable>().Parent = room;
-
-            HoldableSpawnPoint spawn = SceneKit.Obj("BombBinderSpawn", room.transform, localPosition).Add<HoldableSpawnPoint>();
-            FloatingHoldable holdable = binder.GetComponent<FloatingHoldable>();
-            HoldableTarget target = SceneKit.Obj("HoldTarget", spawn.transform, new Vector3(0f, 0f, -holdable.FocusDistance)).Add<HoldableTarget>();
-            target.AnimationIndex = 0;
-            spawn.HoldableTarget = target;
-            holdable.HoldableTarget = target;
-            return spawn;
         }
 
         /// <summary>The inside of the open front cover: hides the crosshair, shown while open.</summary>
