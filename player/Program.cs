@@ -95,7 +95,7 @@ public static class Program
 	/// <summary>Moves the mouse onto the object at that hierarchy path, presses, and releases after the given time.</summary>
 	static void Press(string path, float seconds)
 	{
-		GameObject target = GameObject.Find(path);
+		GameObject target = EngineHost.Find(path);
 		if (target == null) throw new ArgumentException("no active object at " + path);
 		Camera camera = Camera.main;
 		if (camera == null) throw new InvalidOperationException("no main camera");

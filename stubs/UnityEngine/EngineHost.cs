@@ -113,6 +113,30 @@ namespace UnityEngine
 			build();
 		}
 
+		/// <summary>
+		/// The active scene object at a hierarchy path such as "Room/Binder/Entry(Clone)[2]": a step
+		/// "name[i]" takes the i-th (from 0) active object of that name among its siblings.
+		/// </summary>
+		public static GameObject Find(string path)
+		{
+			IEnumerable<Transform> level = GameObject.all.Where(go => !go.destroyed && !go.isTemplate && go.transform.parent == null).Select(go => go.transform);
+			Transform found = null;
+			foreach (string step in path.Split('/'))
+			{
+				string name = step;
+				int index = 0;
+				int open = step.LastIndexOf('[');
+				if (open > 0 && step.EndsWith("]") && int.TryParse(step.Substring(open + 1, step.Length - open - 2), out index))
+					name = step.Substring(0, open);
+				else
+					index = 0;
+				found = level.Where(t => t.gameObject.name == name && t.gameObject.activeInHierarchy).Skip(index).FirstOrDefault();
+				if (found == null) return null;
+				level = found.children.ToArray();
+			}
+			return found == null ? null : found.gameObject;
+		}
+
 		// The input feed: what the player does, seen by the game from the next frame on.
 		public static void PressKey(KeyCode key) { Input.Feed(key, true); }
 		public static void ReleaseKey(KeyCode key) { Input.Feed(key, false); }

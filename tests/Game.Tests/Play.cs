@@ -45,7 +45,7 @@ namespace Game.Tests
 
         public static GameObject Find(string path)
         {
-            GameObject go = GameObject.Find(path);
+            GameObject go = EngineHost.Find(path);
             Xunit.Assert.True(go != null, "no active object at " + path);
             return go;
         }
