@@ -1,0 +1,212 @@
+using System.Collections.Generic;
+using System.Linq;
+using Assets.Scenes;
+using Assets.Scripts.Input;
+using Assets.Scripts.Missions;
+using Assets.Scripts.Records;
+using Assets.Scripts.Rules;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// A round in the gameplay scene: the bomb from its seed, the intro and the timer, wires cut by
+	/// mouse, strikes, defusal, time out, the round's record and the pacing events.
+	/// </summary>
+	public class GameplayTests : EngineTest
+	{
+		const string Timer = "Bomb(Clone)/Visual/TimerModule(Clone)/Display";
+
+		[Fact]
+		public void SameSeedGivesTheSameBomb()
+		{
+			GameScenes.Register();
+			GameplayScenes.ConfigurePrefabs(new GameObject("Prefabs").AddComponent<Prefabs>());
+			BombGenerator generator = Object.Instantiate(Prefabs.Instance.BombGenerator) as BombGenerator;
+			HoldableSpawnPoint spawn = new GameObject("Spawn").AddComponent<HoldableSpawnPoint>();
+			GeneratorSetting settings = WiresMission(300f, 4, false).GeneratorSetting;
+			settings.FrontFaceOnly = false;
+
+			string first = Layout(generator.CreateBomb(settings, spawn, 42));
+			string second = Layout(generator.CreateBomb(settings, spawn, 42));
+			string other = Layout(generator.CreateBomb(settings, spawn, 7));
+
+			Assert.Equal(first, second);
+			Assert.NotEqual(first, other);
+			Assert.Equal(4, first.Split(' ').Count(part => part.StartsWith("Wires@")));
+		}
+
+		[Fact]
+		public void TheLoadingSceneLeadsToARoundWhoseTimerRunsOutAndExplodesTheBomb()
+		{
+			Start(WiresMission(20f, 1, false), "gameplayLoadingScene");
+			for (int i = 0; i < 600 && Application.loadedLevelName != "gameplayScene"; i++)
+			{
+				Play.Frames(1);
+			}
+			Assert.NotNull(Bomb);
+			Assert.Null(Play.Text(Timer));
+
+			Play.Wait(7f);
+			Assert.Equal("00:20", Play.Text(Timer));
+			Play.Wait(5.5f);
+			Assert.Equal("00:15", Play.Text(Timer));
+
+			Play.Wait(16f);
+			GameRecord record = RecordManager.Instance.GetCurrentRecord();
+			Assert.True(Bomb.HasDetonated);
+			Assert.Equal(GameResultEnum.ExplodedDueToTime, record.Result);
+			Assert.Equal(0f, record.TimeRemaining);
+		}
+
+		[Fact]
+		public void ThreeWrongCutsExplodeTheBomb()
+		{
+			Start(WiresMission(300f, 3, false));
+			WireSetComponent[] modules = Modules();
+
+			Cut(modules[0], 1);
+			Cut(modules[0], 2);
+			Assert.Equal(2, Bomb.NumStrikes);
+			Assert.False(Bomb.HasDetonated);
+			Cut(modules[1], 1);
+
+			Assert.True(Bomb.HasDetonated);
+			Assert.False(modules.Any(m => m.IsSolved));
+			Assert.Equal(GameResultEnum.ExplodedDueToStrikes, RecordManager.Instance.GetCurrentRecord().Result);
+			Assert.Equal(3, RecordManager.Instance.GetCurrentRecord().Strikes.Length);
+		}
+
+		[Fact]
+		public void SolvingEveryModuleDefusesTheBombAndRecordsTheRound()
+		{
+			Start(WiresMission(300f, 3, false));
+			WireSetComponent[] modules = Modules();
+
+			Cut(modules[0], 1);
+			foreach (WireSetComponent module in modules)
+			{
+				Assert.False(Bomb.IsSolved());
+				Cut(module, 0);
+				Assert.True(module.IsSolved);
+			}
+
+			Assert.True(Bomb.IsSolved());
+			Assert.False(Bomb.HasDetonated);
+			GameRecord record = RecordManager.Instance.GetCurrentRecord();
+			Assert.Equal("wirestest", record.MissionID);
+			Assert.Equal(GameResultEnum.Defused, record.Result);
+			Assert.Equal(Bomb.GetTimer().TimeRemaining, record.TimeRemaining, 2);
+			StrikeSource strike = Assert.Single(record.Strikes);
+			Assert.Equal("WireSetComponent", strike.ModuleType);
+			Assert.Equal(InteractionTypeEnum.CutWire, strike.InteractionType);
+			string shown = Play.Text(Timer);
+			Play.Wait(2f);
+			Assert.Equal(shown, Play.Text(Timer));
+		}
+
+		[Fact]
+		public void PacingTurnsTheLightsOutAndBackOnOnlyWhenEnabled()
+		{
+			Assert.Equal(new[] { "LightsOn", "Emergency", "LightsOn" }, LightingDuringRound(true));
+			EngineHost.Reset();
+			Assert.Equal(new[] { "LightsOn" }, LightingDuringRound(false));
+		}
+
+		/// <summary>The room's lighting configurations, in order, over the first 95 s of a round.</summary>
+		List<string> LightingDuringRound(bool pacing)
+		{
+			Start(WiresMission(300f, 1, pacing));
+			LightmapRoom room = Object.FindObjectOfType<LightmapRoom>();
+			GameObject glow = GameObject.Find("EmergencyLight/Glow");
+			List<string> configs = new List<string>();
+			for (int i = 0; i < 95; i++)
+			{
+				string config = room.CurrentLightingConfig.Name;
+				if (configs.Count == 0 || configs[configs.Count - 1] != config) configs.Add(config);
+				Assert.Equal(!room.LightsOn, glow.GetComponent<Renderer>().enabled);
+				Play.Wait(1f);
+			}
+			return configs;
+		}
+
+		static Bomb Bomb { get { return SceneManager.Instance.GameplayState.Bomb; } }
+
+		static Mission WiresMission(float time, int modules, bool pacing)
+		{
+			Mission mission = ScriptableObject.CreateInstance<Mission>();
+			mission.name = "wirestest";
+			mission.PacingEventsEnabled = pacing;
+			mission.GeneratorSetting = new GeneratorSetting { TimeLimit = time, NumStrikes = 3, FrontFaceOnly = true };
+			mission.GeneratorSetting.ComponentPools.Add(new ComponentPool { Count = modules, ComponentTypes = new List<ComponentTypeEnum> { ComponentTypeEnum.Wires } });
+			return mission;
+		}
+
+		/// <summary>
+		/// As mainScene would: the scene manager, then the gameplay scene with the mission as its
+		/// own; past the 8 s intro (from the gameplay scene), with the mouse in control.
+		/// </summary>
+		static void Start(Mission mission, string scene = "gameplayScene")
+		{
+			GameScenes.Register();
+			EngineHost.RegisterScene("gameplayScene", () => GameplayScenes.BuildGameplayScene(mission));
+			GameObject manager = new GameObject("SceneManager");
+			manager.AddComponent<SceneManager>().InputManagerPrefab = LoadingScene.InputManagerPrefab();
+			GameplayState.MissionToLoad = null;
+			GameplayState.FreeplaySettings = null;
+			Application.LoadLevel(scene);
+			Play.Frames(1);
+			if (scene == "gameplayScene")
+			{
+				Play.Wait(8.5f);
+			}
+			KTInputManager.Instance.SetControlType(ControlType.Mouse);
+		}
+
+		static WireSetComponent[] Modules()
+		{
+			return Object.FindObjectsOfType<WireSetComponent>();
+		}
+
+		/// <summary>
+		/// Picks the bomb up (if it is not held), focuses the module and cuts a wire: the answer,
+		/// or the one the given number of places after it.
+		/// </summary>
+		static void Cut(WireSetComponent module, int offset)
+		{
+			if (KTInputManager.Instance.SelectableManager.GetCurrentFloatingHoldable() == null)
+			{
+				Click(Bomb.gameObject);
+				Play.Wait(0.5f);
+			}
+			if (KTInputManager.Instance.SelectableManager.GetCurrentParent() != module.GetComponent<Selectable>())
+			{
+				Click(module.gameObject);
+				Play.Wait(0.5f);
+			}
+			int answer = RuleManager.Instance.WireRuleSet.GetSolutionIndex(module);
+			Click(module.wires[(answer + offset) % module.WireCount].gameObject);
+		}
+
+		/// <summary>As Play.Click, for an object whose path others share (the modules of a kind).</summary>
+		static void Click(GameObject target)
+		{
+			EngineHost.SetMousePosition(Camera.main.WorldToScreenPoint(target.GetComponentInChildren<Collider>().bounds.center));
+			Play.Frames(1);
+			EngineHost.PressMouseButton(0);
+			Play.Frames(1);
+			EngineHost.ReleaseMouseButton(0);
+			Play.Frames(1);
+		}
+
+		/// <summary>Each placed component's type, face and slot position, and the serial number.</summary>
+		static string Layout(Bomb bomb)
+		{
+			string layout = string.Join(" ", bomb.BombComponents.Select(c => c.ComponentType + "@" + c.transform.localPosition));
+			layout += " " + bomb.WidgetManager.GetBehavior<SerialNumber>().Serial;
+			Object.DestroyImmediate(bomb.gameObject);
+			return layout;
+		}
+	}
+}
