@@ -21,6 +21,19 @@ namespace Assets.Scenes.Gameplay
         static readonly Func<BombComponent>[] ModuleBuilders =
         {
             WiresModule.Build,
+            ButtonModule.Build,
+            KeypadModule.Build,
+            SimonModule.Build,
+            WhosOnFirstModule.Build,
+            MemoryModule.Build,
+            MorseCodeModule.Build,
+            VennWireModule.Build,
+            WireSequenceModule.Build,
+            MazeModule.Build,
+            PasswordModule.Build,
+            NeedyVentModule.Build,
+            NeedyKnobModule.Build,
+            NeedyCapacitorModule.Build,
         };
 
         /// <summary>Builds the generator template (call inside EngineHost.Prefab).</summary>
@@ -31,7 +44,7 @@ namespace Assets.Scenes.Gameplay
             generator.bombCasePrefab = BombCasePrefab.Build();
             generator.timerComponentPrefab = TimerModule();
             generator.emptyComponentPrefab = EmptyModule();
-            generator.componentPrefabs = ModuleBuilders.Select(build => build()).ToList();
+            generator.componentPrefabs = ModuleBuilders.Select(build => build()).Where(prefab => prefab != null).ToList();
 
             WidgetGenerator widgets = go.Add<WidgetGenerator>();
             widgets.RequiredWidgets = new List<Widget> { SerialNumberWidget() };
