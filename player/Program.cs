@@ -71,6 +71,10 @@ public static class Program
 				int split = argument.LastIndexOf(' ');
 				Press(argument.Substring(0, split), float.Parse(argument.Substring(split + 1), System.Globalization.CultureInfo.InvariantCulture));
 				return true;
+			case "drag":
+				string[] d = argument.Split(' ');
+				Drag(float.Parse(d[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(d[1], System.Globalization.CultureInfo.InvariantCulture));
+				return true;
 			case "rclick":
 				EngineHost.PressMouseButton(1);
 				EngineHost.ReleaseMouseButton(1);
@@ -110,17 +114,39 @@ public static class Program
 		Frames(1);
 	}
 
+	/// <summary>Holds the left button where the mouse is and moves it by (dx, dy) pixels over a few frames.</summary>
+	static void Drag(float dx, float dy)
+	{
+		const int Steps = 10;
+		Vector3 start = Input.mousePosition;
+		EngineHost.PressMouseButton(0);
+		Frames(1);
+		for (int i = 1; i <= Steps; i++)
+		{
+			EngineHost.SetMousePosition(start + new Vector3(dx, dy, 0f) * i / Steps);
+			Frames(1);
+		}
+		EngineHost.ReleaseMouseButton(0);
+		Frames(1);
+	}
+
 	/// <summary>Prints every active text with its path: the screen.</summary>
 	static void Look()
 	{
 		List<string> lines = new List<string>();
 		foreach (TMPro.TextMeshPro text in UnityEngine.Object.FindObjectsOfType<TMPro.TextMeshPro>())
-			if (text.renderer == null || text.renderer.enabled) lines.Add(PathOf(text.transform) + ": " + text.text);
+			if (Visible(text.renderer, text.color)) lines.Add(PathOf(text.transform) + ": " + text.text);
 		foreach (TextMesh text in UnityEngine.Object.FindObjectsOfType<TextMesh>())
-			if (text.renderer == null || text.renderer.enabled) lines.Add(PathOf(text.transform) + ": " + text.text);
+			if (Visible(text.renderer, text.color)) lines.Add(PathOf(text.transform) + ": " + text.text);
 		Console.WriteLine("--- look ---");
 		foreach (string l in lines) Console.WriteLine(l.Replace("\n", "\\n"));
 		Console.WriteLine("------------");
+	}
+
+	/// <summary>A text shows unless its renderer is off or it is faded out.</summary>
+	static bool Visible(Renderer renderer, Color color)
+	{
+		return (renderer == null || renderer.enabled) && color.a > 0f;
 	}
 
 	static string PathOf(Transform t)

@@ -196,6 +196,9 @@ public class SceneManager : MonoBehaviour
             return;
         }
 
+        // The loading label belongs to the load just finished.
+        LoadingOverlay.Instance.Disable();
+
         if (Application.loadedLevelName == MainSceneName)
         {
             if (!ProgressionManager.Instance.HasUnlockedCurrentBombClass())
@@ -235,6 +238,9 @@ public class SceneManager : MonoBehaviour
         KTInputManager.Select(binder.Selectable);
         KTInputManager.SelectableManager.Hold(binder.GetComponent<FloatingHoldable>());
         binder.OpenCover();
+        // While the page is the input root, its buttons are the only choice: without a parent the
+        // root's default selection is a button, not the binder itself.
+        binder.Selectable.Parent = null;
 
         bool freeplay = GameplayState.FreeplaySettings != null;
         if (result == GameResultEnum.Defused)
@@ -268,6 +274,7 @@ public class SceneManager : MonoBehaviour
         }
 
         BombBinder binder = SetupState.Room.GetComponent<SetupRoom>().BombBinder;
+        binder.Selectable.Parent = SetupState.Room.GetComponent<Selectable>();
         binder.ShowTableOfContents();
         KTInputManager.RootSelectable = SetupState.Room.GetComponent<Selectable>();
         KTInputManager.SelectRootDefault(true);
@@ -292,13 +299,26 @@ public class SceneManager : MonoBehaviour
     public void BombDefused(Action onDone)
     {
         Logger.Info("Bomb defused");
+        StatsManager.Instance.RecordStatChange(StatsIDs.STAT_BOMBS_DEFUSED, 1);
+        StatsManager.Instance.RecordAchievementUnlock(StatsIDs.ACHIEVEMENT_ID_FIRST_BOMB);
+        SendEndGameEvent();
         StartCoroutine(EndRound(GameResultEnum.Defused, DefusedDelay, onDone));
     }
 
     public void BombExploded()
     {
         Logger.Info("Bomb exploded");
+        StatsManager.Instance.RecordStatChange(StatsIDs.STAT_BOMBS_EXPLODED, 1);
+        SendEndGameEvent();
         StartCoroutine(EndRound(RecordManager.Instance.GetCurrentRecord().Result, ExplodedDelay, null));
+    }
+
+    protected void SendEndGameEvent()
+    {
+        if (UnityAnalyticsIntegration.Instance != null)
+        {
+            UnityAnalyticsIntegration.Instance.OnEndGameEvent(RecordManager.Instance.GetCurrentRecord());
+        }
     }
 
     protected IEnumerator EndRound(GameResultEnum result, float delay, Action onDone)
@@ -346,8 +366,15 @@ public class SceneManager : MonoBehaviour
     public void Exit()
     {
         Logger.Info("Exit");
-        StatsManager.Instance.WriteStatsSaveData();
-        AnalyticsManager.Stop();
         AbstractPlatformUtil.Instance.QuitApplication();
+    }
+
+    void OnApplicationQuit()
+    {
+        if (Instance == this)
+        {
+            StatsManager.Instance.WriteStatsSaveData();
+            AnalyticsManager.Stop();
+        }
     }
 }

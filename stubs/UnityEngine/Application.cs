@@ -51,7 +51,12 @@ namespace UnityEngine
 			foreach (LogCallback cb in logCallbacks.ToArray()) cb(condition, stackTrace, type);
 		}
 
-		public static void Quit() { EngineHost.QuitRequested = true; }
+		public static void Quit()
+		{
+			if (EngineHost.QuitRequested) return;
+			EngineHost.QuitRequested = true;
+			Lifecycle.Broadcast("OnApplicationQuit", null);
+		}
 
 		public static void LoadLevel(string name) { SceneLoader.Request(name, null); }
 

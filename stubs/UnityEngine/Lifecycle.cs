@@ -85,15 +85,16 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>A message with one argument to every behaviour of an active scene object (OnLevelWasLoaded).</summary>
+		/// <summary>A message, with one argument or none, to every behaviour of an active scene object (OnLevelWasLoaded, OnApplicationQuit).</summary>
 		internal static void Broadcast(string methodName, object value)
 		{
+			Type[] signature = value == null ? Type.EmptyTypes : new[] { value.GetType() };
 			foreach (MonoBehaviour b in behaviours.ToArray())
 			{
 				if (b.destroyed || !b.awoken || !b.gameObject.activeInHierarchy) continue;
-				MethodInfo m = b.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { value.GetType() }, null);
+				MethodInfo m = b.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, signature, null);
 				if (m == null) continue;
-				try { m.Invoke(b, new[] { value }); }
+				try { m.Invoke(b, value == null ? null : new[] { value }); }
 				catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
 			}
 		}

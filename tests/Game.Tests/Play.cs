@@ -77,9 +77,9 @@ namespace Game.Tests
         {
             Dictionary<string, string> texts = new Dictionary<string, string>();
             foreach (TextMeshPro t in Object.FindObjectsOfType<TextMeshPro>())
-                if (t.renderer == null || t.renderer.enabled) texts[PathOf(t.transform)] = t.text;
+                if ((t.renderer == null || t.renderer.enabled) && t.color.a > 0f) texts[PathOf(t.transform)] = t.text;
             foreach (TextMesh t in Object.FindObjectsOfType<TextMesh>())
-                if (t.renderer == null || t.renderer.enabled) texts[PathOf(t.transform)] = t.text;
+                if ((t.renderer == null || t.renderer.enabled) && t.color.a > 0f) texts[PathOf(t.transform)] = t.text;
             return texts;
         }
 

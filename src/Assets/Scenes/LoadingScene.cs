@@ -18,6 +18,12 @@ namespace Assets.Scenes
             EngineHost.RegisterResource("Oculus/Prefabs/KTOVRCameraRig", OVRCameraRigPrefab);
             EngineHost.RegisterResource("All/Prefabs/LoadingOverlay", LoadingOverlayPrefab);
             EngineHost.RegisterResource("Highlight", HighlightPrefab);
+            EngineHost.RegisterResource("Analytics/AnalyticsProjectID", () =>
+            {
+                AnalyticsProjectID id = ScriptableObject.CreateInstance<AnalyticsProjectID>();
+                id.ProjectID = "local";
+                return id;
+            });
         }
 
         static void Build()
@@ -52,6 +58,44 @@ namespace Assets.Scenes
             titleScreen.ContinuePromptText = continuePrompt;
 
             root.SetActive(true);
+
+            // What lives through every load: analytics, the problem snapshot and the debug tools.
+            SceneKit.Obj("Analytics").Add<UnityAnalyticsIntegration>();
+            SceneKit.Obj("ProblemReporter").Add<ProblemReporter>();
+            DebugTools();
+        }
+
+        /// <summary>
+        /// The debug tools bound to gamepad buttons: they keep themselves through loads, and the
+        /// ones that don't are children of one that does.
+        /// </summary>
+        static void DebugTools()
+        {
+            GameObject tools = SceneKit.Obj("DebugTools");
+            tools.SetActive(false);
+            tools.Add<DetectLeaks>();
+
+            LightmapPreview preview = SceneKit.Obj("LightmapPreview", tools.transform).Add<LightmapPreview>();
+            preview.NormalShader = Shader.Find("Lightmapped/Diffuse");
+            preview.PreviewShader = Shader.Find("Lightmapped/Preview");
+            preview.NoLightmapShader = Shader.Find("Diffuse");
+
+            GameObject ambient = SceneKit.Obj("AmbientLightTest", tools.transform);
+            ambient.Add<MeshRenderer>();
+            ambient.Add<TextMeshPro>();
+            ambient.Add<AmbientLightTest>();
+
+            SkySphereTester skyTester = SceneKit.Obj("SkySphereTester", tools.transform).Add<SkySphereTester>();
+            skyTester.SkySphere = SceneKit.Box("SkySphere", skyTester.transform, Vector3.zero, Vector3.one * 50f);
+            skyTester.SkySphereLite = SceneKit.Box("SkySphereLite", skyTester.transform, Vector3.zero, Vector3.one * 50f);
+            skyTester.SkySphereLite.SetActive(false);
+
+            TextMeshProConverter converter = SceneKit.Obj("TextMeshProConverter", tools.transform).Add<TextMeshProConverter>();
+            converter.ConversionParams = new[]
+            {
+                new TextMeshProConversionParam { OriginalFont = new Font { name = "Default" }, TMProFont = ScriptableObject.CreateInstance<TextMeshProFont>() }
+            };
+            tools.SetActive(true);
         }
 
         /// <summary>The input subsystem: selection, gamepad and mouse controls.</summary>
@@ -113,6 +157,7 @@ namespace Assets.Scenes
             go.tag = "MainCamera";
             go.Add<Camera>();
             go.Add<ScreenFader>();
+            go.Add<ScreenshotSaver>();
             return go;
         }
 

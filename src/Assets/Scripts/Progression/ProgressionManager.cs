@@ -1,7 +1,9 @@
+using System.Linq;
 using Assets.Scripts.Manual;
 using Assets.Scripts.Missions;
 using Assets.Scripts.Platform;
 using Assets.Scripts.Settings;
+using Assets.Scripts.Stats;
 
 namespace Assets.Scripts.Progression
 {
@@ -69,6 +71,26 @@ namespace Assets.Scripts.Progression
                 logger.InfoFormat("Mission beaten for the first time: {0}", missionID);
                 progress.BeatenMissionIDs.Add(missionID);
                 SaveProgress();
+                RecordSectionProgress(missionID);
+            }
+        }
+
+        /// <summary>
+        /// A section's progress stat counts its beaten missions; its id is the section's title
+        /// followed by "progress" ("The Basics" -> "thebasicsprogress").
+        /// </summary>
+        protected void RecordSectionProgress(string missionID)
+        {
+            foreach (Assets.Scripts.BombBinder.SectionMetaData section in MissionManager.Instance.MissionDB.TableOfContents.Sections)
+            {
+                if (section.MissionIDs.Contains(missionID))
+                {
+                    string statID = section.Title.ToLowerInvariant().Replace(" ", "") + "progress";
+                    if (StatsIDs.StatInfo.ContainsKey(statID))
+                    {
+                        StatsManager.Instance.ReplaceStatValue(statID, section.MissionIDs.Count(HasBeatenMission));
+                    }
+                }
             }
         }
 
@@ -128,6 +150,7 @@ namespace Assets.Scripts.Progression
             {
                 progress.DisarmedComponentTypes.Add(componentType);
                 SaveProgress();
+                StatsManager.Instance.ReplaceStatValue(StatsIDs.STAT_MODULE_TYPE_PROGRESS, progress.DisarmedComponentTypes.Count);
             }
         }
 
