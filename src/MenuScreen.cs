@@ -254,9 +254,8 @@ public class MenuScreen : MonoBehaviour
 
         foreach (TextMeshPro tmp in tmpComponents)
         {
-            // TMP alpha is divided by 255 here but vertex alpha is not; only values not equal to 1
-            // are recorded, for MoveToDepth to scale by.
-            float paused = (((float)tmp.color.a) / 255);
+            // Only alphas not equal to 1 are recorded, for MoveToDepth to scale by.
+            float paused = tmp.color.a;
             if (paused != 1)
             {
                 var pausedTransparency = tmp.gameObject.AddComponent<PausedTransparency>();

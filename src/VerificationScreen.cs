@@ -254,7 +254,7 @@ public class VerificationScreen : MenuScreen
 
 		if (currentDigit > Digits.Length)
         {
-			currentDigit = 3;
+			currentDigit = Digits.Length;
         }
 	}
 

@@ -1,0 +1,82 @@
+using TMPro;
+using UnityEngine;
+
+namespace Assets.Scenes.Menus
+{
+    /// <summary>
+    /// Builders the menu screens share. A screen lays its parts out on a board one unit in front of
+    /// its origin (+z), facing its origin: the MenuManager stands where the player's camera is.
+    /// Every renderer under a screen gets a material, since MenuManager gives each one a
+    /// RenderQueueOffeset, which reads it.
+    /// </summary>
+    public static class MenuKit
+    {
+        /// <summary>The distance from the camera to the screens' board.</summary>
+        public const float Board = 1f;
+
+        public static Vector3 At(float x, float y)
+        {
+            return new Vector3(x, y, Board);
+        }
+
+        /// <summary>The screen's root object with its root Selectable (no hit area of its own).</summary>
+        public static Selectable Root(string name, out GameObject go)
+        {
+            go = SceneKit.Obj(name);
+            Selectable selectable = go.Add<Selectable>();
+            selectable.Children = new Selectable[0];
+            return selectable;
+        }
+
+        public static TextMeshPro Text(string name, Transform parent, Vector3 localPosition, string text)
+        {
+            TextMeshPro tmp = SceneKit.Text(name, parent, localPosition, text);
+            tmp.GetComponent<Renderer>().sharedMaterial = SceneKit.BlankMaterial();
+            return tmp;
+        }
+
+        public static TextMesh TextMesh(string name, Transform parent, Vector3 localPosition, string text)
+        {
+            TextMesh textMesh = SceneKit.TextMesh(name, parent, localPosition, text);
+            textMesh.GetComponent<Renderer>().sharedMaterial = SceneKit.BlankMaterial();
+            return textMesh;
+        }
+
+        /// <summary>A button: a selectable with a hit box of the given size and its label.</summary>
+        public static Selectable Button(string name, Transform parent, Vector3 localPosition, Vector3 size, string label)
+        {
+            GameObject go = SceneKit.Obj(name, parent, localPosition);
+            Selectable selectable = SceneKit.Selectable(go, size);
+            Text("Label", go.transform, Vector3.zero, label);
+            return selectable;
+        }
+
+        /// <summary>A flat board button on a screen.</summary>
+        public static Selectable Button(string name, Transform parent, float x, float y, string label)
+        {
+            return Button(name, parent, At(x, y), new Vector3(0.12f, 0.05f, 0.01f), label);
+        }
+
+        /// <summary>
+        /// Makes the selectable's hit area now, as a saved one would be, for code that switches the
+        /// area before the selectable's Start has made it.
+        /// </summary>
+        public static SelectableArea Area(Selectable selectable)
+        {
+            GameObject highlight = selectable.Highlight.gameObject;
+            highlight.Add<BoxCollider>().isTrigger = true;
+            highlight.layer = 11;
+            SelectableArea area = highlight.Add<SelectableArea>();
+            area.Selectable = selectable;
+            selectable.SelectableArea = area;
+            return area;
+        }
+
+        /// <summary>A backing or marker: a blank box tinted through its VertexColor.</summary>
+        public static VertexColor Backing(string name, Transform parent, Vector3 localPosition, Vector3 size)
+        {
+            GameObject go = SceneKit.Box(name, parent, localPosition, size);
+            return go.Add<VertexColor>();
+        }
+    }
+}
