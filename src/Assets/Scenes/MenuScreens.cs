@@ -19,10 +19,8 @@ namespace Assets.Scenes
         }
 
         /// <summary>
-        /// Sets the menu manager's screen prefabs and stack steps. The screens stand one unit in
-        /// front of the manager, facing it, and hold what the player picks up at its origin: put
-        /// the MenuManager where the player's camera is (the unlock room's PlayerSpawnPosition),
-        /// unrotated.
+        /// Sets the menu manager's screen prefabs and stack steps. The screens are laid out around
+        /// the manager's origin, facing a player MenuKit.ViewerDistance behind it (unrotated).
         /// </summary>
         public static void Configure(MenuManager menuManager)
         {

@@ -29,8 +29,8 @@ namespace Assets.Scenes.Menus
             screen.AmbientLight = new Color(0.4f, 0.4f, 0.4f, 1f);
             screen.ShadowInfo = SceneKit.Obj("ShadowInfo", t, MenuKit.At(0f, -0.2f)).Add<ShadowInfo>();
 
-            // Held bombs come to the camera (the screen's origin); the player stays put.
-            HoldableTarget holdTarget = SceneKit.Obj("HoldTarget", t).Add<HoldableTarget>();
+            // Held bombs come to the player, who stays put.
+            HoldableTarget holdTarget = SceneKit.Obj("HoldTarget", t, MenuKit.Viewer).Add<HoldableTarget>();
             holdTarget.AnimationIndex = -1;
             screen.Bomb1HoldableTarget = holdTarget;
 

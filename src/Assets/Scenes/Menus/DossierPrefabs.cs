@@ -50,7 +50,7 @@ namespace Assets.Scenes.Menus
             screen.AllowDossierMenu = false;
             screen.AmbientLight = new Color(0.3f, 0.3f, 0.3f, 1f);
 
-            HoldableTarget target = SceneKit.Obj("HoldableTarget", t).Add<HoldableTarget>();
+            HoldableTarget target = SceneKit.Obj("HoldableTarget", t, MenuKit.Viewer).Add<HoldableTarget>();
             target.AnimationIndex = -2;
             GameObject spawn = SceneKit.Obj("DossierSpawn", t, MenuKit.At(0f, 0f));
             spawn.transform.localRotation = Quaternion.Euler(-90f, 0f, 0f);

@@ -4,15 +4,22 @@ using UnityEngine;
 namespace Assets.Scenes.Menus
 {
     /// <summary>
-    /// Builders the menu screens share. A screen lays its parts out on a board one unit in front of
-    /// its origin (+z), facing its origin: the MenuManager stands where the player's camera is.
-    /// Every renderer under a screen gets a material, since MenuManager gives each one a
-    /// RenderQueueOffeset, which reads it.
+    /// Builders the menu screens share. A screen lays its parts out on a board through its origin,
+    /// facing the player, who stands ViewerDistance behind it (mainScene puts the MenuManager
+    /// there); what the player picks up on a screen is held toward the viewer. Every renderer
+    /// under a screen gets a material, since MenuManager gives each one a RenderQueueOffeset,
+    /// which reads it.
     /// </summary>
     public static class MenuKit
     {
-        /// <summary>The distance from the camera to the screens' board.</summary>
-        public const float Board = 1f;
+        /// <summary>How far in front of the player the MenuManager (and so each screen) stands.</summary>
+        public const float ViewerDistance = 0.8f;
+
+        /// <summary>The player's place in a screen's space.</summary>
+        public static readonly Vector3 Viewer = new Vector3(0f, 0f, -ViewerDistance);
+
+        /// <summary>The depth of the screens' board.</summary>
+        public const float Board = 0f;
 
         public static Vector3 At(float x, float y)
         {
