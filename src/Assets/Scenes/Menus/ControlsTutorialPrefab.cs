@@ -4,9 +4,9 @@ using UnityEngine;
 namespace Assets.Scenes.Menus
 {
     /// <summary>
-    /// The controls tutorial: two practice bombs standing on the board (each is turned once its
-    /// parts are in place, since a new child keeps its world pose), their face (top, +y)
-    /// toward the camera. Bomb 1 has a wire module (its blue wire is the one to cut); bomb 2,
+    /// The controls tutorial: two practice bombs standing on the board, their face (top, +y)
+    /// toward the player; each is stood up once its parts are on it, since a new child keeps its
+    /// world pose. Bomb 1 has a wire module (its blue wire is the one to cut); bomb 2,
     /// which comes in its place, has a wire module and a button module. Beside them the
     /// instructions for each step, and the two diagrams of the controls, loaded per control type.
     /// </summary>
@@ -199,7 +199,10 @@ namespace Assets.Scenes.Menus
             return MenuKit.TextMesh(name, parent, new Vector3(0f, -0.04f * row, 0f), text);
         }
 
-        /// <summary>A diagram of the controls: its graphics come from the control type's prefab.</summary>
+        /// <summary>
+        /// A diagram of the controls: its graphics come from the control type's prefab (a PC has
+        /// no gaze; the gamepad's serves with and without a headset).
+        /// </summary>
         static ControlsDiagram Diagram(string name, Transform parent, ControlsTutorialScreen screen)
         {
             GameObject go = SceneKit.Obj(name, parent, MenuKit.At(0.35f, 0.1f));
@@ -208,6 +211,7 @@ namespace Assets.Scenes.Menus
             PrefabOverride graphics = SceneKit.Obj("Graphics", go.transform).Add<PrefabOverride>();
             graphics.InputBasedOverride = true;
             graphics.PathToMousePrefab = MouseDiagramPath;
+            graphics.PathToGamepadPrefab = GamepadDiagramPath;
             graphics.PathToGamepadNonVRPrefab = GamepadDiagramPath;
             diagram.GraphicsPrefabOverride = graphics;
             return diagram;

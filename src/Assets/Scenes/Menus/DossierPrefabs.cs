@@ -6,8 +6,7 @@ namespace Assets.Scenes.Menus
     /// <summary>
     /// The dossier (a MainMenu): a folder that opens on its setup menu page when picked up, with
     /// Back (puts it down) and Quit (back to the launcher: the game quits). Its face is its top
-    /// (+y), as it lies on a desk; held, it turns that face to the camera. And the pause screen
-    /// that brings it up over the menu screens.
+    /// (+y), as it lies on a desk. And the pause screen that brings it up over the menu screens.
     /// </summary>
     public static class DossierPrefabs
     {
@@ -37,8 +36,8 @@ namespace Assets.Scenes.Menus
         }
 
         /// <summary>
-        /// The pause screen: the dossier comes up at DossierSpawn, facing the camera, and is held
-        /// there (its target keeps the player still).
+        /// The pause screen: the dossier comes up at DossierSpawn, facing the player, and is held
+        /// in front of the player, who stays put.
         /// </summary>
         public static DossierTitleMenuScreen BuildTitleMenuScreen()
         {

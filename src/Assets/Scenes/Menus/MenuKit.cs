@@ -4,9 +4,10 @@ using UnityEngine;
 namespace Assets.Scenes.Menus
 {
     /// <summary>
-    /// Builders the menu screens share. A screen lays its parts out on a board through its origin,
-    /// facing the player, who stands ViewerDistance behind it (mainScene puts the MenuManager
-    /// there); what the player picks up on a screen is held toward the viewer. Every renderer
+    /// Builders the menu screens share. A screen lays its parts out on a board through its origin
+    /// (x right, y up), facing the player, who stands ViewerDistance behind it: mainScene puts
+    /// the MenuManager that far in front of the player. What the player picks up on a screen is
+    /// held toward the viewer. Every renderer
     /// under a screen gets a material, since MenuManager gives each one a RenderQueueOffeset,
     /// which reads it.
     /// </summary>
@@ -18,12 +19,10 @@ namespace Assets.Scenes.Menus
         /// <summary>The player's place in a screen's space.</summary>
         public static readonly Vector3 Viewer = new Vector3(0f, 0f, -ViewerDistance);
 
-        /// <summary>The depth of the screens' board.</summary>
-        public const float Board = 0f;
-
-        public static Vector3 At(float x, float y)
+        /// <summary>A place on the board; behind it is +z.</summary>
+        public static Vector3 At(float x, float y, float behind = 0f)
         {
-            return new Vector3(x, y, Board);
+            return new Vector3(x, y, behind);
         }
 
         /// <summary>The screen's root object with its root Selectable (no hit area of its own).</summary>

@@ -29,11 +29,11 @@ namespace Assets.Scenes.Menus
             {
                 float x = -0.1f + i * 0.07f;
                 screen.Digits[i] = MenuKit.Text("Digit" + i, t, MenuKit.At(x, 0.12f), "");
-                VertexColor backing = MenuKit.Backing("DigitBacking" + i, t, new Vector3(x, 0.12f, MenuKit.Board + 0.005f), new Vector3(0.05f, 0.07f, 0.002f));
+                VertexColor backing = MenuKit.Backing("DigitBacking" + i, t, MenuKit.At(x, 0.12f, 0.005f), new Vector3(0.05f, 0.07f, 0.002f));
                 screen.DigitBackings[i] = backing.gameObject.Add<VerificationDigitBacking>();
             }
 
-            Vector3 fieldBackingPosition = new Vector3(-0.03f, 0.12f, MenuKit.Board + 0.01f);
+            Vector3 fieldBackingPosition = MenuKit.At(-0.03f, 0.12f, 0.01f);
             Vector3 fieldBackingSize = new Vector3(0.24f, 0.1f, 0.002f);
             screen.IncorrectBacking = MenuKit.Backing("IncorrectBacking", t, fieldBackingPosition, fieldBackingSize).gameObject.Add<FlashAndFadeVertAlpha>();
             screen.CorrectBacking = MenuKit.Backing("CorrectBacking", t, fieldBackingPosition, fieldBackingSize);

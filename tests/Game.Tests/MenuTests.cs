@@ -1,0 +1,270 @@
+using Assets.Scripts.Manual;
+using Assets.Scripts.Missions;
+using Assets.Scripts.Progression;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The first run's screens over the unlock room: the game overview, the manual verification,
+    /// the controls tutorial; and the dossier that Escape brings up.
+    /// </summary>
+    public class MenuTests : EngineTest
+    {
+        /// <summary>The progress and the missions are read once: each test starts with both afresh.</summary>
+        sealed class Progress : ProgressionManager
+        {
+            public static void Forget() { instance = null; }
+        }
+
+        sealed class Missions : MissionManager
+        {
+            public static void Forget() { instance = null; }
+        }
+
+        public MenuTests()
+        {
+            Progress.Forget();
+            Missions.Forget();
+        }
+
+        public override void Dispose()
+        {
+            Progress.Forget();
+            Missions.Forget();
+            base.Dispose();
+        }
+
+        /// <summary>From the start to the first screen of a first run, with the mouse.</summary>
+        static void StartFirstRun()
+        {
+            Play.Start();
+            Play.Wait(8f);
+            EngineHost.PressMouseButton(0);
+            EngineHost.ReleaseMouseButton(0);
+            Play.Wait(4f);
+        }
+
+        static void PassOverview()
+        {
+            for (int i = 0; i < 4; i++) Play.Click("LearnMoreScreen(Clone)/Next");
+            Play.Wait(2f);
+        }
+
+        static void TypeCode(string code)
+        {
+            foreach (char digit in code) Play.Key(KeyCode.Alpha0 + (digit - '0'));
+            Play.Key(KeyCode.Return);
+        }
+
+        static float Alpha(string path)
+        {
+            return Play.Find(path).GetComponent<TextMeshPro>().color.a;
+        }
+
+        static ControlsTutorialScreen.State TutorialState()
+        {
+            return Object.FindObjectOfType<ControlsTutorialScreen>().CurrentState;
+        }
+
+        static FloatingHoldable Held()
+        {
+            return KTInputManager.Instance.SelectableManager.GetCurrentFloatingHoldable();
+        }
+
+        [Fact]
+        public void TheOverviewStepsThroughItsPanelsToTheVerification()
+        {
+            StartFirstRun();
+            Assert.True(Play.Logged("Enter UnlockState: first showing"));
+            Assert.Equal(1f, Alpha("LearnMoreScreen(Clone)/Panel0/Title"));
+            Assert.Equal(0f, Alpha("LearnMoreScreen(Clone)/Panel1/Title"));
+
+            Play.Click("LearnMoreScreen(Clone)/Next");
+            Play.Click("LearnMoreScreen(Clone)/Previous");
+            Play.Wait(1f);
+            Assert.Equal(1f, Alpha("LearnMoreScreen(Clone)/Panel0/Title"));
+            for (int i = 0; i < 3; i++) Play.Click("LearnMoreScreen(Clone)/Next");
+            Play.Wait(1f);
+            Assert.Equal(1f, Alpha("LearnMoreScreen(Clone)/Panel3/Title"));
+            Assert.Equal("Finish", Play.Text("MenuManager/LearnMoreScreen(Clone)/Next/Label"));
+
+            Play.Click("LearnMoreScreen(Clone)/Next");
+            Play.Wait(1f);
+
+            Assert.True(ProgressionManager.Instance.HasBeatenMission("gameoverview"));
+            Assert.True(Play.Shows("Manual version " + ManualMetaData.BOMB_CLASSIFICATION + "\nverification code"));
+        }
+
+        [Fact]
+        public void AWrongCodeFlashesAndClearsAndTheRightOneUnlocks()
+        {
+            StartFirstRun();
+            PassOverview();
+
+            // A fourth digit finds no field; Backspace then clears the last one.
+            TypeCode("1239");
+            Assert.True(Play.Find("IncorrectBacking").GetComponent<VertexColor>().VertColor.a > 0.5f);
+            Assert.Equal("", Play.Text("MenuManager/VerificationScreen(Clone)/Digit0"));
+            Play.Key(KeyCode.Alpha5);
+            Play.Key(KeyCode.Alpha5);
+            Play.Key(KeyCode.Alpha5);
+            Play.Key(KeyCode.Alpha7);
+            Play.Key(KeyCode.Backspace);
+            Assert.Equal("", Play.Text("MenuManager/VerificationScreen(Clone)/Digit2"));
+            Assert.Equal("5", Play.Text("MenuManager/VerificationScreen(Clone)/Digit1"));
+            Play.Key(KeyCode.Backspace);
+            Play.Key(KeyCode.Backspace);
+            Assert.False(ProgressionManager.Instance.HasUnlockedCurrentBombClass());
+
+            Play.Click("VerificationScreen(Clone)/Key" + ManualMetaData.LOCK_CODE[0]);
+            TypeCode(ManualMetaData.LOCK_CODE.Substring(1));
+            Play.Wait(3f);
+
+            Assert.True(ProgressionManager.Instance.HasUnlockedCurrentBombClass());
+            Assert.True(Play.Shows("Controls Tutorial"));
+        }
+
+        [Fact]
+        public void EscapeBringsTheDossierAndItsBackPutsItAway()
+        {
+            StartFirstRun();
+            PassOverview();
+
+            Play.Key(KeyCode.Escape);
+            Play.Wait(1f);
+            Assert.NotNull(Object.FindObjectOfType<DossierTitleMenuScreen>());
+            Assert.Equal("Dossier(Clone)", Held().name);
+            Assert.True(Alpha("VerificationScreen(Clone)/Description") < 0.5f);
+
+            Play.Click("SetupMenu/Back");
+            Play.Wait(1.5f);
+
+            Assert.Null(Object.FindObjectOfType<DossierTitleMenuScreen>());
+            // The screen comes back as it was, and takes input again.
+            Assert.Equal(1f, Alpha("VerificationScreen(Clone)/Description"));
+            Play.Key(KeyCode.Alpha4);
+            Assert.Equal("4", Play.Text("MenuManager/VerificationScreen(Clone)/Digit0"));
+        }
+
+        [Fact]
+        public void WrongPadInputShowsTheControlsUntilBack()
+        {
+            StartFirstRun();
+            PassOverview();
+            Play.Pad("Action1");
+
+            Play.Pad("Action3");
+            Play.Wait(1.5f);
+            Assert.True(Play.Shows("Gamepad: left stick to choose"));
+
+            Play.Pad("Action2");
+            Play.Wait(1.5f);
+            Assert.False(Play.Shows("Gamepad: left stick to choose"));
+            Assert.True(Play.Shows("verification code"));
+        }
+
+        [Fact]
+        public void TheTutorialRunsStepByStepToTheSetupRoom()
+        {
+            StartFirstRun();
+            PassOverview();
+            TypeCode(ManualMetaData.LOCK_CODE);
+            Play.Wait(3f);
+            Play.Click("ControlsTutorialIntro(Clone)/Continue");
+            Play.Wait(2f);
+            Assert.Equal(ControlsTutorialScreen.State.SelectBomb, TutorialState());
+            Assert.True(Play.Shows("Pick up the bomb:"));
+
+            Play.Click("Bomb1");
+            Play.Wait(0.5f);
+            Assert.Equal(ControlsTutorialScreen.State.CutWire, TutorialState());
+
+            // Escape pauses the tutorial under its own dossier; Back gives the bomb back.
+            Play.Key(KeyCode.Escape);
+            Play.Wait(1f);
+            Assert.Equal("Dossier(Clone)", Held().name);
+            Play.Click("SetupMenu/Back");
+            Play.Wait(1f);
+            Assert.Equal("Bomb1", Held().name);
+
+            Play.Click("Bomb1/WireModule");
+            Play.Click("Bomb1/WireModule/RedWire");
+            Assert.Equal(ControlsTutorialScreen.State.CutWire, TutorialState());
+            Play.Click("Bomb1/WireModule/BlueWire");
+            Play.Wait(0.5f);
+            Assert.Equal(ControlsTutorialScreen.State.SelectNewBombA, TutorialState());
+
+            Play.RightClick();
+            Play.RightClick();
+            Play.RightClick();
+            Assert.Equal(ControlsTutorialScreen.State.SelectNewBombB, TutorialState());
+            Play.Wait(0.5f);
+
+            Play.Click("Bomb2");
+            Assert.Equal(ControlsTutorialScreen.State.PressButton, TutorialState());
+            Play.Click("Bomb2/ButtonModule");
+            Play.Click("Bomb2/ButtonModule/Button", 0.6f);
+            Assert.Equal(ControlsTutorialScreen.State.Rotate, TutorialState());
+
+            Play.Pad("Action1");
+            for (int i = 0; i < 4; i++) Play.Pad("RightStickRight");
+            Assert.Equal(ControlsTutorialScreen.State.DeselectAndFinish, TutorialState());
+
+            Play.Pad("Action2");
+            Play.Pad("Action2");
+            Play.Wait(1.5f);
+            Assert.True(Play.Shows("Tutorial Complete"));
+            Play.Pad("Action1");
+            Play.Wait(1f);
+
+            Assert.True(ProgressionManager.Instance.HasCompletedControlsTutorial());
+            Assert.True(Play.Logged("Enter SetupState"));
+        }
+
+        [Fact]
+        public void AStartWithTheClassUnlockedGoesStraightToTheSetupRoom()
+        {
+            Play.Start();
+            Play.Wait(8f);
+            ProgressionManager.Instance.RecordUnlockedBombClass(ManualMetaData.BOMB_CLASSIFICATION);
+            EngineHost.PressMouseButton(0);
+            EngineHost.ReleaseMouseButton(0);
+            Play.Wait(4f);
+
+            Assert.True(Play.Logged("Enter SetupState"));
+            Assert.False(Play.Logged("Enter UnlockState"));
+        }
+
+        [Fact]
+        public void AHeadsetShowsTheOverviewOnOnePageAndTheGamepadDiagrams()
+        {
+            OVRManager.HmdPresentOverride = true;
+            try
+            {
+                Play.Start();
+                Play.Wait(8f);
+                Play.Pad("Action1");
+                Play.Wait(4f);
+                Assert.Equal("Next", Play.Text("MenuManager/LearnMoreScreen(Clone)/Next/Label"));
+
+                Play.Pad("Action1");
+                Play.Wait(1f);
+
+                Assert.True(Play.Shows("verification code"));
+                TypeCode(ManualMetaData.LOCK_CODE);
+                Play.Wait(3f);
+                Play.Pad("Action1");
+                Play.Wait(2f);
+
+                Assert.True(Play.Shows("A: select, pick up"));
+            }
+            finally
+            {
+                OVRManager.HmdPresentOverride = null;
+            }
+        }
+    }
+}
