@@ -1,5 +1,4 @@
 using Assets.Scripts.Manual;
-using Assets.Scripts.Missions;
 using Assets.Scripts.Progression;
 using TMPro;
 using UnityEngine;
@@ -13,29 +12,10 @@ namespace Game.Tests
     /// </summary>
     public class MenuTests : EngineTest
     {
-        /// <summary>The progress and the missions are read once: each test starts with both afresh.</summary>
-        sealed class Progress : ProgressionManager
-        {
-            public static void Forget() { instance = null; }
-        }
-
-        sealed class Missions : MissionManager
-        {
-            public static void Forget() { instance = null; }
-        }
-
-        public MenuTests()
-        {
-            Progress.Forget();
-            Missions.Forget();
-        }
-
-        public override void Dispose()
-        {
-            Progress.Forget();
-            Missions.Forget();
-            base.Dispose();
-        }
+        const string Overview = "MenuManager/LearnMoreScreen(Clone)/";
+        const string Verification = "MenuManager/VerificationScreen(Clone)/";
+        const string Tutorial = "MenuManager/ControlsTutorialScreen(Clone)/";
+        const string DossierPage = "MenuManager/DossierTitleMenuScreen(Clone)/Base/Dossier(Clone)/SetupMenu/";
 
         /// <summary>From the start to the first screen of a first run, with the mouse.</summary>
         static void StartFirstRun()
@@ -49,7 +29,7 @@ namespace Game.Tests
 
         static void PassOverview()
         {
-            for (int i = 0; i < 4; i++) Play.Click("LearnMoreScreen(Clone)/Next");
+            for (int i = 0; i < 4; i++) Play.Click(Overview + "Next");
             Play.Wait(2f);
         }
 
@@ -79,19 +59,19 @@ namespace Game.Tests
         {
             StartFirstRun();
             Assert.True(Play.Logged("Enter UnlockState: first showing"));
-            Assert.Equal(1f, Alpha("LearnMoreScreen(Clone)/Panel0/Title"));
-            Assert.Equal(0f, Alpha("LearnMoreScreen(Clone)/Panel1/Title"));
+            Assert.Equal(1f, Alpha(Overview + "Panel0/Title"));
+            Assert.Equal(0f, Alpha(Overview + "Panel1/Title"));
 
-            Play.Click("LearnMoreScreen(Clone)/Next");
-            Play.Click("LearnMoreScreen(Clone)/Previous");
+            Play.Click(Overview + "Next");
+            Play.Click(Overview + "Previous");
             Play.Wait(1f);
-            Assert.Equal(1f, Alpha("LearnMoreScreen(Clone)/Panel0/Title"));
-            for (int i = 0; i < 3; i++) Play.Click("LearnMoreScreen(Clone)/Next");
+            Assert.Equal(1f, Alpha(Overview + "Panel0/Title"));
+            for (int i = 0; i < 3; i++) Play.Click(Overview + "Next");
             Play.Wait(1f);
-            Assert.Equal(1f, Alpha("LearnMoreScreen(Clone)/Panel3/Title"));
-            Assert.Equal("Finish", Play.Text("MenuManager/LearnMoreScreen(Clone)/Next/Label"));
+            Assert.Equal(1f, Alpha(Overview + "Panel3/Title"));
+            Assert.Equal("Finish", Play.Text(Overview + "Next/Label"));
 
-            Play.Click("LearnMoreScreen(Clone)/Next");
+            Play.Click(Overview + "Next");
             Play.Wait(1f);
 
             Assert.True(ProgressionManager.Instance.HasBeatenMission("gameoverview"));
@@ -106,20 +86,20 @@ namespace Game.Tests
 
             // A fourth digit finds no field; Backspace then clears the last one.
             TypeCode("1239");
-            Assert.True(Play.Find("IncorrectBacking").GetComponent<VertexColor>().VertColor.a > 0.5f);
-            Assert.Equal("", Play.Text("MenuManager/VerificationScreen(Clone)/Digit0"));
+            Assert.True(Play.Find(Verification + "IncorrectBacking").GetComponent<VertexColor>().VertColor.a > 0.5f);
+            Assert.Equal("", Play.Text(Verification + "Digit0"));
             Play.Key(KeyCode.Alpha5);
             Play.Key(KeyCode.Alpha5);
             Play.Key(KeyCode.Alpha5);
             Play.Key(KeyCode.Alpha7);
             Play.Key(KeyCode.Backspace);
-            Assert.Equal("", Play.Text("MenuManager/VerificationScreen(Clone)/Digit2"));
-            Assert.Equal("5", Play.Text("MenuManager/VerificationScreen(Clone)/Digit1"));
+            Assert.Equal("", Play.Text(Verification + "Digit2"));
+            Assert.Equal("5", Play.Text(Verification + "Digit1"));
             Play.Key(KeyCode.Backspace);
             Play.Key(KeyCode.Backspace);
             Assert.False(ProgressionManager.Instance.HasUnlockedCurrentBombClass());
 
-            Play.Click("VerificationScreen(Clone)/Key" + ManualMetaData.LOCK_CODE[0]);
+            Play.Click(Verification + "Key" + ManualMetaData.LOCK_CODE[0]);
             TypeCode(ManualMetaData.LOCK_CODE.Substring(1));
             Play.Wait(3f);
 
@@ -137,16 +117,16 @@ namespace Game.Tests
             Play.Wait(1f);
             Assert.NotNull(Object.FindObjectOfType<DossierTitleMenuScreen>());
             Assert.Equal("Dossier(Clone)", Held().name);
-            Assert.True(Alpha("VerificationScreen(Clone)/Description") < 0.5f);
+            Assert.True(Alpha(Verification + "Description") < 0.5f);
 
-            Play.Click("SetupMenu/Back");
+            Play.Click(DossierPage + "Back");
             Play.Wait(1.5f);
 
             Assert.Null(Object.FindObjectOfType<DossierTitleMenuScreen>());
             // The screen comes back as it was, and takes input again.
-            Assert.Equal(1f, Alpha("VerificationScreen(Clone)/Description"));
+            Assert.Equal(1f, Alpha(Verification + "Description"));
             Play.Key(KeyCode.Alpha4);
-            Assert.Equal("4", Play.Text("MenuManager/VerificationScreen(Clone)/Digit0"));
+            Assert.Equal("4", Play.Text(Verification + "Digit0"));
         }
 
         [Fact]
@@ -173,12 +153,12 @@ namespace Game.Tests
             PassOverview();
             TypeCode(ManualMetaData.LOCK_CODE);
             Play.Wait(3f);
-            Play.Click("ControlsTutorialIntro(Clone)/Continue");
+            Play.Click("MenuManager/ControlsTutorialIntro(Clone)/Continue");
             Play.Wait(2f);
             Assert.Equal(ControlsTutorialScreen.State.SelectBomb, TutorialState());
             Assert.True(Play.Shows("Pick up the bomb:"));
 
-            Play.Click("Bomb1");
+            Play.Click(Tutorial + "Bomb1");
             Play.Wait(0.5f);
             Assert.Equal(ControlsTutorialScreen.State.CutWire, TutorialState());
 
@@ -186,14 +166,14 @@ namespace Game.Tests
             Play.Key(KeyCode.Escape);
             Play.Wait(1f);
             Assert.Equal("Dossier(Clone)", Held().name);
-            Play.Click("SetupMenu/Back");
+            Play.Click(DossierPage + "Back");
             Play.Wait(1f);
             Assert.Equal("Bomb1", Held().name);
 
-            Play.Click("Bomb1/WireModule");
-            Play.Click("Bomb1/WireModule/RedWire");
+            Play.Click(Tutorial + "Bomb1/WireModule");
+            Play.Click(Tutorial + "Bomb1/WireModule/RedWire");
             Assert.Equal(ControlsTutorialScreen.State.CutWire, TutorialState());
-            Play.Click("Bomb1/WireModule/BlueWire");
+            Play.Click(Tutorial + "Bomb1/WireModule/BlueWire");
             Play.Wait(0.5f);
             Assert.Equal(ControlsTutorialScreen.State.SelectNewBombA, TutorialState());
 
@@ -203,10 +183,10 @@ namespace Game.Tests
             Assert.Equal(ControlsTutorialScreen.State.SelectNewBombB, TutorialState());
             Play.Wait(0.5f);
 
-            Play.Click("Bomb2");
+            Play.Click(Tutorial + "Bomb2");
             Assert.Equal(ControlsTutorialScreen.State.PressButton, TutorialState());
-            Play.Click("Bomb2/ButtonModule");
-            Play.Click("Bomb2/ButtonModule/Button", 0.6f);
+            Play.Click(Tutorial + "Bomb2/ButtonModule");
+            Play.Click(Tutorial + "Bomb2/ButtonModule/Button", 0.6f);
             Assert.Equal(ControlsTutorialScreen.State.Rotate, TutorialState());
 
             Play.Pad("Action1");
@@ -248,7 +228,7 @@ namespace Game.Tests
                 Play.Wait(8f);
                 Play.Pad("Action1");
                 Play.Wait(4f);
-                Assert.Equal("Next", Play.Text("MenuManager/LearnMoreScreen(Clone)/Next/Label"));
+                Assert.Equal("Next", Play.Text(Overview + "Next/Label"));
 
                 Play.Pad("Action1");
                 Play.Wait(1f);
