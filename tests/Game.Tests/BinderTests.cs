@@ -1,5 +1,4 @@
 using System.Linq;
-using Assets.Scenes;
 using Assets.Scripts;
 using Assets.Scripts.Input;
 using Assets.Scripts.Missions;
@@ -12,67 +11,14 @@ namespace Game.Tests
 {
 	public class BinderTests : EngineTest
 	{
-		const string Contents = "Room/BombBinder/Contents/Page(Clone)";
+		const string Binder = "SetupState/SetupRoom(Clone)/BombBinder";
+		const string Contents = Binder + "/Contents/Page(Clone)";
 		const string Bar = "\u2588\u2588\u2588";
 
-		/// <summary>
-		/// The progress is read once from the data folder, and the missions are engine objects that
-		/// EngineHost.Reset destroys: each test starts with both afresh.
-		/// </summary>
-		sealed class Progress : ProgressionManager
-		{
-			public static void Forget() { instance = null; }
-		}
-
-		sealed class Missions : MissionManager
-		{
-			public static void Forget() { instance = null; }
-		}
-
-		public BinderTests()
-		{
-			Progress.Forget();
-			Missions.Forget();
-		}
-
-		public override void Dispose()
-		{
-			Progress.Forget();
-			Missions.Forget();
-			base.Dispose();
-		}
-
-		/// <summary>
-		/// Until the setup room can be built (it waits on the dossier): a scene manager, which makes
-		/// the input manager and the player, and a room laid out as mainScene's setup room, with only
-		/// the binder, the input root; the mouse in control.
-		/// </summary>
 		static BombBinder OpenRoom()
 		{
-			GameScenes.Register();
-			DemoManager.Instance.Initialize();
-			GameObject managerObject = new GameObject("SceneManager");
-			managerObject.SetActive(false);
-			managerObject.AddComponent<SceneManager>().InputManagerPrefab = LoadingScene.InputManagerPrefab();
-			managerObject.SetActive(true);
-			KTInputManager input = SceneManager.Instance.KTInputManager;
-			input.SetControlType(ControlType.Mouse);
-
-			GameObject room = Object.Instantiate(EngineHost.Prefab(() =>
-			{
-				GameObject go = SceneKit.Obj("Room");
-				GameObject binder = BinderPrefab.Build();
-				binder.transform.parent = go.transform;
-				binder.transform.localPosition = new Vector3(0f, -0.3f, 1f);
-				binder.GetComponent<FloatingHoldable>().HoldableTarget = SceneKit.Obj("HoldableTarget", go.transform).AddComponent<HoldableTarget>();
-				SceneKit.Children(go.AddComponent<Selectable>(), 1, binder.GetComponent<Selectable>());
-				return go;
-			})) as GameObject;
-			room.name = "Room";
-			input.RootSelectable = room.GetComponent<Selectable>();
-			input.SelectRootDefault();
-			Play.Frames(2);
-			return room.GetComponentInChildren<BombBinder>();
+			Play.StartInSetupRoom();
+			return Object.FindObjectOfType<BombBinder>();
 		}
 
 		/// <summary>Clicks a mission's entry on the contents page shown (the entries share one path).</summary>
@@ -98,7 +44,7 @@ namespace Game.Tests
 		{
 			BombBinder binder = OpenRoom();
 
-			Play.Click("Room/BombBinder");
+			Play.Click(Binder);
 			Play.Wait(0.5f);
 
 			Assert.True(binder.GetComponent<Animator>().GetBool("IsOpen"));
@@ -129,7 +75,7 @@ namespace Game.Tests
 			ProgressionManager.Instance.RecordBeatMission(MissionManager.GAME_OVERVIEW_MISSION_ID);
 			GameplayState.MissionToLoad = null;
 			BombBinder binder = OpenRoom();
-			Play.Click("Room/BombBinder");
+			Play.Click(Binder);
 			Play.Wait(0.5f);
 			Assert.Equal(new[] { "1.1", "How to Play", "\u2713" }, Screen(binder.MissionTableOfContentsPageManager).Skip(1).Take(3));
 			Assert.Contains("First Bomb", Screen(binder.MissionTableOfContentsPageManager));
@@ -142,22 +88,23 @@ namespace Game.Tests
 				"Start", "Back", "5:00", "3 Modules", "3 Strikes"
 			}, Screen(binder.MissionDetailPage));
 
-			Play.Click("Room/BombBinder/MissionDetail/Back");
+			Play.Click(Binder + "/MissionDetail/Back");
 			Assert.False(binder.MissionDetailPage.gameObject.activeSelf);
 			Assert.Equal("Section 1: Introduction", Screen(binder.MissionTableOfContentsPageManager)[0]);
 
 			ClickEntry(binder, MissionManager.GAME_OVERVIEW_MISSION_ID);
 			Assert.Equal(new[] { "How to Play", "What the Defuser and the Experts each do, and how a bomb works.", "Start", "Back" }, Screen(binder.TutorialDetailPage));
-			Play.Click("Room/BombBinder/TutorialDetail/Back");
+			Play.Click(Binder + "/TutorialDetail/Back");
 
 			ClickEntry(binder, "firsttime");
-			Play.Click("Room/BombBinder/MissionDetail/Start");
+			Play.Click(Binder + "/MissionDetail/Start");
 			Assert.Equal("firsttime", GameplayState.MissionToLoad);
 		}
 
 		[Fact]
 		public void ASectionUnlocksOnceEnoughMissionsOfTheOneBeforeAreBeaten()
 		{
+			Assets.Scripts.Stats.StatsManager.Instance.Initialize();
 			System.Func<bool[]> unlocked = () => MissionManager.Instance.MissionDB.TableOfContents.Sections.Take(3).Select(s => s.IsUnlocked).ToArray();
 			Assert.Equal(new[] { true, false, false }, unlocked());
 

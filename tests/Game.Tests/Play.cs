@@ -22,6 +22,20 @@ namespace Game.Tests
             EngineHost.Step(Frame);
         }
 
+        /// <summary>
+        /// From the start to the setup room, with the mouse, for a player who has unlocked the bomb
+        /// class (so the first run's screens don't show).
+        /// </summary>
+        public static void StartInSetupRoom()
+        {
+            Assets.Scripts.Progression.ProgressionManager.Instance.RecordUnlockedBombClass(Assets.Scripts.Manual.ManualMetaData.BOMB_CLASSIFICATION);
+            Start();
+            Wait(8f);
+            EngineHost.PressMouseButton(0);
+            EngineHost.ReleaseMouseButton(0);
+            Wait(4f);
+        }
+
         public static void Wait(float seconds) { EngineHost.Run(seconds, Frame); }
 
         public static void Frames(int count)
