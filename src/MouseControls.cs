@@ -54,10 +54,9 @@ public class MouseControls : AbstractControls
             {
                 Interact(inputManager);
             }
-            else if (Input.GetMouseButton(0))
-            {
-                HandleDrag(inputManager, Input.mousePosition - lastMousePosition);
-            }
+            // The held object follows its base rotation, turned by any drag, as with the gamepad.
+            bool dragging = Input.GetMouseButton(0) && !Input.GetMouseButtonDown(0);
+            HandleDrag(inputManager, dragging ? Input.mousePosition - lastMousePosition : Vector3.zero);
 
             if (Input.GetMouseButtonUp(0))
             {
@@ -206,7 +205,8 @@ public class MouseControls : AbstractControls
     /// <summary>
     /// Turns the held object as the gamepad's right stick does in its free-spin mode: a sideways
     /// drag spins it about its face axis (which decides the active face), an up or down drag tilts
-    /// it. The tilt stays where the drag leaves it.
+    /// it. The tilt stays where the drag leaves it; without a drag the object keeps following its
+    /// base rotation.
     /// </summary>
     protected void HandleDrag(KTInputManager inputManager, Vector3 mouseDelta)
     {
@@ -215,11 +215,6 @@ public class MouseControls : AbstractControls
         {
             return;
         }
-        if (mouseDelta.x == 0 && mouseDelta.y == 0)
-        {
-            return;
-        }
-
         float degreesPerPixel = DragDegreesPerScreenHeight / Screen.height;
 
         Vector3 tiltEulerAngles = selectableManager.GetHeldObjectTiltEulerAngles();

@@ -23,22 +23,25 @@ namespace Assets.Scenes
             go.Add<Animator>();
             FreeplayDevice device = go.Add<FreeplayDevice>();
 
-            GameObject contents = SceneKit.Obj("Contents", go.transform);
-            device.ObjectsToDisableOnLidClose = new List<GameObject> { contents };
+            // The controls stay active: a Selectable makes its hit area when it first starts. Only
+            // the displays hide while the lid is shut.
+            GameObject contents = SceneKit.Obj("Controls", go.transform);
+            GameObject displays = SceneKit.Obj("Displays", go.transform);
+            device.ObjectsToDisableOnLidClose = new List<GameObject> { displays };
 
             device.TimeDecrement = Button(contents, "TimeDecrement", -0.14f, 0.07f);
-            device.TimeText = Label(contents, "TimeText", -0.09f, 0.07f);
+            device.TimeText = Label(displays, "TimeText", -0.09f, 0.07f);
             device.TimeIncrement = Button(contents, "TimeIncrement", -0.04f, 0.07f);
             device.ModuleCountDecrement = Button(contents, "ModuleCountDecrement", -0.14f, 0f);
-            device.ModuleCountText = Label(contents, "ModuleCountText", -0.09f, 0f);
+            device.ModuleCountText = Label(displays, "ModuleCountText", -0.09f, 0f);
             device.ModuleCountIncrement = Button(contents, "ModuleCountIncrement", -0.04f, 0f);
             device.NeedyToggle = Toggle(contents, "NeedyToggle", -0.14f, -0.07f);
-            device.NeedyText = Label(contents, "NeedyText", -0.1f, -0.07f);
+            device.NeedyText = Label(displays, "NeedyText", -0.1f, -0.07f);
             device.HardcoreToggle = Toggle(contents, "HardcoreToggle", -0.06f, -0.07f);
-            device.HardcoreText = Label(contents, "HardcoreText", -0.02f, -0.07f);
+            device.HardcoreText = Label(displays, "HardcoreText", -0.02f, -0.07f);
             device.StartButton = Button(contents, "StartButton", 0.1f, -0.07f);
 
-            GameObject screenGO = SceneKit.Obj("Screen", contents.transform, new Vector3(0.1f, Top, 0.06f));
+            GameObject screenGO = SceneKit.Obj("Screen", displays.transform, new Vector3(0.1f, Top, 0.06f));
             FreeplayScreen screen = screenGO.Add<FreeplayScreen>();
             screen.ScreenText = SceneKit.Text("ScreenText", screenGO.transform, Vector3.zero, "");
             screen.TimeLED = Led(screenGO, "TimeLED", -0.04f);
@@ -47,7 +50,7 @@ namespace Assets.Scenes
             screen.HardcoreLED = Led(screenGO, "HardcoreLED", 0.02f);
             device.Screen = screen;
 
-            GameObject indicatorGO = SceneKit.Obj("DifficultyIndicator", contents.transform, new Vector3(0.1f, Top, 0f));
+            GameObject indicatorGO = SceneKit.Obj("DifficultyIndicator", displays.transform, new Vector3(0.1f, Top, 0f));
             DifficultyIndicator indicator = indicatorGO.Add<DifficultyIndicator>();
             indicator.Needle = SceneKit.Obj("Needle", indicatorGO.transform);
             indicator.MinDifficultyRotation = -60f;
@@ -56,6 +59,7 @@ namespace Assets.Scenes
             AdjustableIntensityLED led = redLED.Add<AdjustableIntensityLED>();
             led.LEDRenderer = redLED.GetComponent<MeshRenderer>();
             led.LightGlow = SceneKit.Obj("Glow", redLED.transform);
+            indicator.RedLED = led;
             device.DifficultyIndicator = indicator;
 
             // The controls in rows of two, for the gamepad's D-pad.
