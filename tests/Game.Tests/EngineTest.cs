@@ -30,6 +30,13 @@ namespace Game.Tests
             Play.ClearLog();
         }
 
+        /// <summary>Ends the game as a new process would begin it, keeping the data folder.</summary>
+        protected static void Restart()
+        {
+            EngineHost.Reset();
+            ResetGameStatics();
+        }
+
         /// <summary>
         /// Puts every writable static field of the game back to the value its type initializer gave
         /// it (logging stays set up).

@@ -1,0 +1,110 @@
+using Assets.Scripts.Input;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The setup room's freeplay briefcase, by mouse and by gamepad.</summary>
+    public class SetupRoomTests : EngineTest
+    {
+        const string Device = "SetupState/SetupRoom(Clone)/FreeplayDevice";
+        const string Controls = Device + "/Controls/";
+        const string Displays = Device + "/Displays/";
+
+        static FloatingHoldable Held()
+        {
+            return KTInputManager.Instance.SelectableManager.GetCurrentFloatingHoldable();
+        }
+
+        static bool LidOpen()
+        {
+            return Play.Find(Device).GetComponent<Animator>().GetBool("IsOpen");
+        }
+
+        [Fact]
+        public void PickingUpOpensTheCaseWhoseControlsChangeTheSettingsAndARightClickLetsGo()
+        {
+            Play.StartInSetupRoom();
+            Assert.True(Play.Logged("Enter SetupState"));
+
+            Play.Click(Device);
+            Play.Wait(0.5f);
+            Assert.True(LidOpen());
+            Assert.Equal("FreeplayDevice", Held().name);
+            Assert.Equal("5:00", Play.Text(Displays + "TimeText"));
+
+            Play.Click(Controls + "TimeIncrement");
+            Play.Click(Controls + "ModuleCountIncrement");
+            Play.Click(Controls + "NeedyToggle");
+            Assert.Equal("5:30", Play.Text(Displays + "TimeText"));
+            Assert.Equal("4", Play.Text(Displays + "ModuleCountText"));
+            Assert.Equal("ON", Play.Text(Displays + "NeedyText"));
+            Assert.StartsWith("NEEDY MODULES", Play.Text(Displays + "Screen/ScreenText"));
+
+            Play.RightClick();
+            Play.RightClick();
+            Play.Wait(0.5f);
+            Assert.False(LidOpen());
+            Assert.Null(Held());
+        }
+
+        [Fact]
+        public void TimeAndModuleCountStayWithinTheirBounds()
+        {
+            Play.StartInSetupRoom();
+            Play.Click(Device);
+            Play.Wait(0.5f);
+
+            for (int i = 0; i < 10; i++) Play.Click(Controls + "TimeDecrement");
+            Assert.Equal("0:30", Play.Text(Displays + "TimeText"));
+            for (int i = 0; i < 20; i++) Play.Click(Controls + "TimeIncrement");
+            Assert.Equal("10:00", Play.Text(Displays + "TimeText"));
+            Play.Click(Controls + "ModuleCountDecrement");
+            Assert.Equal("3", Play.Text(Displays + "ModuleCountText"));
+            for (int i = 0; i < 9; i++) Play.Click(Controls + "ModuleCountIncrement");
+            Assert.Equal("11", Play.Text(Displays + "ModuleCountText"));
+        }
+
+        [Fact]
+        public void TheGamepadMovesInteractsAndCancels()
+        {
+            Play.StartInSetupRoom();
+            Play.Pad("Action1");
+            Assert.Equal(ControlType.Gamepad, KTInputManager.Instance.CurrentControlType);
+
+            Play.Pad("DPadLeft");
+            Play.Pad("Action1");
+            Play.Wait(0.5f);
+            Assert.True(LidOpen());
+            Play.Pad("DPadRight");
+            Assert.StartsWith("TIME", Play.Text(Displays + "Screen/ScreenText"));
+            Play.Pad("Action1");
+            Assert.Equal("5:30", Play.Text(Displays + "TimeText"));
+
+            Play.Pad("Action2");
+            Play.Pad("Action2");
+            Play.Wait(0.5f);
+            Assert.False(LidOpen());
+            Assert.Null(Held());
+        }
+
+        [Fact]
+        public void TheLastFreeplaySettingsAreKeptAcrossARestart()
+        {
+            Play.StartInSetupRoom();
+            Play.Click(Device);
+            Play.Wait(0.5f);
+            Play.Click(Controls + "ModuleCountIncrement");
+            Play.Click(Controls + "HardcoreToggle");
+            Play.Click(Controls + "StartButton");
+            Assert.True(Play.Logged("Enter gameplay: freeplay"));
+
+            Restart();
+            Play.StartInSetupRoom();
+            Play.Click(Device);
+            Play.Wait(0.5f);
+            Assert.Equal("4", Play.Text(Displays + "ModuleCountText"));
+            Assert.Equal("ON", Play.Text(Displays + "HardcoreText"));
+        }
+    }
+}
