@@ -131,9 +131,9 @@ namespace Game.Tests
 			return configs;
 		}
 
-		static Bomb Bomb { get { return SceneManager.Instance.GameplayState.Bomb; } }
+		internal static Bomb Bomb { get { return SceneManager.Instance.GameplayState.Bomb; } }
 
-		static Mission WiresMission(float time, int modules, bool pacing)
+		internal static Mission WiresMission(float time, int modules, bool pacing)
 		{
 			Mission mission = ScriptableObject.CreateInstance<Mission>();
 			mission.name = "wirestest";
@@ -147,8 +147,12 @@ namespace Game.Tests
 		/// As mainScene would: the scene manager, then the gameplay scene with the mission as its
 		/// own; past the 8 s intro (from the gameplay scene), with the mouse in control.
 		/// </summary>
-		static void Start(Mission mission, string scene = "gameplayScene")
+		internal static void Start(Mission mission, string scene = "gameplayScene")
 		{
+			// What the loading scene's boot does first.
+			Assets.Scripts.Logging.LogMan.SetupLogging();
+			Assets.Scripts.Services.AbstractServices.Instance.Initialize();
+			Assets.Scripts.DemoManager.Instance.Initialize();
 			GameScenes.Register();
 			EngineHost.RegisterScene("gameplayScene", () => GameplayScenes.BuildGameplayScene(mission));
 			GameObject manager = new GameObject("SceneManager");
@@ -164,7 +168,7 @@ namespace Game.Tests
 			KTInputManager.Instance.SetControlType(ControlType.Mouse);
 		}
 
-		static WireSetComponent[] Modules()
+		internal static WireSetComponent[] Modules()
 		{
 			return Object.FindObjectsOfType<WireSetComponent>();
 		}
@@ -173,7 +177,7 @@ namespace Game.Tests
 		/// Picks the bomb up (if it is not held), focuses the module and cuts a wire: the answer,
 		/// or the one the given number of places after it.
 		/// </summary>
-		static void Cut(WireSetComponent module, int offset)
+		internal static void Cut(WireSetComponent module, int offset)
 		{
 			if (KTInputManager.Instance.SelectableManager.GetCurrentFloatingHoldable() == null)
 			{
