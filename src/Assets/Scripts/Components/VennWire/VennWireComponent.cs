@@ -96,6 +96,8 @@ namespace Assets.Scripts.Components.VennWire
 						possibilities.Add(color);
 				}
 			}
+			// None is no colour: such a wire would lose all its meshes, so it could not be seen or cut.
+			possibilities.Remove(VennWireColor.None);
 			for (int i = 0; i < ActiveWires.Length; i++)
 			{
 				VennWireColor randomColor = possibilities[UnityEngine.Random.Range(0, possibilities.Count)];
