@@ -34,10 +34,10 @@ namespace Assets.Scenes.Gameplay
             float d = ScreenSize / 2f + 0.022f;
             module.Buttons = new List<KeypadButton>
             {
-                Button("Up", module.transform, new Vector3(0f, ModuleKit.PartHeight, d)),
-                Button("Left", module.transform, new Vector3(-d, ModuleKit.PartHeight, 0f)),
-                Button("Right", module.transform, new Vector3(d, ModuleKit.PartHeight, 0f)),
-                Button("Down", module.transform, new Vector3(0f, ModuleKit.PartHeight, -d))
+                Button("Up", "▲", module.transform, new Vector3(0f, ModuleKit.PartHeight, d)),
+                Button("Left", "◀", module.transform, new Vector3(-d, ModuleKit.PartHeight, 0f)),
+                Button("Right", "▶", module.transform, new Vector3(d, ModuleKit.PartHeight, 0f)),
+                Button("Down", "▼", module.transform, new Vector3(0f, ModuleKit.PartHeight, -d))
             };
             Selectable up = module.Buttons[0].GetComponent<Selectable>();
             Selectable left = module.Buttons[1].GetComponent<Selectable>();
@@ -47,11 +47,11 @@ namespace Assets.Scenes.Gameplay
             return module;
         }
 
-        static KeypadButton Button(string name, Transform parent, Vector3 localPosition)
+        static KeypadButton Button(string name, string arrow, Transform parent, Vector3 localPosition)
         {
-            GameObject go = SceneKit.Obj(name, parent, localPosition);
-            SceneKit.Selectable(go, new Vector3(0.025f, 0.01f, 0.025f));
-            return go.Add<KeypadButton>();
+            KeypadButton button = KeypadButtonPart.Build(name, parent, localPosition, new Vector3(0.025f, 0.01f, 0.025f));
+            button.Text.text = arrow;
+            return button;
         }
 
         /// <summary>

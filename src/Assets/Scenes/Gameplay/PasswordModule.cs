@@ -35,7 +35,8 @@ namespace Assets.Scenes.Gameplay
                 children[i] = spinner.UpButton.GetComponent<Selectable>();
                 children[Letters + i] = spinner.DownButton.GetComponent<Selectable>();
             }
-            module.SubmitButton = Button("Submit", module.transform, new Vector3(0f, ModuleKit.PartHeight, -0.065f), new Vector3(0.07f, 0.01f, 0.025f));
+            module.SubmitButton = KeypadButtonPart.Build("Submit", module.transform, new Vector3(0f, ModuleKit.PartHeight, -0.065f), new Vector3(0.07f, 0.01f, 0.025f));
+            module.SubmitButton.Text.text = "SUBMIT";
             children[Letters * 2 + Letters / 2] = module.SubmitButton.GetComponent<Selectable>();
             SceneKit.Children(module.GetComponent<Selectable>(), Letters, children);
             return module;
@@ -46,17 +47,12 @@ namespace Assets.Scenes.Gameplay
             GameObject go = SceneKit.Obj(name, parent, localPosition);
             CharSpinner spinner = go.Add<CharSpinner>();
             Vector3 size = new Vector3(0.022f, 0.01f, 0.018f);
-            spinner.UpButton = Button("Up", go.transform, new Vector3(0f, 0f, 0.033f), size);
-            spinner.DownButton = Button("Down", go.transform, new Vector3(0f, 0f, -0.033f), size);
+            spinner.UpButton = KeypadButtonPart.Build("Up", go.transform, new Vector3(0f, 0f, 0.033f), size);
+            spinner.UpButton.Text.text = "▲";
+            spinner.DownButton = KeypadButtonPart.Build("Down", go.transform, new Vector3(0f, 0f, -0.033f), size);
+            spinner.DownButton.Text.text = "▼";
             spinner.Display = SceneKit.Text("Letter", go.transform, Vector3.zero, "");
             return spinner;
-        }
-
-        static KeypadButton Button(string name, Transform parent, Vector3 localPosition, Vector3 size)
-        {
-            GameObject go = SceneKit.Obj(name, parent, localPosition);
-            SceneKit.Selectable(go, size);
-            return go.Add<KeypadButton>();
         }
     }
 }
