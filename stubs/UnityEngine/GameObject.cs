@@ -109,7 +109,7 @@ namespace UnityEngine
 
 		internal void AddCopiedComponent(Component c) { Attach(c); }
 
-		internal void RemoveComponent(Component c) { components.Remove(c); }
+		internal void RemoveComponent(Component c) { components.RemoveAll(x => ReferenceEquals(x, c)); }
 
 		public Component GetComponent(Type type)
 		{

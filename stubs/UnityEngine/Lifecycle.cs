@@ -196,8 +196,9 @@ namespace UnityEngine
 				foreach (Transform child in go.transform.children.ToArray()) Destroy(child.gameObject);
 				foreach (Component c in go.components.ToArray()) DestroyComponent(c);
 				go.destroyed = true;
-				if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
-				GameObject.all.Remove(go);
+				// Destroyed objects compare equal to null (and to each other): remove by reference.
+				if (go.transform.parentRef != null) go.transform.parentRef.children.RemoveAll(t => ReferenceEquals(t, go.transform));
+				GameObject.all.RemoveAll(g => ReferenceEquals(g, go));
 				Object.live.Remove(go);
 				return;
 			}

@@ -11,7 +11,7 @@ namespace UnityEngine
 	public class Object
 	{
 		static int nextInstanceId = 1;
-		internal static readonly HashSet<Object> live = new HashSet<Object>();
+		internal static readonly HashSet<Object> live = new HashSet<Object>(ReferenceEqualityComparer.Instance);
 
 		[NonSerialized] internal bool destroyed;
 		[NonSerialized] int instanceId;
@@ -49,7 +49,7 @@ namespace UnityEngine
 		public override bool Equals(object other)
 		{
 			Object o = other as Object;
-			if (o == null && other != null) return false;
+			if (ReferenceEquals(o, null) && other != null) return false;
 			return this == o;
 		}
 
