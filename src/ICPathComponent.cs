@@ -56,9 +56,10 @@ public class ICPathComponent : BombComponent, IWireParent
         Vector3 chipPos = new Vector3(TopLeft.transform.position.x + ChipHSpacing * position, TopLeft.transform.position.y, TopLeft.transform.position.z - ChipVSpacing * row);
         ICChip chip = Instantiate(ChipPrefab, chipPos, Quaternion.identity) as ICChip;
         chip.transform.parent = transform;
-        // The upper bound of Random.Range is exclusive, so this picks 1 to 3 prongs. With one
-        // trace left, the chip always gets 1.
-        int prongs = availableTraces > 1 ? Random.Range(1, 4) : 1;
+        // The upper bound of Random.Range is exclusive, so this picks 1 to 3 prongs, but no more
+        // than the traces left before the last one, so the chip never covers the last trace's
+        // one-prong chip. With one trace left, the chip always gets 1.
+        int prongs = availableTraces > 1 ? Random.Range(1, Mathf.Min(availableTraces, 3) + 1) : 1;
         chip.SetNumProngs(prongs);
         chip.Position = position;
         return chip;
