@@ -15,6 +15,7 @@ namespace Assets.Scenes
         {
             EngineHost.RegisterScene("gameplayLoadingScene", BuildLoadingScene);
             EngineHost.RegisterScene("gameplayScene", () => BuildGameplayScene(null));
+            PrototypeModules.Register();
         }
 
         static void BuildLoadingScene()
