@@ -355,11 +355,15 @@ public class SceneManager : MonoBehaviour
         UnlockState.EnterState(displayType);
     }
 
-    /// <summary>Called by UnlockState when its screens are done: back to the setup room.</summary>
+    /// <summary>
+    /// Called by UnlockState when its screens are done: back to the setup room, built anew so the
+    /// binder's contents show what the screens unlocked.
+    /// </summary>
     public void ExitUnlockState()
     {
         UnlockState.ExitState();
-        EnterSetupState();
+        currentState = State.None;
+        Application.LoadLevel(MainSceneName);
     }
 
     /// <summary>Leaves the game (the dossier's return to the launcher).</summary>
