@@ -8,6 +8,7 @@ using Assets.Scripts.Progression;
 using Assets.Scripts.Records;
 using Assets.Scripts.Services;
 using Assets.Scripts.Stats;
+using Assets.Scripts.Utility;
 
 using log4net;
 
@@ -224,8 +225,11 @@ public class SceneManager : MonoBehaviour
 
         if (pendingResult.HasValue)
         {
-            ShowResult(pendingResult.Value);
+            // The scene's objects start (the input's held-object anchors among them) before the
+            // binder is picked up.
+            GameResultEnum result = pendingResult.Value;
             pendingResult = null;
+            StartCoroutine(Util.PerformDelegateAfterNextUpdate(() => ShowResult(result)));
         }
     }
 
