@@ -141,6 +141,7 @@ public class NeedyVentComponent : NeedyComponent, IButtonParent
         HandleStrike(Assets.Scripts.Records.InteractionTypeEnum.Needy);
         PreventsText.SetActive(false);
         VentText.SetActive(false);
+        DetonateText.SetActive(false);
         VentingCompleteText.SetActive(false);
     }
 
@@ -275,6 +276,7 @@ public class NeedyVentComponent : NeedyComponent, IButtonParent
     {
         base.TurnOff(solved);
         VentText.SetActive(false);
+        DetonateText.SetActive(false);
         VentingCompleteText.SetActive(false);
         PreventsText.SetActive(false);
         InputText.text = string.Empty;

@@ -27,7 +27,8 @@ public class Rotater : MonoBehaviour
 
   /// <summary>
   /// Takes the +360 path when it is shorter. For example, start 350 and target 0 give |0-350| = 350
-  /// against 10, so the target becomes 360. The duration is degrees divided by RotationSpeed.
+  /// against 10, so the target becomes 360. The duration is the degrees turned (either way)
+  /// divided by RotationSpeed.
   /// </summary>
   protected void ConfigureTarget()
   {
@@ -38,7 +39,7 @@ public class Rotater : MonoBehaviour
     {
       targetEuler += 360f;
     }
-    float degrees = targetEuler - startEuler;
+    float degrees = Mathf.Abs(targetEuler - startEuler);
     endSeconds = (degrees / RotationSpeed) + startSeconds;
   }
 

@@ -90,23 +90,32 @@ namespace Assets.Scenes
             return light;
         }
 
-        /// <summary>A needy module's countdown: two seven-segment digits.</summary>
+        /// <summary>
+        /// A needy module's countdown: two seven-segment digits. The needy puts the timer at its
+        /// origin, so the digits sit at the top centre of the module.
+        /// </summary>
         static NeedyTimer NeedyTimerPrefab()
         {
             GameObject go = SceneKit.Obj("NeedyTimer");
             SevenSegDisplay display = go.Add<SevenSegDisplay>();
-            display.Digits = SceneKit.Text("Digits", go.transform, new Vector3(0f, 0.005f, 0f), "");
+            display.Digits = SceneKit.Text("Digits", go.transform, new Vector3(0f, ModuleKit.PartHeight, ModuleKit.Size * 0.4f), "");
             NeedyTimer timer = go.Add<NeedyTimer>();
             timer.Display = display;
             return timer;
         }
 
-        /// <summary>The needy discharge bar: a fill that shrinks towards its empty end.</summary>
+        /// <summary>
+        /// The needy discharge bar: a fill that shrinks towards its empty end. DeathBar scales the
+        /// fill's y and shifts it along z by half its y scale, so the fill is a unit box scaled to
+        /// the bar's size and turned to lie along z.
+        /// </summary>
         static DeathBar DeathBarPrefab()
         {
             GameObject go = SceneKit.Obj("DeathBar");
             DeathBar bar = go.Add<DeathBar>();
-            bar.Fill = SceneKit.Box("Fill", go.transform, Vector3.zero, new Vector3(0.01f, 0.1f, 0.01f)).transform;
+            bar.Fill = SceneKit.Box("Fill", go.transform, Vector3.zero, Vector3.one).transform;
+            bar.Fill.localScale = new Vector3(0.01f, 0.1f, 0.01f);
+            bar.Fill.localRotation = Quaternion.Euler(90f, 0f, 0f);
             return bar;
         }
     }

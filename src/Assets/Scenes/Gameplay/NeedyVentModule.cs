@@ -1,12 +1,42 @@
+using Assets.Scripts.Missions;
+using TMPro;
+using UnityEngine;
+
 namespace Assets.Scenes.Gameplay
 {
-    /// <summary>The module prefab of the needy venting gas.</summary>
+    /// <summary>
+    /// The needy venting gas: a screen with the question (one of two texts), the two messages and
+    /// the typed answer, and the YES and NO buttons below it. The needy timer shows at the top.
+    /// </summary>
     public static class NeedyVentModule
     {
-        /// <summary>The module template, or null while it is not built.</summary>
+        static readonly Vector3 ButtonSize = new Vector3(0.05f, 0.015f, 0.03f);
+
         public static BombComponent Build()
         {
-            return null;
+            NeedyVentComponent module = ModuleKit.Module<NeedyVentComponent>("NeedyVentModule", ComponentTypeEnum.NeedyVentGas, false);
+            module.gameObject.Add<Animator>();
+
+            GameObject screen = SceneKit.Obj("Screen", module.transform, new Vector3(0f, ModuleKit.PartHeight, 0.01f));
+            module.VentText = SceneKit.Text("VentText", screen.transform, new Vector3(0f, 0f, 0.02f), "VENT GAS?").gameObject;
+            module.DetonateText = SceneKit.Text("DetonateText", screen.transform, new Vector3(0f, 0f, 0.02f), "DETONATE?").gameObject;
+            module.VentingCompleteText = SceneKit.Text("VentingCompleteText", screen.transform, new Vector3(0f, 0f, 0.02f), "VENTING COMPLETE").gameObject;
+            module.PreventsText = SceneKit.Text("PreventsText", screen.transform, new Vector3(0f, 0f, 0.02f), "VENTING PREVENTS EXPLOSIONS").gameObject;
+            module.InputText = SceneKit.Text("InputText", screen.transform, new Vector3(0f, 0f, -0.015f), "");
+
+            module.YesButton = Button(module.transform, "Yes", -0.045f);
+            module.NoButton = Button(module.transform, "No", 0.045f);
+            SceneKit.Children(module.GetComponent<Selectable>(), 2, module.YesButton.GetComponent<Selectable>(), module.NoButton.GetComponent<Selectable>());
+            return module;
+        }
+
+        static KeypadButton Button(Transform parent, string name, float x)
+        {
+            GameObject go = SceneKit.Obj(name, parent, new Vector3(x, ModuleKit.PartHeight, -0.06f));
+            SceneKit.Selectable(go, ButtonSize);
+            KeypadButton button = go.Add<KeypadButton>();
+            button.Text = SceneKit.Text("Label", go.transform, new Vector3(0f, 0.008f, 0f), name.ToUpperInvariant());
+            return button;
         }
     }
 }
