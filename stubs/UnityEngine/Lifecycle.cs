@@ -85,15 +85,16 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>A message with one argument to every behaviour of an active scene object (OnLevelWasLoaded).</summary>
+		/// <summary>A message, with one argument or none, to every behaviour of an active scene object (OnLevelWasLoaded, OnApplicationQuit).</summary>
 		internal static void Broadcast(string methodName, object value)
 		{
+			Type[] signature = value == null ? Type.EmptyTypes : new[] { value.GetType() };
 			foreach (MonoBehaviour b in behaviours.ToArray())
 			{
 				if (b.destroyed || !b.awoken || !b.gameObject.activeInHierarchy) continue;
-				MethodInfo m = b.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { value.GetType() }, null);
+				MethodInfo m = b.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, signature, null);
 				if (m == null) continue;
-				try { m.Invoke(b, new[] { value }); }
+				try { m.Invoke(b, value == null ? null : new[] { value }); }
 				catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
 			}
 		}
@@ -195,8 +196,9 @@ namespace UnityEngine
 				foreach (Transform child in go.transform.children.ToArray()) Destroy(child.gameObject);
 				foreach (Component c in go.components.ToArray()) DestroyComponent(c);
 				go.destroyed = true;
-				if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
-				GameObject.all.Remove(go);
+				// Destroyed objects compare equal to null (and to each other): remove by reference.
+				if (go.transform.parentRef != null) go.transform.parentRef.children.RemoveAll(t => ReferenceEquals(t, go.transform));
+				GameObject.all.RemoveAll(g => ReferenceEquals(g, go));
 				Object.live.Remove(go);
 				return;
 			}
