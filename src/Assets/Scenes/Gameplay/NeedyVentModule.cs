@@ -1,5 +1,4 @@
 using Assets.Scripts.Missions;
-using TMPro;
 using UnityEngine;
 
 namespace Assets.Scenes.Gameplay
@@ -32,10 +31,8 @@ namespace Assets.Scenes.Gameplay
 
         static KeypadButton Button(Transform parent, string name, float x)
         {
-            GameObject go = SceneKit.Obj(name, parent, new Vector3(x, ModuleKit.PartHeight, -0.06f));
-            SceneKit.Selectable(go, ButtonSize);
-            KeypadButton button = go.Add<KeypadButton>();
-            button.Text = SceneKit.Text("Label", go.transform, new Vector3(0f, 0.008f, 0f), name.ToUpperInvariant());
+            KeypadButton button = KeypadButtonPart.Build(name, parent, new Vector3(x, ModuleKit.PartHeight, -0.06f), ButtonSize);
+            button.Text.text = name.ToUpperInvariant();
             return button;
         }
     }
