@@ -354,6 +354,7 @@ public class TexturePacker : MonoBehaviour
                     // rectangles should match from slot to slot; slot 0 sets the UVs that are
                     // used.
                     uvs = newTex.PackTextures(sametypeTextures, padding, MaxAtlasSize);
+                    newPackedTextures.Add(newTex);
                 }
 
                 if (sharedUVs == null)

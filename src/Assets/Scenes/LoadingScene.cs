@@ -40,6 +40,8 @@ namespace Assets.Scenes
             TextMeshPro continuePrompt = SceneKit.Text("ContinuePrompt", continueText.transform, Vector3.zero, "");
             TextMeshPro manualVersionText = SceneKit.Text("ManualVersionText", root.transform, new Vector3(0f, -0.6f, 2f), "");
             GameObject skySphere = SceneKit.Box("SkySphere", root.transform, Vector3.zero, Vector3.one * 50f);
+            // Seen from inside.
+            skySphere.Add<InvertNormals>();
             GameObject followCamera = SceneKit.Obj("TitleFollowCamera", root.transform);
             FollowCamera follow = followCamera.Add<FollowCamera>();
             follow.FollowDistance = 2f;
@@ -88,12 +90,14 @@ namespace Assets.Scenes
             SkySphereTester skyTester = SceneKit.Obj("SkySphereTester", tools.transform).Add<SkySphereTester>();
             skyTester.SkySphere = SceneKit.Box("SkySphere", skyTester.transform, Vector3.zero, Vector3.one * 50f);
             skyTester.SkySphereLite = SceneKit.Box("SkySphereLite", skyTester.transform, Vector3.zero, Vector3.one * 50f);
+            skyTester.SkySphere.Add<InvertNormals>();
+            skyTester.SkySphereLite.Add<InvertNormals>();
             skyTester.SkySphereLite.SetActive(false);
 
             TextMeshProConverter converter = SceneKit.Obj("TextMeshProConverter", tools.transform).Add<TextMeshProConverter>();
             converter.ConversionParams = new[]
             {
-                new TextMeshProConversionParam { OriginalFont = new Font { name = "Default" }, TMProFont = ScriptableObject.CreateInstance<TextMeshProFont>() }
+                new TextMeshProConversionParam { OriginalFont = SceneKit.Font, TMProFont = ScriptableObject.CreateInstance<TextMeshProFont>() }
             };
             tools.SetActive(true);
         }

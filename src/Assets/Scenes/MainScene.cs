@@ -1,3 +1,4 @@
+using Assets.Scenes.Gameplay;
 using Assets.Scripts.DossierMenu;
 using DarkTonic.MasterAudio;
 using UnityEngine;
@@ -89,6 +90,15 @@ namespace Assets.Scenes
             {
                 child.Parent = root;
             }
+
+            // The ceiling light, on by default, casts the held objects' shadows on the table.
+            Light ceiling = FacilityRoomPrefab.Lamp("CeilingLight", room.transform, new Vector3(0f, 1.5f, TableDistance), Color.white);
+            room.Add<LightmapRoom>().LightingConfigs = new[]
+            {
+                FacilityRoomPrefab.Config("LightsOn", true, new Color(0.4f, 0.4f, 0.4f), ceiling),
+                FacilityRoomPrefab.Config("LightsOff", false, new Color(0.05f, 0.05f, 0.05f))
+            };
+            setupRoom.ShadowInfo = ShadowPlane(room.transform, ceiling);
             return room;
         }
 
@@ -97,6 +107,7 @@ namespace Assets.Scenes
         {
             holdable.transform.parent = room;
             holdable.transform.localPosition = new Vector3(x, TableHeight, TableDistance);
+            SceneKit.CastShadow(holdable);
             FloatingHoldable floatingHoldable = holdable.GetComponent<FloatingHoldable>();
             if (floatingHoldable.HoldableTarget == null)
             {
@@ -108,8 +119,21 @@ namespace Assets.Scenes
         static GameObject UnlockRoomPrefab()
         {
             GameObject room = SceneKit.Obj("UnlockRoom");
-            room.Add<Room>().PlayerSpawnPosition = SceneKit.Obj("PlayerSpawn", room.transform).transform;
+            Room unlockRoom = room.Add<Room>();
+            unlockRoom.PlayerSpawnPosition = SceneKit.Obj("PlayerSpawn", room.transform).transform;
+            unlockRoom.ShadowInfo = ShadowPlane(room.transform, SceneKit.Obj("Light", room.transform, new Vector3(0f, 1.5f, TableDistance)).Add<Light>());
             return room;
+        }
+
+        /// <summary>The table top that the light casts the held objects' shadows on.</summary>
+        static ShadowInfo ShadowPlane(Transform room, Light light)
+        {
+            ShadowInfo shadowInfo = SceneKit.Obj("ShadowPlane", room, new Vector3(0f, TableHeight - 0.05f, TableDistance)).Add<ShadowInfo>();
+            shadowInfo.ShadowLight = light;
+            shadowInfo.PlaneXHalfSize = 0.8f;
+            shadowInfo.PlaneZHalfSize = 0.4f;
+            shadowInfo.AOFalloff = 0.5f;
+            return shadowInfo;
         }
     }
 }

@@ -33,7 +33,7 @@ namespace Assets.Scenes.Gameplay
             body.useGravity = false;
 
             GameObject visual = SceneKit.Obj("Visual", go.transform);
-            SceneKit.Box("Case", visual.transform, Vector3.zero, caseSize);
+            Textured(SceneKit.Box("Case", visual.transform, Vector3.zero, caseSize));
             BombFace front = Face("FrontFace", visual.transform, Thickness / 2f, Quaternion.identity, selectable);
             BombFace rear = Face("RearFace", visual.transform, -Thickness / 2f, Quaternion.Euler(0f, 0f, 180f), selectable);
 
@@ -60,7 +60,15 @@ namespace Assets.Scenes.Gameplay
             packer.IgnoredTextures = new List<IgnoredTexture>();
             packer.IgnoredShaders = new List<IgnoredShader>();
             packer.ShaderSettings = new List<ShaderSetting>();
+            SceneKit.CastShadow(go);
             return go;
+        }
+
+        /// <summary>A part the TexturePacker packs: its placeholder gets a texture of its own.</summary>
+        static GameObject Textured(GameObject part)
+        {
+            part.GetComponent<Renderer>().sharedMaterial = SceneKit.TexturedMaterial();
+            return part;
         }
 
         /// <summary>
@@ -90,8 +98,8 @@ namespace Assets.Scenes.Gameplay
 
                     GameObject backing = SceneKit.Obj("Backing" + index, go.transform, position);
                     BombComponentBacking componentBacking = backing.Add<BombComponentBacking>();
-                    componentBacking.BackingNormal = SceneKit.Box("Normal", backing.transform, new Vector3(0f, -0.01f, 0f), new Vector3(ModuleKit.Size, 0.02f, ModuleKit.Size));
-                    componentBacking.BackingDeep = SceneKit.Box("Deep", backing.transform, new Vector3(0f, -0.03f, 0f), new Vector3(ModuleKit.Size, 0.06f, ModuleKit.Size));
+                    componentBacking.BackingNormal = Textured(SceneKit.Box("Normal", backing.transform, new Vector3(0f, -0.01f, 0f), new Vector3(ModuleKit.Size, 0.02f, ModuleKit.Size)));
+                    componentBacking.BackingDeep = Textured(SceneKit.Box("Deep", backing.transform, new Vector3(0f, -0.03f, 0f), new Vector3(ModuleKit.Size, 0.06f, ModuleKit.Size)));
                     face.Backings.Add(componentBacking);
                 }
             }

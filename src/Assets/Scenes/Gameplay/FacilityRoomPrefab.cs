@@ -60,11 +60,12 @@ namespace Assets.Scenes.Gameplay
             shadow.ShadowLight = ceiling;
             shadow.PlaneXHalfSize = 0.8f;
             shadow.PlaneZHalfSize = 0.4f;
+            shadow.AOFalloff = 0.5f;
             room.ShadowInfo = shadow;
             return go;
         }
 
-        static Light Lamp(string name, Transform parent, Vector3 position, Color color)
+        public static Light Lamp(string name, Transform parent, Vector3 position, Color color)
         {
             Light light = SceneKit.Obj(name, parent, position).Add<Light>();
             light.color = color;
@@ -72,7 +73,7 @@ namespace Assets.Scenes.Gameplay
             return light;
         }
 
-        static LightConfiguration Config(string name, bool roomLightsOn, Color ambient, params Light[] lights)
+        public static LightConfiguration Config(string name, bool roomLightsOn, Color ambient, params Light[] lights)
         {
             return new LightConfiguration
             {
@@ -97,6 +98,7 @@ namespace Assets.Scenes.Gameplay
             SceneKit.Selectable(go, new Vector3(0.2f, 0.28f, 0.02f));
             go.Add<Rigidbody>().isKinematic = true;
             go.Add<FloatingHoldable>().HoldableTarget = target;
+            SceneKit.CastShadow(go);
 
             MainMenu menu = go.Add<MainMenu>();
             menu.SetupMenuPage = SceneKit.Obj("SetupMenuPage", go.transform, new Vector3(0f, 0f, -0.011f));

@@ -1,0 +1,102 @@
+using System.Collections.Generic;
+using System.Linq;
+using Assets.Scenes;
+using Assets.Scripts.Lightmapping;
+using Assets.Scripts.Missions;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The rooms' lighting and the held objects' shadows, the lighting debug tool, and the bomb's
+    /// texture packing.
+    /// </summary>
+    public class GraphicsTests : EngineTest
+    {
+        const string Device = "SetupState/SetupRoom(Clone)/FreeplayDevice";
+
+        [Fact]
+        public void LightmapTexturesTakeTheirNamesDigitRunsAsNumbers()
+        {
+            GameObject go = new GameObject("Room");
+            go.SetActive(false);
+            LightmapRoom room = go.AddComponent<LightmapRoom>();
+            Texture2D[] textures = new[] { "Far-10", "Far-2", "far-1a", "Far-01", "Far-9" }.Select(n => new Texture2D(1, 1) { name = n }).ToArray();
+            room.LightingConfigs = new[]
+            {
+                new LightConfiguration { Name = "On", Lights = new Light[0], LightmapInactiveGameObjects = new GameObject[0], RealtimeInactiveGameObjects = new GameObject[0], LightMapTextures = textures }
+            };
+            go.SetActive(true);
+
+            Assert.Equal(new[] { "Far-01", "far-1a", "Far-2", "Far-9", "Far-10" }, LightmapSettings.lightmaps.Select(l => l.lightmapFar.name));
+        }
+
+        [Fact]
+        public void AHeldObjectsShadowFallsFromTheLightOntoTheTableAndGoesWithTheLightsThatThePadCycles()
+        {
+            Play.StartInSetupRoom();
+            Transform device = Play.Find(Device).transform;
+            Shadow shadow = Object.FindObjectsOfType<Shadow>().Single(s => s.ShadowSource == device);
+            AssertOnTheLineFromTheLight(shadow);
+            Vector3 atRest = shadow.transform.position;
+            Vector3 below = new Vector3(device.position.x, SceneManager.Instance.ShadowInfo.PlaneCenter.y, device.position.z);
+            Assert.Contains(Object.FindObjectsOfType<AmbientOcclusion>(), a => (a.transform.position - below).magnitude < 1e-4f && a.renderer.enabled);
+
+            Play.Click(Device);
+            Play.Wait(1f);
+            AssertOnTheLineFromTheLight(shadow);
+            Assert.NotEqual(atRest, shadow.transform.position);
+
+            Play.Pad("RightBumper");
+            Assert.Equal(new Color(0.05f, 0.05f, 0.05f), RenderSettings.ambientLight);
+            Assert.False(shadow.renderer.enabled);
+            Play.Pad("RightBumper");
+            Assert.True(shadow.renderer.enabled);
+        }
+
+        static void AssertOnTheLineFromTheLight(Shadow shadow)
+        {
+            ShadowInfo info = SceneManager.Instance.ShadowInfo;
+            Vector3 light = info.ShadowLight.transform.position;
+            Vector3 at = shadow.transform.position;
+            Assert.True(shadow.renderer.enabled);
+            Assert.Equal(info.PlaneCenter.y, at.y, 4);
+            Assert.Equal(0f, Vector3.Cross(shadow.ShadowSource.position - light, at - light).magnitude, 4);
+        }
+
+        [Fact]
+        public void PackingPutsTheCasePartsTexturesInOneAtlasAndEachPartsUVsInItsOwnTile()
+        {
+            GameScenes.Register();
+            GameplayScenes.ConfigurePrefabs(new GameObject("Prefabs").AddComponent<Prefabs>());
+            BombGenerator generator = Object.Instantiate(Prefabs.Instance.BombGenerator) as BombGenerator;
+            GeneratorSetting settings = new GeneratorSetting { TimeLimit = 300f, NumStrikes = 3, FrontFaceOnly = true };
+            settings.ComponentPools.Add(new ComponentPool { Count = 1, ComponentTypes = new List<ComponentTypeEnum> { ComponentTypeEnum.Wires } });
+            Bomb bomb = generator.CreateBomb(settings, new GameObject("Spawn").AddComponent<HoldableSpawnPoint>(), 1);
+
+            Renderer box = bomb.transform.Find("Visual/Case").renderer;
+            Renderer backing = bomb.transform.Find("Visual/RearFace/Backing0/Normal").renderer;
+            Material packed = box.sharedMaterial;
+            Assert.Equal("Runtime texture-packed material for Diffuse", packed.name);
+            Assert.Same(packed, backing.sharedMaterial);
+            Texture2D atlas = (Texture2D)packed.mainTexture;
+            Rect tile = Tile(box);
+            Assert.Equal(8f / atlas.width, tile.width, 5);
+            Assert.Equal(8f / atlas.height, tile.height, 5);
+            Assert.False(tile.Overlaps(Tile(backing)));
+
+            // The atlas goes with the bomb.
+            Object.Destroy(bomb.gameObject);
+            Play.Frames(2);
+            Assert.True(atlas == null);
+        }
+
+        /// <summary>The part of the texture a placeholder box's UVs (the whole texture before packing) cover.</summary>
+        static Rect Tile(Renderer renderer)
+        {
+            Vector2[] uv = renderer.GetComponent<MeshFilter>().sharedMesh.uv;
+            return Rect.MinMaxRect(uv.Min(u => u.x), uv.Min(u => u.y), uv.Max(u => u.x), uv.Max(u => u.y));
+        }
+    }
+}
