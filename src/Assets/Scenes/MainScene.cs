@@ -121,7 +121,10 @@ namespace Assets.Scenes
             GameObject room = SceneKit.Obj("UnlockRoom");
             Room unlockRoom = room.Add<Room>();
             unlockRoom.PlayerSpawnPosition = SceneKit.Obj("PlayerSpawn", room.transform).transform;
-            unlockRoom.ShadowInfo = ShadowPlane(room.transform, SceneKit.Obj("Light", room.transform, new Vector3(0f, 1.5f, TableDistance)).Add<Light>());
+            // One lighting configuration, so the lighting debug tool finds a room here too.
+            Light light = FacilityRoomPrefab.Lamp("Light", room.transform, new Vector3(0f, 1.5f, TableDistance), Color.white);
+            room.Add<LightmapRoom>().LightingConfigs = new[] { FacilityRoomPrefab.Config("LightsOn", true, new Color(0.4f, 0.4f, 0.4f), light) };
+            unlockRoom.ShadowInfo = ShadowPlane(room.transform, light);
             return room;
         }
 
