@@ -24,13 +24,7 @@ namespace Game.Tests
 		/// <summary>Clicks a mission's entry on the contents page shown (the entries share one path).</summary>
 		static void ClickEntry(BombBinder binder, string missionID)
 		{
-			Collider area = binder.MissionTableOfContentsPageManager.GetEntry(missionID).GetComponentInChildren<Collider>();
-			EngineHost.SetMousePosition(Camera.main.WorldToScreenPoint(area.bounds.center));
-			Play.Frames(1);
-			EngineHost.PressMouseButton(0);
-			Play.Frames(1);
-			EngineHost.ReleaseMouseButton(0);
-			Play.Frames(1);
+			Play.Click(binder.MissionTableOfContentsPageManager.GetEntry(missionID).gameObject);
 		}
 
 		/// <summary>The active texts under a page, top to bottom, a redaction bar as Bar.</summary>

@@ -37,7 +37,7 @@ namespace Game.Tests
 				new ButtonRuleSet.PressRule { Hold = false }
 			};
 			Focus(held);
-			Press(held.button.gameObject, 0f);
+			Play.Click(held.button.gameObject, 0f);
 			Assert.Equal(1, Bomb.NumStrikes);
 			Assert.True(held.LED_Off.activeSelf);
 
@@ -57,7 +57,7 @@ namespace Game.Tests
 			Focus(tapped);
 			HoldAndRelease(tapped, shown => true);
 			Assert.Equal(3, Bomb.NumStrikes);
-			Press(tapped.button.gameObject, 0f);
+			Play.Click(tapped.button.gameObject, 0f);
 			Assert.True(tapped.IsSolved);
 			Assert.True(Bomb.IsSolved());
 			Assert.Equal(2, Play.Log().Count(m => m == "Pass"));
@@ -100,7 +100,7 @@ namespace Game.Tests
 			SimonComponent module = Object.FindObjectOfType<SimonComponent>();
 			Focus(module);
 			Assert.False(module.IsActive);
-			Press(module.buttons[0].gameObject, 0f);
+			Play.Click(module.buttons[0].gameObject, 0f);
 			Assert.Equal(1, Bomb.NumStrikes);
 
 			SimonRuleSet rules = RuleManager.Instance.SimonRuleSet;
@@ -116,13 +116,13 @@ namespace Game.Tests
 					if (!struck && stage == 2)
 					{
 						// A wrong colour strikes and the stage starts again with the next replay.
-						Press(module.buttons[(answer + 1) % 4].gameObject, 0f);
+						Play.Click(module.buttons[(answer + 1) % 4].gameObject, 0f);
 						Assert.Equal(2, Bomb.NumStrikes);
 						struck = true;
 						stage--;
 						break;
 					}
-					Press(module.buttons[answer].gameObject, 0f);
+					Play.Click(module.buttons[answer].gameObject, 0f);
 				}
 			}
 
@@ -204,27 +204,16 @@ namespace Game.Tests
 		{
 			if (KTInputManager.Instance.SelectableManager.GetCurrentFloatingHoldable() == null)
 			{
-				Press(Bomb.gameObject, 0f);
+				Play.Click(Bomb.gameObject, 0f);
 				Play.Wait(0.5f);
 			}
 			if (KTInputManager.Instance.SelectableManager.GetCurrentParent() != module.GetComponent<Selectable>())
 			{
-				Press(module.gameObject, 0f);
+				Play.Click(module.gameObject, 0f);
 				Play.Wait(0.5f);
 			}
 		}
 
-		/// <summary>As Play.Click, for an object whose path others share.</summary>
-		static void Press(GameObject target, float seconds)
-		{
-			EngineHost.SetMousePosition(Camera.main.WorldToScreenPoint(target.GetComponentInChildren<Collider>().bounds.center));
-			Play.Frames(1);
-			EngineHost.PressMouseButton(0);
-			Play.Frames(1);
-			Play.Wait(seconds);
-			EngineHost.ReleaseMouseButton(0);
-			Play.Frames(1);
-		}
 
 		/// <summary>
 		/// Holds the button until its strip lights, then on until the timer shows the strip colour's
@@ -249,7 +238,7 @@ namespace Game.Tests
 
 		static void Push(KeypadComponent module, int index)
 		{
-			Press(module.buttons[index].gameObject, 0f);
+			Play.Click(module.buttons[index].gameObject, 0f);
 		}
 
 		/// <summary>Waits for the next button to flash and tells its index.</summary>

@@ -181,28 +181,18 @@ namespace Game.Tests
 		{
 			if (KTInputManager.Instance.SelectableManager.GetCurrentFloatingHoldable() == null)
 			{
-				Click(Bomb.gameObject);
+				Play.Click(Bomb.gameObject);
 				Play.Wait(0.5f);
 			}
 			if (KTInputManager.Instance.SelectableManager.GetCurrentParent() != module.GetComponent<Selectable>())
 			{
-				Click(module.gameObject);
+				Play.Click(module.gameObject);
 				Play.Wait(0.5f);
 			}
 			int answer = RuleManager.Instance.WireRuleSet.GetSolutionIndex(module);
-			Click(module.wires[(answer + offset) % module.WireCount].gameObject);
+			Play.Click(module.wires[(answer + offset) % module.WireCount].gameObject);
 		}
 
-		/// <summary>As Play.Click, for an object whose path others share (the modules of a kind).</summary>
-		static void Click(GameObject target)
-		{
-			EngineHost.SetMousePosition(Camera.main.WorldToScreenPoint(target.GetComponentInChildren<Collider>().bounds.center));
-			Play.Frames(1);
-			EngineHost.PressMouseButton(0);
-			Play.Frames(1);
-			EngineHost.ReleaseMouseButton(0);
-			Play.Frames(1);
-		}
 
 		/// <summary>Each placed component's type, face and slot position, and the serial number.</summary>
 		static string Layout(Bomb bomb)

@@ -46,7 +46,7 @@ namespace Game.Tests
 				Assert.False(IsActive(needy));
 				Focus(wires.gameObject);
 				int wrong = (RuleManager.Instance.WireRuleSet.GetSolutionIndex(wires) + strikes) % wires.WireCount;
-				Click(wires.wires[wrong].gameObject);
+				Play.Click(wires.wires[wrong].gameObject);
 				Play.Wait(1f);
 				Assert.Equal(strikes, Bomb.NumStrikes);
 				if (IsActive(needy)) break;
@@ -231,28 +231,18 @@ namespace Game.Tests
 			KTInputManager.Instance.SetControlType(ControlType.Mouse);
 		}
 
-		/// <summary>As Play.Click, for an object whose path others share (the modules of a kind).</summary>
-		static void Click(GameObject target)
-		{
-			EngineHost.SetMousePosition(Camera.main.WorldToScreenPoint(target.GetComponentInChildren<Collider>().bounds.center));
-			Play.Frames(1);
-			EngineHost.PressMouseButton(0);
-			Play.Frames(1);
-			EngineHost.ReleaseMouseButton(0);
-			Play.Frames(1);
-		}
 
 		/// <summary>Picks the bomb up if it is not held and brings the module before the eyes.</summary>
 		static void Focus(GameObject module)
 		{
 			if (KTInputManager.Instance.SelectableManager.GetCurrentFloatingHoldable() == null)
 			{
-				Click(Bomb.gameObject);
+				Play.Click(Bomb.gameObject);
 				Play.Wait(0.5f);
 			}
 			if (KTInputManager.Instance.SelectableManager.GetCurrentParent() != module.GetComponent<Selectable>())
 			{
-				Click(module);
+				Play.Click(module);
 				Play.Wait(0.5f);
 			}
 		}

@@ -67,7 +67,12 @@ namespace Game.Tests
         /// <summary>Moves the mouse onto the object and clicks; holds for the given time first.</summary>
         public static void Click(string path, float holdSeconds = 0f)
         {
-            GameObject target = Find(path);
+            Click(Find(path), holdSeconds);
+        }
+
+        /// <summary>As Click by path, for an object found by reference (one of the modules of a kind).</summary>
+        public static void Click(GameObject target, float holdSeconds = 0f)
+        {
             Collider collider = target.GetComponentInChildren<Collider>();
             Vector3 point = collider != null ? collider.bounds.center : target.transform.position;
             EngineHost.SetMousePosition(Camera.main.WorldToScreenPoint(point));

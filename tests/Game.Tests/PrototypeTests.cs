@@ -30,7 +30,7 @@ namespace Game.Tests
             SubComponentMachine machine = module.SubComponents;
             Focus(module);
             Assert.Same(machine.StartButton, machine.CurrentSubComponent);
-            Click(machine.StartButton.gameObject);
+            Play.Click(machine.StartButton.gameObject);
 
             // The player counts the parts shown, as the manual's rules go: total, wire, fuse, switch, knob.
             RhythmHeavenRuleSet rules = RuleManager.Instance.RhythmHeavenRuleSet;
@@ -50,7 +50,7 @@ namespace Game.Tests
                 }
                 dontCut = !rules.ShouldInteract(next[0], next[1], next[2], next[3], next[4]);
                 if (dontCut && !hitTheDontCutPart) break;
-                Click(part.gameObject);
+                Play.Click(part.gameObject);
                 Assert.True(part.Interacted);
                 Assert.Equal(dontCut ? Color.red : Color.green, module.ActionFeedbackGlow.VertColor);
                 counts = next;
@@ -101,12 +101,12 @@ namespace Game.Tests
             Assert.InRange(hot.Count, 1, 6);
 
             Focus(module);
-            Click(module.Wires.Select((wire, i) => hot.Contains(i) ? null : wire).First(wire => wire != null).gameObject);
+            Play.Click(module.Wires.Select((wire, i) => hot.Contains(i) ? null : wire).First(wire => wire != null).gameObject);
             Assert.Equal(1, Bomb.NumStrikes);
             foreach (int i in hot)
             {
                 Assert.False(module.IsSolved);
-                Click(module.Wires[i].gameObject);
+                Play.Click(module.Wires[i].gameObject);
             }
             Assert.True(module.IsSolved);
             Assert.Equal(1, Bomb.NumStrikes);
@@ -209,22 +209,12 @@ namespace Game.Tests
         /// <summary>Picks the bomb up and brings the module before the player's eyes.</summary>
         static void Focus(BombComponent module)
         {
-            Click(Bomb.gameObject);
+            Play.Click(Bomb.gameObject);
             Play.Wait(0.5f);
-            Click(module.gameObject);
+            Play.Click(module.gameObject);
             Play.Wait(0.5f);
         }
 
-        /// <summary>As Play.Click, for an object whose path others share.</summary>
-        static void Click(GameObject target)
-        {
-            EngineHost.SetMousePosition(Camera.main.WorldToScreenPoint(target.GetComponentInChildren<Collider>().bounds.center));
-            Play.Frames(1);
-            EngineHost.PressMouseButton(0);
-            Play.Frames(1);
-            EngineHost.ReleaseMouseButton(0);
-            Play.Frames(1);
-        }
 
         /// <summary>
         /// Watches the beat indicator (its texture scrolls with the cycle) until the next cycle is
@@ -244,10 +234,10 @@ namespace Game.Tests
         /// <summary>Plays the tune and presses stop while the given note sounds.</summary>
         static void StopOn(MusicComponent module, int note)
         {
-            Click(module.buttons[0].gameObject);
+            Play.Click(module.buttons[0].gameObject);
             for (int i = 0; i < 200 && module.toneGenerator.GetTuneIndex() != note; i++) Play.Frames(1);
             Play.Wait(0.2f);
-            Click(module.buttons[1].gameObject);
+            Play.Click(module.buttons[1].gameObject);
         }
     }
 }

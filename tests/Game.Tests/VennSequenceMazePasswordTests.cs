@@ -30,12 +30,12 @@ namespace Game.Tests
 				module = Start<VennWireComponent>(ComponentTypeEnum.Venn);
 			}
 
-			Click(module.ActiveWires.First(w => !MustCut(w)).gameObject);
+			Play.Click(module.ActiveWires.First(w => !MustCut(w)).gameObject);
 			Assert.Equal(1, Bomb.NumStrikes);
 			foreach (VennSnippableWire wire in module.ActiveWires.Where(MustCut))
 			{
 				Assert.False(module.IsSolved);
-				Click(wire.gameObject);
+				Play.Click(wire.gameObject);
 			}
 			Assert.True(module.IsSolved);
 			Assert.Equal(1, Bomb.NumStrikes);
@@ -332,22 +332,12 @@ namespace Game.Tests
 			Play.Wait(10f);
 			KTInputManager.Instance.SetControlType(ControlType.Mouse);
 			T module = Object.FindObjectOfType<T>();
-			Click(Bomb.gameObject);
+			Play.Click(Bomb.gameObject);
 			Play.Wait(0.5f);
-			Click(module.gameObject);
+			Play.Click(module.gameObject);
 			Play.Wait(0.5f);
 			return module;
 		}
 
-		/// <summary>As Play.Click, for an object found by reference.</summary>
-		static void Click(GameObject target)
-		{
-			EngineHost.SetMousePosition(Camera.main.WorldToScreenPoint(target.GetComponentInChildren<Collider>().bounds.center));
-			Play.Frames(1);
-			EngineHost.PressMouseButton(0);
-			Play.Frames(1);
-			EngineHost.ReleaseMouseButton(0);
-			Play.Frames(1);
-		}
 	}
 }
