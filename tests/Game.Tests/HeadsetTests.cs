@@ -28,6 +28,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void InTheHeadsetTheSetupRoomShowsTheHeadsetsControls()
+        {
+            OVRManager.HmdPresentOverride = true;
+            Assets.Scripts.Progression.ProgressionManager.Instance.RecordUnlockedBombClass(Assets.Scripts.Manual.ManualMetaData.BOMB_CLASSIFICATION);
+
+            Play.Start();
+            Play.Wait(8f);
+            Play.Pad("Action1");
+            Play.Wait(4f);
+
+            Assert.True(Play.Logged("Enter SetupState"));
+            Assert.Equal("ControlsHintGamepad (Instance)", Play.Find("SetupState/SetupRoom(Clone)/ControlsHint").GetComponent<UnityEngine.Renderer>().material.name);
+        }
+
+        [Fact]
         public void NoHeadsetFallsBackToTheMonitor()
         {
             OVRManager.HmdPresentOverride = false;

@@ -26,6 +26,7 @@ namespace Game.Tests
         {
             Play.StartInSetupRoom();
             Assert.True(Play.Logged("Enter SetupState"));
+            Assert.Equal("ControlsHintMouse (Instance)", Play.Find("SetupState/SetupRoom(Clone)/ControlsHint").GetComponent<Renderer>().material.name);
 
             Play.Click(Device);
             Play.Wait(0.5f);

@@ -15,9 +15,17 @@ namespace Assets.Scenes
         static readonly float TableHeight = -0.3f;
         static readonly float TableDistance = 1f;
 
+        /// <summary>The control hint's materials, one per way of playing, under the platform's resources.</summary>
+        static readonly string[] HintMaterials = { "Gamepad", "GamepadNonVR", "Gaze", "Mouse" };
+
         public static void Register()
         {
             EngineHost.RegisterScene("mainScene", Build);
+            foreach (string hint in HintMaterials)
+            {
+                string name = "ControlsHint" + hint;
+                EngineHost.RegisterResource("PC/Materials/" + name, () => new Material(Shader.Find("Diffuse")) { name = name });
+            }
         }
 
         static void Build()
@@ -99,6 +107,14 @@ namespace Assets.Scenes
                 FacilityRoomPrefab.Config("LightsOff", false, new Color(0.05f, 0.05f, 0.05f))
             };
             setupRoom.ShadowInfo = ShadowPlane(room.transform, ceiling);
+
+            // A card on the table that shows how to pick things up with the controls in use.
+            MaterialOverride hint = SceneKit.Box("ControlsHint", room.transform, new Vector3(0f, TableHeight, TableDistance + 0.3f), new Vector3(0.2f, 0.005f, 0.1f)).Add<MaterialOverride>();
+            hint.InputBasedOverride = true;
+            hint.PathToGamepadMaterial = "Materials/ControlsHintGamepad";
+            hint.PathToGamepadNonVRMaterial = "Materials/ControlsHintGamepadNonVR";
+            hint.PathToGazeMaterial = "Materials/ControlsHintGaze";
+            hint.PathToMouseMaterial = "Materials/ControlsHintMouse";
             return room;
         }
 
