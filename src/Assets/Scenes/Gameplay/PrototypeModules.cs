@@ -173,7 +173,7 @@ namespace Assets.Scenes.Gameplay
             {
                 float x = (i - 3) * pitch;
                 module.HotLights[i] = Light("HotLight" + (i + 1), module.transform, new Vector3(x, ModuleKit.PartHeight, 0.06f));
-                module.Wires[i] = Wire("Wire" + (i + 1), module.transform, new Vector3(x, ModuleKit.PartHeight, -0.07f));
+                module.Wires[i] = WiresModule.Wire("Wire" + (i + 1), module.transform, new Vector3(x, ModuleKit.PartHeight, -0.07f), new Vector3(0.01f, 0.008f, 0.04f));
                 children[i] = module.Wires[i].GetComponent<Selectable>();
             }
             SceneKit.Children(module.GetComponent<Selectable>(), traces, children);
@@ -202,36 +202,6 @@ namespace Assets.Scenes.Gameplay
             return light;
         }
 
-        /// <summary>
-        /// An upright wire with a group per colour (SetColor destroys the groups of the others),
-        /// each with the intact and the snipped model.
-        /// </summary>
-        static SnippableWire Wire(string name, Transform parent, Vector3 position)
-        {
-            GameObject go = SceneKit.Obj(name, parent, position);
-            Selectable selectable = go.Add<Selectable>();
-            selectable.Children = new Selectable[0];
-            SnippableWire wire = go.Add<SnippableWire>();
-            wire.WireBlack = WireModels(go, "Black", out wire.WireSnippedBlack);
-            wire.WireBlue = WireModels(go, "Blue", out wire.WireSnippedBlue);
-            wire.WireRed = WireModels(go, "Red", out wire.WireSnippedRed);
-            wire.WireWhite = WireModels(go, "White", out wire.WireSnippedWhite);
-            wire.WireYellow = WireModels(go, "Yellow", out wire.WireSnippedYellow);
-            selectable.Highlight = wire.WireBlack.GetComponent<Highlightable>();
-            return wire;
-        }
-
-        static GameObject WireModels(GameObject wire, string color, out GameObject snipped)
-        {
-            GameObject group = SceneKit.Obj(color, wire);
-            Vector3 size = new Vector3(0.01f, 0.008f, 0.04f);
-            GameObject intact = SceneKit.Box("Intact", group.transform, Vector3.zero, size);
-            intact.Add<Highlightable>();
-            snipped = SceneKit.Box("Snipped", group.transform, Vector3.zero, size);
-            snipped.Add<Highlightable>();
-            snipped.SetActive(false);
-            return intact;
-        }
 
         /// <summary>
         /// The gas vent: the two-digit readout on top, three read buttons and two vent buttons

@@ -21,7 +21,7 @@ namespace Assets.Scenes.Gameplay
             for (int i = 0; i < children.Length; i++)
             {
                 Vector3 position = new Vector3(-0.01f, ModuleKit.PartHeight, WireSpacing * (children.Length - 1) / 2f - i * WireSpacing);
-                SnippableWire wire = Wire("Wire" + (i + 1), module.transform, position);
+                SnippableWire wire = Wire("Wire" + (i + 1), module.transform, position, new Vector3(WireLength, 0.008f, 0.012f));
                 module.wires.Add(wire);
                 children[i] = wire.GetComponent<Selectable>();
             }
@@ -30,28 +30,28 @@ namespace Assets.Scenes.Gameplay
         }
 
         /// <summary>
-        /// A wire with a group per colour, each holding the intact and the snipped model; the
-        /// model shown is the wire's highlight, so its hit area.
+        /// A wire with a group per colour (SetColor destroys the groups of the others), each
+        /// holding the intact and the snipped model of the given size; the model shown is the
+        /// wire's highlight, so its hit area.
         /// </summary>
-        static SnippableWire Wire(string name, Transform parent, Vector3 localPosition)
+        public static SnippableWire Wire(string name, Transform parent, Vector3 localPosition, Vector3 modelSize)
         {
             GameObject go = SceneKit.Obj(name, parent, localPosition);
             Selectable selectable = go.AddComponent<Selectable>();
             selectable.Children = new Selectable[0];
             SnippableWire wire = go.AddComponent<SnippableWire>();
-            wire.WireBlack = Models(go, "Black", out wire.WireSnippedBlack);
-            wire.WireBlue = Models(go, "Blue", out wire.WireSnippedBlue);
-            wire.WireRed = Models(go, "Red", out wire.WireSnippedRed);
-            wire.WireWhite = Models(go, "White", out wire.WireSnippedWhite);
-            wire.WireYellow = Models(go, "Yellow", out wire.WireSnippedYellow);
+            wire.WireBlack = Models(go, "Black", modelSize, out wire.WireSnippedBlack);
+            wire.WireBlue = Models(go, "Blue", modelSize, out wire.WireSnippedBlue);
+            wire.WireRed = Models(go, "Red", modelSize, out wire.WireSnippedRed);
+            wire.WireWhite = Models(go, "White", modelSize, out wire.WireSnippedWhite);
+            wire.WireYellow = Models(go, "Yellow", modelSize, out wire.WireSnippedYellow);
             selectable.Highlight = wire.WireBlack.GetComponent<Highlightable>();
             return wire;
         }
 
-        static GameObject Models(GameObject wire, string color, out GameObject snipped)
+        static GameObject Models(GameObject wire, string color, Vector3 size, out GameObject snipped)
         {
             GameObject group = SceneKit.Obj(color, wire);
-            Vector3 size = new Vector3(WireLength, 0.008f, 0.012f);
             GameObject intact = SceneKit.Box("Intact", group.transform, Vector3.zero, size);
             intact.Add<Highlightable>();
             snipped = SceneKit.Box("Snipped", group.transform, Vector3.zero, size);
