@@ -202,7 +202,6 @@ namespace Assets.Scenes.Gameplay
             return light;
         }
 
-
         /// <summary>
         /// The gas vent: the two-digit readout on top, three read buttons and two vent buttons
         /// below. Holding a button counts the readout up to ten times its number; letting go counts
