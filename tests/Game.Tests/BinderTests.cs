@@ -96,6 +96,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ATutorialsStartShowsItsScreensAndTheSetupRoomFollows()
+		{
+			BombBinder binder = OpenRoom();
+			Play.Click(Binder);
+			Play.Wait(0.5f);
+
+			ClickEntry(binder, MissionManager.GAME_OVERVIEW_MISSION_ID);
+			Play.Click(Binder + "/TutorialDetail/Start");
+			Play.Wait(2f);
+			Assert.True(Play.Logged("Enter UnlockState: GameOverview"));
+			for (int i = 0; i < 4; i++) Play.Click("MenuManager/LearnMoreScreen(Clone)/Next");
+			Play.Wait(4f);
+
+			Assert.True(Play.Logged("Exit UnlockState"));
+			Assert.Equal(2, Play.Log().Count(line => line == "Enter SetupState"));
+		}
+
+		[Fact]
 		public void ASectionUnlocksOnceEnoughMissionsOfTheOneBeforeAreBeaten()
 		{
 			Assets.Scripts.Stats.StatsManager.Instance.Initialize();

@@ -73,7 +73,7 @@ namespace Game.Tests
 			Cut(modules[1], 1);
 
 			Assert.True(Bomb.HasDetonated);
-			Assert.False(modules.Any(m => m.IsSolved));
+			Assert.DoesNotContain(modules, m => m.IsSolved);
 			Assert.Equal(GameResultEnum.ExplodedDueToStrikes, RecordManager.Instance.GetCurrentRecord().Result);
 			Assert.Equal(3, RecordManager.Instance.GetCurrentRecord().Strikes.Length);
 		}
