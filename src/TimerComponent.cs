@@ -49,11 +49,11 @@ public class TimerComponent : BombComponent
     }
 
     /// <summary>
-    /// Bomb seconds per real second.
+    /// Bomb seconds per real second: a quarter faster for each of the bomb's strikes.
     /// </summary>
     public float GetRate()
     {
-        return 1f;
+        return 1f + 0.25f * Bomb.NumStrikes;
     }
 
     public void StartTimer()

@@ -2,9 +2,12 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.Scenes;
 using Assets.Scripts.Input;
+using Assets.Scripts.Manual;
 using Assets.Scripts.Missions;
+using Assets.Scripts.Progression;
 using Assets.Scripts.Records;
 using Assets.Scripts.Rules;
+using DarkTonic.MasterAudio;
 using UnityEngine;
 using Xunit;
 
@@ -70,6 +73,9 @@ namespace Game.Tests
 			Cut(modules[0], 2);
 			Assert.Equal(2, Bomb.NumStrikes);
 			Assert.False(Bomb.HasDetonated);
+			float before = Bomb.GetTimer().TimeRemaining;
+			Play.Wait(2f);
+			Assert.Equal(3f, before - Bomb.GetTimer().TimeRemaining, 2);
 			Cut(modules[1], 1);
 
 			Assert.True(Bomb.HasDetonated);
@@ -79,8 +85,9 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void SolvingEveryModuleDefusesTheBombAndRecordsTheRound()
+		public void SolvingEveryModuleDefusesTheBombAndRecordsTheRoundThenTheResultPlaysWinMusic()
 		{
+			ProgressionManager.Instance.RecordUnlockedBombClass(ManualMetaData.BOMB_CLASSIFICATION);
 			Start(WiresMission(300f, 3, false));
 			WireSetComponent[] modules = Modules();
 
@@ -104,6 +111,23 @@ namespace Game.Tests
 			string shown = Play.Text(Timer);
 			Play.Wait(2f);
 			Assert.Equal(shown, Play.Text(Timer));
+
+			Play.Wait(4f);
+			Assert.Equal("PostGameWin", Object.FindObjectOfType<MusicController>().GetComponent<PlaylistController>().CurrentPlaylist.playlistName);
+		}
+
+		[Fact]
+		public void TheRoundsMusicBeginsWithItsFirstSongAndAStingerLeadsIntoTheLast()
+		{
+			Start(WiresMission(40f, 1, false));
+			PlaylistController music = SceneManager.Instance.GameplayState.MusicController.GetComponent<PlaylistController>();
+			Assert.EndsWith(" 1", music.CurrentSongName);
+
+			Play.Wait(7f);
+			Assert.Contains("music_stinger", MasterAudio.PlayedSounds);
+			Assert.EndsWith(" 1", music.CurrentSongName);
+			Play.Wait(3f);
+			Assert.EndsWith(" 4", music.CurrentSongName);
 		}
 
 		[Fact]
