@@ -249,6 +249,7 @@ public class SceneManager : MonoBehaviour
         bool freeplay = GameplayState.FreeplaySettings != null;
         if (result == GameResultEnum.Defused)
         {
+            MusicController.PlayPostGameWinMusic();
             if (freeplay)
             {
                 binder.ShowResultFreeplayDefused(OnResultDismissed);
@@ -258,13 +259,17 @@ public class SceneManager : MonoBehaviour
                 binder.ShowResultDefused(OnResultDismissed);
             }
         }
-        else if (freeplay)
-        {
-            binder.ShowResultFreeplayExploded(OnResultDismissed);
-        }
         else
         {
-            binder.ShowResultExploded(OnResultDismissed);
+            MusicController.PlayPostGameLoseMusic();
+            if (freeplay)
+            {
+                binder.ShowResultFreeplayExploded(OnResultDismissed);
+            }
+            else
+            {
+                binder.ShowResultExploded(OnResultDismissed);
+            }
         }
     }
 
@@ -281,7 +286,9 @@ public class SceneManager : MonoBehaviour
         binder.Selectable.Parent = SetupState.Room.GetComponent<Selectable>();
         binder.ShowTableOfContents();
         KTInputManager.RootSelectable = SetupState.Room.GetComponent<Selectable>();
-        KTInputManager.SelectRootDefault(true);
+        // As after picking the binder up: the selection goes into the page it shows.
+        Selectable page = binder.Selectable.GetCurrentChild();
+        KTInputManager.Select(page.IsPassThrough ? page.GetCurrentChild() : page);
     }
 
     /// <summary>

@@ -38,7 +38,7 @@ namespace DarkTonic.MasterAudio
 		/// <summary>The playlists this controller can play (filled by the scene code).</summary>
 		public List<Playlist> Playlists = new List<Playlist>();
 
-		/// <summary>The playlist loaded (not played) on Start if none was chosen before.</summary>
+		/// <summary>The playlist loaded (not played) on Awake.</summary>
 		public string startPlaylistName = "";
 
 		[SerializeField] float playlistVolume = 1f;
@@ -68,9 +68,9 @@ namespace DarkTonic.MasterAudio
 			set { playlistVolume = value; }
 		}
 
-		void Start()
+		void Awake()
 		{
-			if (current == null && !string.IsNullOrEmpty(startPlaylistName)) current = Find(startPlaylistName);
+			if (!string.IsNullOrEmpty(startPlaylistName)) current = Find(startPlaylistName);
 		}
 
 		/// <summary>Loads the named playlist (stopping the song playing) and plays its first song if asked.</summary>

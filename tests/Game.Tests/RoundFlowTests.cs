@@ -1,4 +1,7 @@
 using System.Linq;
+using Assets.Scripts.Input;
+using Assets.Scripts.Missions;
+using DarkTonic.MasterAudio;
 using UnityEngine;
 using Xunit;
 
@@ -31,10 +34,19 @@ namespace Game.Tests
             Assert.Equal("Time Ran Out", Play.Text(Page + "Cause"));
             Assert.Equal("0:30", Play.Text(Page + "Time"));
 
+            Assert.Equal("PostGameLose", Object.FindObjectOfType<MusicController>().GetComponent<PlaylistController>().CurrentPlaylist.playlistName);
+
             Play.Click(Page + "Continue");
             Play.Wait(1f);
-            Assert.True(Object.FindObjectOfType<BombBinder>().MissionTableOfContentsPageManager.gameObject.activeSelf);
+            BombBinder binder = Object.FindObjectOfType<BombBinder>();
+            Assert.True(binder.MissionTableOfContentsPageManager.gameObject.activeSelf);
             Assert.False(Play.Logged("(retry)"));
+            Play.Click(binder.MissionTableOfContentsPageManager.GetEntry(MissionManager.GAME_OVERVIEW_MISSION_ID).gameObject);
+            Assert.True(binder.TutorialDetailPage.gameObject.activeSelf);
+            Play.Click("SetupState/SetupRoom(Clone)/BombBinder/TutorialDetail/Back");
+            Play.RightClick();
+            Play.Wait(0.5f);
+            Assert.Null(KTInputManager.Instance.SelectableManager.GetCurrentFloatingHoldable());
         }
 
         [Fact]

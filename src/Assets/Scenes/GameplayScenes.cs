@@ -67,7 +67,7 @@ namespace Assets.Scenes
 
         /// <summary>
         /// A round's music: a playlist whose songs follow the time left on the bomb, the last one
-        /// for the final 30 seconds.
+        /// for the final 30 seconds, with a 3 s stinger that leads into it.
         /// </summary>
         static GameObject Music(string name, string playlistName)
         {
@@ -75,7 +75,10 @@ namespace Assets.Scenes
             PlaylistController playlist = go.Add<PlaylistController>();
             playlist.Playlists.Add(SceneKit.Playlist(playlistName, 90f, 90f, 90f, 60f));
             playlist.startPlaylistName = playlistName;
-            go.Add<GameplayMusicController>().MaxVolume = 0.5f;
+            GameplayMusicController music = go.Add<GameplayMusicController>();
+            music.MaxVolume = 0.5f;
+            music.StingerName = "music_stinger";
+            music.StingerTime = 3f;
             return go;
         }
 
