@@ -85,6 +85,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheDPadReachesEveryWireInOrder()
+		{
+			Start(WiresMission(300f, 1, false));
+			// The first press takes the gamepad into use; the next two pick the bomb up and go into the module.
+			for (int i = 0; i < 3; i++)
+			{
+				Play.Pad("Action1");
+				Play.Wait(0.5f);
+			}
+			List<string> reached = new List<string>();
+			foreach (SnippableWire wire in Modules()[0].wires)
+			{
+				reached.Add(KTInputManager.Instance.GetCurrentSelectable().name);
+				Play.Pad("DPadDown");
+			}
+			Assert.Equal(Modules()[0].wires.Select(w => w.name), reached);
+		}
+
+		[Fact]
 		public void SolvingEveryModuleDefusesTheBombAndRecordsTheRoundThenTheResultPlaysWinMusic()
 		{
 			ProgressionManager.Instance.RecordUnlockedBombClass(ManualMetaData.BOMB_CLASSIFICATION);

@@ -205,6 +205,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheTutorialsWireIsReachedAndCutWithTheGamepad()
+        {
+            StartFirstRun();
+            PassOverview();
+            TypeCode(ManualMetaData.LOCK_CODE);
+            Play.Wait(3f);
+            // The first press takes the gamepad into use, the next continues.
+            Play.Pad("Action1");
+            Play.Pad("Action1");
+            Play.Wait(2f);
+            Play.Pad("Action1");
+            Play.Wait(0.5f);
+            Play.Pad("Action1");
+            Play.Pad("DPadDown");
+            Play.Pad("DPadDown");
+            Assert.Equal("BlueWire", KTInputManager.Instance.GetCurrentSelectable().name);
+            Play.Pad("Action1");
+            Assert.Equal(ControlsTutorialScreen.State.SelectNewBombA, TutorialState());
+        }
+
+        [Fact]
         public void AStartWithTheClassUnlockedGoesStraightToTheSetupRoom()
         {
             Play.Start();

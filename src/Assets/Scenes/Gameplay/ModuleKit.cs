@@ -24,8 +24,10 @@ namespace Assets.Scenes.Gameplay
         public static T Module<T>(string name, ComponentTypeEnum type, bool statusLight = true) where T : BombComponent
         {
             GameObject go = SceneKit.Obj(name);
-            SceneKit.Selectable(go, new Vector3(Size, 0.04f, Size)).FocusOnInteraction = true;
+            // Added before the Selectable, so its Start (the wires' one rewrites the children) runs
+            // before the Selectable lays its children out.
             T component = go.AddComponent<T>();
+            SceneKit.Selectable(go, new Vector3(Size, 0.04f, Size)).FocusOnInteraction = true;
             component.ComponentType = type;
             if (statusLight)
             {

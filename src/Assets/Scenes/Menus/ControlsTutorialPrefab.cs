@@ -81,8 +81,9 @@ namespace Assets.Scenes.Menus
         static Selectable WireModule(Transform bomb, float x)
         {
             GameObject go = SceneKit.Obj("WireModule", bomb, new Vector3(x, BombSize.y / 2f + 0.005f, 0f));
-            Selectable module = SceneKit.Selectable(go, new Vector3(0.14f, 0.01f, 0.16f));
+            // The wire set first: its Start rewrites the children before the Selectable lays them out.
             TutorialWireSetComponent wireSet = go.Add<TutorialWireSetComponent>();
+            Selectable module = SceneKit.Selectable(go, new Vector3(0.14f, 0.01f, 0.16f));
             wireSet.wires = new System.Collections.Generic.List<SnippableWire>();
 
             string[] names = { "RedWire", "DroppedWire", "WhiteWire", "BlueWire", "YellowWire" };
