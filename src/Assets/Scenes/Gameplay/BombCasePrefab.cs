@@ -78,7 +78,6 @@ namespace Assets.Scenes.Gameplay
         static BombFace Face(string name, Transform visual, float height, Quaternion rotation, Selectable bomb)
         {
             GameObject go = SceneKit.Obj(name, visual, new Vector3(0f, height, 0f));
-            go.transform.localRotation = rotation;
             Selectable selectable = go.Add<Selectable>();
             selectable.IsPassThrough = true;
             selectable.ChildRowLength = Columns;
@@ -103,6 +102,8 @@ namespace Assets.Scenes.Gameplay
                     face.Backings.Add(componentBacking);
                 }
             }
+            // Turned once its slots are in place, so they turn with it and face out as it does.
+            go.transform.localRotation = rotation;
             return face;
         }
 
