@@ -43,6 +43,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AHeadsetWithVROffInTheSavedSettingsGivesTheMonitorsTitle()
+        {
+            OVRManager.HmdPresentOverride = true;
+            AbstractFileUtility.Instance.Save(KTInputManager.PLAYER_SETTINGS_PATH, new Assets.Scripts.Settings.PlayerSettings { VRModeRequested = false }, true);
+
+            Play.Start();
+            Play.Wait(8f);
+
+            Assert.False(AbstractPlatformUtil.Instance.IsVRMode());
+            Assert.True(Play.Shows("Press a button or click to continue"));
+        }
+
+        [Fact]
         public void NoHeadsetFallsBackToTheMonitor()
         {
             OVRManager.HmdPresentOverride = false;

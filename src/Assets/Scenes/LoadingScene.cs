@@ -109,6 +109,8 @@ namespace Assets.Scenes
             {
                 GameObject go = SceneKit.Obj("InputManager");
                 KTInputManager inputManager = go.Add<KTInputManager>();
+                // Read before the saved settings load, which decide it afterwards.
+                inputManager.PlayerSettings.VRModeRequested = false;
 
                 GameObject selectableManager = SceneKit.Obj("SelectableManager");
                 selectableManager.Add<SelectableManager>();
@@ -126,16 +128,22 @@ namespace Assets.Scenes
             });
         }
 
-        /// <summary>Gaze and touchpad control, for the platforms that support it (not this one).</summary>
+        /// <summary>
+        /// Gaze and touchpad control, for the platforms that support it (not this one). The input
+        /// manager puts it on the eye unturned; the tracker and crosshair cast along their up, so
+        /// they sit turned to have it point where the eye looks.
+        /// </summary>
         static GameObject GazeControlsPrefab()
         {
             GameObject go = SceneKit.Obj("GazeControls");
-            GazeTracker tracker = go.Add<GazeTracker>();
+            GameObject trackerGO = SceneKit.Obj("GazeTracker", go.transform);
+            trackerGO.transform.localRotation = Quaternion.Euler(90f, 0f, 0f);
+            GazeTracker tracker = trackerGO.Add<GazeTracker>();
             GazeControls gazeControls = go.Add<GazeControls>();
             tracker.GazeControls = gazeControls;
             gazeControls.Tracker = tracker;
 
-            GameObject crosshairGO = SceneKit.Box("Crosshair", go.transform, Vector3.zero, Vector3.one * 0.01f);
+            GameObject crosshairGO = SceneKit.Box("Crosshair", trackerGO.transform, Vector3.zero, Vector3.one * 0.01f);
             Crosshair crosshair = crosshairGO.Add<Crosshair>();
             crosshair.GazeTracker = tracker;
             crosshair.HitMaterial = SceneKit.BlankMaterial();
