@@ -71,6 +71,7 @@ namespace UnityEngine
 			Lifecycle.Run(m => m.Update);
 			Coroutines.RunInvocations();
 			Coroutines.RunPhase(false);
+			Animator.Advance(seconds);
 			if (TweenPhase != null) TweenPhase();
 			Lifecycle.Run(m => m.LateUpdate);
 			InEndOfFrame = true;

@@ -148,6 +148,8 @@ namespace UnityEngine
 				{
 					MonoBehaviour b = c as MonoBehaviour;
 					if (b != null && !b.destroyed && go.activeInHierarchy) Wake(b);
+					Animator animator = c as Animator;
+					if (animator != null) animator.EnterDefaultState();
 				}
 			}
 		}

@@ -37,6 +37,7 @@ namespace Game.Tests
 		public void PickingUpOpensTheContentsWithLockedSectionsRedactedAndTheButtonsTurnPages()
 		{
 			BombBinder binder = OpenRoom();
+			Assert.Null(Play.Text(Contents + "/Next/Label"));
 
 			Play.Click(Binder);
 			Play.Wait(0.5f);
@@ -61,6 +62,7 @@ namespace Game.Tests
 			Assert.False(binder.GetComponent<Animator>().GetBool("IsOpen"));
 			Assert.False(binder.FrontCoverOccluder.gameObject.activeSelf);
 			Assert.Null(KTInputManager.Instance.SelectableManager.GetCurrentFloatingHoldable());
+			Assert.Null(Play.Text(Contents + "/Next/Label"));
 		}
 
 		[Fact]

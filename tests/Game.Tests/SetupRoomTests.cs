@@ -1,3 +1,4 @@
+using System.Linq;
 using Assets.Scripts.Input;
 using UnityEngine;
 using Xunit;
@@ -47,6 +48,8 @@ namespace Game.Tests
             Play.Wait(0.5f);
             Assert.False(LidOpen());
             Assert.Null(Held());
+            Assert.Null(Play.Text(Displays + "TimeText"));
+            Assert.Equal(new[] { "briefcase_latch_open", "briefcase_latch_close" }, DarkTonic.MasterAudio.MasterAudio.PlayedSounds.Where(s => s.StartsWith("briefcase")));
         }
 
         [Fact]

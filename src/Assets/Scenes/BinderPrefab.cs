@@ -33,7 +33,12 @@ namespace Assets.Scenes
             Rigidbody body = root.Add<Rigidbody>();
             body.isKinematic = true;
             body.useGravity = false;
-            root.Add<Animator>();
+            // The cover: the pages hide once it is shut, and at rest, where it starts shut.
+            root.Add<Animator>().states = new[]
+            {
+                SceneKit.State("IsOpen", false, SceneKit.Event("HideContents", 0.5f)),
+                SceneKit.State("IsOpen", true)
+            };
 
             BombBinder binder = root.Add<BombBinder>();
             binder.FrontCoverOccluder = FrontCover(root.transform);

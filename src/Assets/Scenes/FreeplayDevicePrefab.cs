@@ -20,7 +20,14 @@ namespace Assets.Scenes
             Selectable selectable = SceneKit.Selectable(go, CaseSize);
             go.Add<Rigidbody>().isKinematic = true;
             go.Add<FloatingHoldable>();
-            go.Add<Animator>();
+            // The lid: its latches sound as it opens and as it shuts, and the displays hide once it is
+            // shut. At rest it is shut, with no sound (Start hides the displays).
+            go.Add<Animator>().states = new[]
+            {
+                new AnimatorState(),
+                SceneKit.State("IsOpen", true, SceneKit.Event("PlayBriefcaseOpenSfx", 0f)),
+                SceneKit.State("IsOpen", false, SceneKit.Event("PlayBriefcaseCloseSfx", 0.4f), SceneKit.Event("HideContents", 0.5f))
+            };
             FreeplayDevice device = go.Add<FreeplayDevice>();
 
             // The controls stay active: a Selectable makes its hit area when it first starts. Only
