@@ -24,6 +24,7 @@ namespace Assets.Scripts.DossierMenu
             Selectable.OnInteract += PickUp;
 
             FloatingHoldable = GetComponent<FloatingHoldable>();
+            FloatingHoldable.OnLetGo += () => SetupMenuPage.SetActive(false);
 
             BackButton.OnInteract += CommonMenuUtil.Back;
             ReturnToLauncherButton.OnInteract += CommonMenuUtil.ReturnToLauncher;
