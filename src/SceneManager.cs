@@ -50,6 +50,12 @@ public class SceneManager : MonoBehaviour
     protected UnlockState unlockState;
     protected GameplayState gameplayState;
 
+    /// <summary>
+    /// Set once the main scene has loaded: the controls tutorial of a first run left halfway is
+    /// offered at the start only (the demo setting AlwaysShowControlsTutorial never counts it done).
+    /// </summary>
+    protected bool started;
+
     /// <summary>The result of the round just played, shown in the binder when the setup room opens again.</summary>
     protected GameResultEnum? pendingResult;
 
@@ -206,10 +212,15 @@ public class SceneManager : MonoBehaviour
             {
                 EnterUnlockState(null);
             }
+            else if (!started && !ProgressionManager.Instance.HasCompletedControlsTutorial())
+            {
+                EnterUnlockState(UnlockState.DisplayType.Controls);
+            }
             else
             {
                 EnterSetupState();
             }
+            started = true;
         }
         else if (Application.loadedLevelName == GameplaySceneName)
         {

@@ -32,6 +32,7 @@ namespace Game.Tests
         {
             OVRManager.HmdPresentOverride = true;
             Assets.Scripts.Progression.ProgressionManager.Instance.RecordUnlockedBombClass(Assets.Scripts.Manual.ManualMetaData.BOMB_CLASSIFICATION);
+            Assets.Scripts.Progression.ProgressionManager.Instance.RecordHasCompletedControlsTutorial();
 
             Play.Start();
             Play.Wait(8f);

@@ -105,6 +105,12 @@ namespace Game.Tests
 
             Assert.True(ProgressionManager.Instance.HasUnlockedCurrentBombClass());
             Assert.True(Play.Shows("Controls Tutorial"));
+
+            // Quit before the tutorial: the next start offers it again.
+            Restart();
+            StartFirstRun();
+            Assert.True(Play.Shows("Controls Tutorial"));
+            Assert.False(Play.Logged("Enter SetupState"));
         }
 
         [Fact]
@@ -210,6 +216,7 @@ namespace Game.Tests
             Play.Start();
             Play.Wait(8f);
             ProgressionManager.Instance.RecordUnlockedBombClass(ManualMetaData.BOMB_CLASSIFICATION);
+            ProgressionManager.Instance.RecordHasCompletedControlsTutorial();
             EngineHost.PressMouseButton(0);
             EngineHost.ReleaseMouseButton(0);
             Play.Wait(4f);

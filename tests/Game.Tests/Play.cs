@@ -24,11 +24,12 @@ namespace Game.Tests
 
         /// <summary>
         /// From the start to the setup room, with the mouse, for a player who has unlocked the bomb
-        /// class (so the first run's screens don't show).
+        /// class and done the controls tutorial (so the first run's screens don't show).
         /// </summary>
         public static void StartInSetupRoom()
         {
             Assets.Scripts.Progression.ProgressionManager.Instance.RecordUnlockedBombClass(Assets.Scripts.Manual.ManualMetaData.BOMB_CLASSIFICATION);
+            Assets.Scripts.Progression.ProgressionManager.Instance.RecordHasCompletedControlsTutorial();
             Start();
             Wait(8f);
             EngineHost.PressMouseButton(0);
