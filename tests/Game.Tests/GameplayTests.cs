@@ -107,6 +107,7 @@ namespace Game.Tests
 		public void SolvingEveryModuleDefusesTheBombAndRecordsTheRoundThenTheResultPlaysWinMusic()
 		{
 			ProgressionManager.Instance.RecordUnlockedBombClass(ManualMetaData.BOMB_CLASSIFICATION);
+			ProgressionManager.Instance.RecordHasCompletedControlsTutorial();
 			Start(WiresMission(300f, 3, false));
 			WireSetComponent[] modules = Modules();
 
