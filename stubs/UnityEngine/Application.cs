@@ -208,7 +208,8 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
+		/// <summary>A development build only when GAME_DEVELOPMENT_BUILD=1.</summary>
+		public static bool isDebugBuild { get { return Environment.GetEnvironmentVariable("GAME_DEVELOPMENT_BUILD") == "1"; } }
 
 		static void Write(LogType type, object message)
 		{

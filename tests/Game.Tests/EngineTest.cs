@@ -27,6 +27,7 @@ namespace Game.Tests
             DataDir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(DataDir);
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+            Environment.SetEnvironmentVariable("GAME_DEVELOPMENT_BUILD", null);
             Play.ClearLog();
         }
 

@@ -35,6 +35,7 @@ namespace Game.Tests
         [Fact]
         public void AHeldObjectsShadowFallsFromTheLightOntoTheTableAndGoesWithTheLightsThatThePadCycles()
         {
+            System.Environment.SetEnvironmentVariable("GAME_DEVELOPMENT_BUILD", "1");
             Play.StartInSetupRoom();
             Transform device = Play.Find(Device).transform;
             Shadow shadow = Object.FindObjectsOfType<Shadow>().Single(s => s.ShadowSource == device);
@@ -53,6 +54,14 @@ namespace Game.Tests
             Assert.False(shadow.renderer.enabled);
             Play.Pad("RightBumper");
             Assert.True(shadow.renderer.enabled);
+        }
+
+        [Fact]
+        public void WithoutADevelopmentBuildABumperLeavesTheLightsOn()
+        {
+            Play.StartInSetupRoom();
+            Play.Pad("RightBumper");
+            Assert.True(Object.FindObjectOfType<LightmapRoom>().LightsOn);
         }
 
         static void AssertOnTheLineFromTheLight(Shadow shadow)

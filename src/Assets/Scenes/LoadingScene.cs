@@ -61,10 +61,14 @@ namespace Assets.Scenes
 
             root.SetActive(true);
 
-            // What lives through every load: analytics, the problem snapshot and the debug tools.
+            // What lives through every load: analytics, the problem snapshot and, in a development
+            // build only, the debug tools.
             SceneKit.Obj("Analytics").Add<UnityAnalyticsIntegration>();
             SceneKit.Obj("ProblemReporter").Add<ProblemReporter>();
-            DebugTools();
+            if (Debug.isDebugBuild)
+            {
+                DebugTools();
+            }
         }
 
         /// <summary>
