@@ -2,31 +2,28 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Assets.Prototype.GasVent;
-using Assets.Scenes;
 using Assets.Scripts.Components;
-using Assets.Scripts.Input;
-using Assets.Scripts.Missions;
 using Assets.Scripts.Rules;
+using TMPro;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
     /// <summary>
-    /// The prototype modules, each put from its prefab into an empty slot of a generated bomb and
+    /// The prototype modules, on the bomb of the debug mission started from the setup room's binder,
     /// played by mouse: the rhythm module, the IC path, the music module and the gas vent.
     /// </summary>
     public class PrototypeTests : EngineTest
     {
-        const string Slot = "Bomb(Clone)/Visual/";
+        const string Binder = "SetupState/SetupRoom(Clone)/BombBinder";
 
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
         public void RhythmModuleTakesEachPartOnTheBeatAndJudgesItByItsRules(bool hitTheDontCutPart)
         {
-            StartRound();
-            RhythmHeavenComponent module = Place<RhythmHeavenComponent>("RhythmHeavenComponent", 3);
+            RhythmHeavenComponent module = StartPrototypes<RhythmHeavenComponent>();
             SubComponentMachine machine = module.SubComponents;
             Focus(module);
             Assert.Same(machine.StartButton, machine.CurrentSubComponent);
@@ -75,9 +72,7 @@ namespace Game.Tests
         [Fact]
         public void ICPathIsSolvedByCuttingTheHotOutputsAndACutColdOneStrikes()
         {
-            StartRound();
-            ICPathComponent module = Place<ICPathComponent>("ICPathComponent", 4);
-            Play.Frames(1);
+            ICPathComponent module = StartPrototypes<ICPathComponent>();
 
             // The lit inputs run through the chip rows, each chip filtering its own traces; the
             // chips of a row cover its seven traces, one chip to a trace.
@@ -115,9 +110,7 @@ namespace Game.Tests
         [Fact]
         public void MusicModuleStrikesOnAWrongStopAndPassesOnTheRightNote()
         {
-            StartRound();
-            MusicComponent module = Place<MusicComponent>("MusicComponent", 5);
-            Play.Frames(1);
+            MusicComponent module = StartPrototypes<MusicComponent>();
             // The note to stop on, which the manual gives for the tune the player hears.
             int correct = (int)typeof(MusicComponent).GetField("correctNote", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(module);
             Focus(module);
@@ -133,84 +126,67 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void GasVentReadoutCountsToTenTimesTheHeldButtonsNumberAndBack()
+        public void TheDebugMissionsBombCarriesThePrototypesAndTheGasVentCountsToTenTimesTheHeldButtonsNumber()
         {
-            StartRound();
-            Place<GasVentComponent>("GasVentComponent", 6);
-            Play.Frames(1);
-            string module = Slot + "GasVentComponent(Clone)/";
-            string readout = module + "Readout/Digits";
-            Assert.Equal("00", Play.Text(readout));
-            Focus(Play.Find(module.TrimEnd('/')).GetComponent<GasVentComponent>());
+            GasVentComponent module = StartPrototypes<GasVentComponent>();
+            Assert.Equal(new[] { "GasVentComponent", "ICPathComponent", "MusicComponent", "OscilloscopeComponent", "RhythmHeavenComponent", "TestKeypad", "TicTacToeComponent" },
+                Bomb.BombComponents.Select(c => c.GetType().Name).Where(n => n != "BombComponent" && n != "TimerComponent").OrderBy(n => n));
+            TextMeshPro readout = module.Readout.Digits;
+            Assert.Equal("00", readout.text);
+            Focus(module);
 
-            Play.Click(module + "Read3", 2.5f);
-            Assert.InRange(int.Parse(Play.Text(readout)), 28, 30);
+            Play.Click(module.ReadButtons[2].gameObject, 2.5f);
+            Assert.InRange(int.Parse(readout.text), 28, 30);
             Play.Wait(0.5f);
-            Assert.InRange(int.Parse(Play.Text(readout)), 1, 27);
+            Assert.InRange(int.Parse(readout.text), 1, 27);
             Play.Wait(2.5f);
-            Assert.Equal("00", Play.Text(readout));
+            Assert.Equal("00", readout.text);
 
             // The vent buttons number on after the read buttons.
-            Play.Click(module + "Vent2", 4f);
-            Assert.InRange(int.Parse(Play.Text(readout)), 48, 50);
+            Play.Click(module.VentButtons[1].gameObject, 4f);
+            Assert.InRange(int.Parse(readout.text), 48, 50);
             Assert.Equal(0, Bomb.NumStrikes);
         }
 
         static Bomb Bomb { get { return SceneManager.Instance.GameplayState.Bomb; } }
 
-        /// <summary>A round with one wires module on the front face (the other slots empty), past its intro.</summary>
-        static void StartRound()
+        /// <summary>
+        /// From the setup room, the binder's debug mission (in its last section) to its round, past
+        /// the intro; gives the bomb's module of the given kind.
+        /// </summary>
+        static T StartPrototypes<T>() where T : BombComponent
         {
-            Mission mission = ScriptableObject.CreateInstance<Mission>();
-            mission.name = "prototypes";
-            mission.GeneratorSetting = new GeneratorSetting { TimeLimit = 600f, NumStrikes = 3, FrontFaceOnly = true };
-            mission.GeneratorSetting.ComponentPools.Add(new ComponentPool { Count = 1, ComponentTypes = new List<ComponentTypeEnum> { ComponentTypeEnum.Wires } });
-            GameScenes.Register();
-            EngineHost.RegisterScene("gameplayScene", () => GameplayScenes.BuildGameplayScene(mission));
-            new GameObject("SceneManager").AddComponent<SceneManager>().InputManagerPrefab = LoadingScene.InputManagerPrefab();
-            Application.LoadLevel("gameplayScene");
+            Play.StartInSetupRoom();
+            Play.Click(Binder);
+            Play.Wait(0.5f);
+            GameObject entry = Object.FindObjectOfType<BombBinder>().MissionTableOfContentsPageManager.GetEntry("prototypes").gameObject;
+            while (!entry.activeInHierarchy) Play.Click(Binder + "/Contents/Page(Clone)/Next");
+            Play.Click(entry);
+            Play.Click(Binder + "/MissionDetail/Start");
+            for (int i = 0; i < 900 && Application.loadedLevelName != "gameplayScene"; i++) Play.Frames(1);
             Play.Wait(8.5f);
-            KTInputManager.Instance.SetControlType(ControlType.Mouse);
+            return Object.FindObjectOfType<T>();
         }
 
         /// <summary>
-        /// Puts the prototype's prefab into the first empty slot of the bomb's front face, as the
-        /// bomb generator places a module; its random draws (in its Start) follow the given seed.
+        /// Picks the bomb up, turns it half round by a sideways drag (from a bare corner of the
+        /// screen) if the module is on the rear face, and brings the module before the player's eyes.
         /// </summary>
-        static T Place<T>(string className, int seed) where T : BombComponent
-        {
-            BombFace face = Bomb.Faces[0];
-            Selectable faceSelectable = face.GetComponent<Selectable>();
-            // An empty slot holds the generator's blank module (a plain BombComponent).
-            BombComponent empty = null;
-            int slot = -1;
-            while (empty == null)
-            {
-                Vector3 position = face.Anchors[++slot].position;
-                empty = Bomb.BombComponents.FirstOrDefault(c => c.GetType() == typeof(BombComponent) && c.transform.position == position);
-            }
-            Transform anchor = face.Anchors[slot];
-
-            GameObject go = (GameObject)Object.Instantiate(Resources.Load("Prototypes/" + className), anchor.position, anchor.rotation);
-            go.transform.parent = Bomb.visualTransform;
-            go.transform.localScale = Vector3.one;
-            T module = go.GetComponent<T>();
-            Bomb.BombComponents[Bomb.BombComponents.IndexOf(empty)] = module;
-            Object.DestroyImmediate(empty.gameObject);
-            module.OnStrike += Bomb.OnStrike;
-            module.OnPass += Bomb.OnPass;
-            module.Bomb = Bomb;
-            faceSelectable.Children[slot] = go.GetComponent<Selectable>();
-            faceSelectable.Children[slot].Parent = faceSelectable;
-            Random.seed = seed;
-            return module;
-        }
-
-        /// <summary>Picks the bomb up and brings the module before the player's eyes.</summary>
         static void Focus(BombComponent module)
         {
             Play.Click(Bomb.gameObject);
             Play.Wait(0.5f);
+            if (module.GetComponent<Selectable>().Parent != Bomb.Faces[0].GetComponent<Selectable>())
+            {
+                EngineHost.SetMousePosition(Vector3.zero);
+                Play.Frames(1);
+                EngineHost.PressMouseButton(0);
+                Play.Frames(1);
+                EngineHost.SetMousePosition(new Vector3(Screen.height, 0f, 0f));
+                Play.Frames(1);
+                EngineHost.ReleaseMouseButton(0);
+                Play.Wait(0.5f);
+            }
             Play.Click(module.gameObject);
             Play.Wait(0.5f);
         }

@@ -15,7 +15,6 @@ namespace Assets.Scenes
         {
             EngineHost.RegisterScene("gameplayLoadingScene", BuildLoadingScene);
             EngineHost.RegisterScene("gameplayScene", () => BuildGameplayScene(null));
-            PrototypeModules.Register();
         }
 
         static void BuildLoadingScene()

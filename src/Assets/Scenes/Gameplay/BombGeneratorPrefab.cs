@@ -34,6 +34,13 @@ namespace Assets.Scenes.Gameplay
             NeedyVentModule.Build,
             NeedyKnobModule.Build,
             NeedyCapacitorModule.Build,
+            PrototypeModules.RhythmModule,
+            PrototypeModules.ICPathModule,
+            PrototypeModules.GasVentModule,
+            PrototypeModules.MusicModule,
+            PrototypeModules.OscilloscopeModule,
+            PrototypeModules.TicTacToeModule,
+            PrototypeModules.TestKeypadModule,
         };
 
         /// <summary>Builds the generator template (call inside EngineHost.Prefab).</summary>

@@ -1,4 +1,3 @@
-using System;
 using Assets.Prototype.GasVent;
 using Assets.Scripts.Components;
 using Assets.Scripts.Missions;
@@ -7,39 +6,21 @@ using UnityEngine;
 namespace Assets.Scenes.Gameplay
 {
     /// <summary>
-    /// The prototype modules, which no mission pool names: each prefab is in the resource table
-    /// under "Prototypes/&lt;class name&gt;", so a bomb face's empty slot can take one. They have no
-    /// module type of their own (Empty). Those that never pass are not solvable, so a bomb with one
-    /// can still be defused.
+    /// The prototype modules, each with a module type of its own that only the debug mission's
+    /// pools name. Those that never pass are not solvable, so a bomb with one can still be defused.
     /// </summary>
     public static class PrototypeModules
     {
         const float ButtonSize = 0.04f;
-
-        public static void Register()
-        {
-            Add("RhythmHeavenComponent", RhythmModule);
-            Add("ICPathComponent", ICPathModule);
-            Add("GasVentComponent", GasVentModule);
-            Add("MusicComponent", MusicModule);
-            Add("OscilloscopeComponent", OscilloscopeModule);
-            Add("TicTacToeComponent", TicTacToeModule);
-            Add("TestKeypad", TestKeypadModule);
-        }
-
-        static void Add(string className, Func<BombComponent> build)
-        {
-            EngineHost.RegisterResource("Prototypes/" + className, () => build().gameObject);
-        }
 
         /// <summary>
         /// The rhythm module: the part slot on the left, where the machine slides one part in at a
         /// time (the start button first), and the scrolling beat indicator on the right. A cycle
         /// lasts 1.5 s; a part is hit at 2/3 of it, within a window of a tenth of the cycle.
         /// </summary>
-        static BombComponent RhythmModule()
+        public static BombComponent RhythmModule()
         {
-            RhythmHeavenComponent module = ModuleKit.Module<RhythmHeavenComponent>("RhythmHeavenComponent", ComponentTypeEnum.Empty);
+            RhythmHeavenComponent module = ModuleKit.Module<RhythmHeavenComponent>("RhythmHeavenComponent", ComponentTypeEnum.RhythmHeaven);
             Selectable selectable = module.GetComponent<Selectable>();
             selectable.ChildRowLength = 1;
             module.TimePerCycle = 1.5;
@@ -157,9 +138,9 @@ namespace Assets.Scenes.Gameplay
         /// placed below them at run time from TopLeft, and the seven red wires (the outputs, trace 0
         /// on the left) along the bottom.
         /// </summary>
-        static BombComponent ICPathModule()
+        public static BombComponent ICPathModule()
         {
-            ICPathComponent module = ModuleKit.Module<ICPathComponent>("ICPathComponent", ComponentTypeEnum.Empty);
+            ICPathComponent module = ModuleKit.Module<ICPathComponent>("ICPathComponent", ComponentTypeEnum.ICPath);
             const int traces = 7;
             const float pitch = 0.022f;
             module.ChipPrefab = Chip();
@@ -207,9 +188,9 @@ namespace Assets.Scenes.Gameplay
         /// below. Holding a button counts the readout up to ten times its number; letting go counts
         /// it back to 0.
         /// </summary>
-        static BombComponent GasVentModule()
+        public static BombComponent GasVentModule()
         {
-            GasVentComponent module = ModuleKit.Module<GasVentComponent>("GasVentComponent", ComponentTypeEnum.Empty, false);
+            GasVentComponent module = ModuleKit.Module<GasVentComponent>("GasVentComponent", ComponentTypeEnum.GasVent, false);
             module.IsSolvable = false;
             GameObject readout = SceneKit.Box("Readout", module.transform, new Vector3(0f, ModuleKit.PartHeight, 0.06f), new Vector3(0.08f, 0.005f, 0.04f));
             module.Readout = readout.Add<SevenSegDisplay>();
@@ -234,9 +215,9 @@ namespace Assets.Scenes.Gameplay
         /// The music module: play and stop buttons and the tone generator that plays the tune (0.7 s
         /// a note). Stopping on the tune's right note passes, on another note strikes.
         /// </summary>
-        static BombComponent MusicModule()
+        public static BombComponent MusicModule()
         {
-            MusicComponent module = ModuleKit.Module<MusicComponent>("MusicComponent", ComponentTypeEnum.Empty);
+            MusicComponent module = ModuleKit.Module<MusicComponent>("MusicComponent", ComponentTypeEnum.Music);
             KeypadButton play = Button("Play", module.transform, new Vector3(-0.04f, ModuleKit.PartHeight, -0.03f), "PLAY");
             KeypadButton stop = Button("Stop", module.transform, new Vector3(0.04f, ModuleKit.PartHeight, -0.03f), "STOP");
             module.buttons = new[] { play, stop };
@@ -250,9 +231,9 @@ namespace Assets.Scenes.Gameplay
         }
 
         /// <summary>The oscilloscope: its screen only (the prototype has no controls).</summary>
-        static BombComponent OscilloscopeModule()
+        public static BombComponent OscilloscopeModule()
         {
-            OscilloscopeComponent module = ModuleKit.Module<OscilloscopeComponent>("OscilloscopeComponent", ComponentTypeEnum.Empty, false);
+            OscilloscopeComponent module = ModuleKit.Module<OscilloscopeComponent>("OscilloscopeComponent", ComponentTypeEnum.Oscilloscope, false);
             module.IsSolvable = false;
             GameObject screen = SceneKit.Box("Screen", module.transform, new Vector3(0f, ModuleKit.PartHeight, 0f), new Vector3(0.16f, 0.005f, 0.1f));
             module.Display = screen.Add<Oscilloscope>();
@@ -260,9 +241,9 @@ namespace Assets.Scenes.Gameplay
         }
 
         /// <summary>Tic-tac-toe: nine anchors in a 3x3 grid, where its Start puts a button each.</summary>
-        static BombComponent TicTacToeModule()
+        public static BombComponent TicTacToeModule()
         {
-            TicTacToeComponent module = ModuleKit.Module<TicTacToeComponent>("TicTacToeComponent", ComponentTypeEnum.Empty, false);
+            TicTacToeComponent module = ModuleKit.Module<TicTacToeComponent>("TicTacToeComponent", ComponentTypeEnum.TicTacToe, false);
             module.IsSolvable = false;
             module.ButtonPrefab = Button("Button", null, Vector3.zero, "");
             module.ButtonAnchors = new GameObject[9];
@@ -275,9 +256,9 @@ namespace Assets.Scenes.Gameplay
         }
 
         /// <summary>The test keypad: four buttons, two by two, that each show a symbol of the pool.</summary>
-        static BombComponent TestKeypadModule()
+        public static BombComponent TestKeypadModule()
         {
-            TestKeypad module = ModuleKit.Module<TestKeypad>("TestKeypad", ComponentTypeEnum.Empty, false);
+            TestKeypad module = ModuleKit.Module<TestKeypad>("TestKeypad", ComponentTypeEnum.TestKeypad, false);
             module.IsSolvable = false;
             module.buttons = new KeypadButton[4];
             Selectable[] children = new Selectable[module.buttons.Length];

@@ -2,7 +2,8 @@ namespace Assets.Scripts.Missions
 {
 	/// <summary>
 	/// The module types. Empty and Timer fill the bomb's other slots; the rest are the types the
-	/// component pools draw from.
+	/// component pools draw from. The prototypes, from RhythmHeaven on, are named only by the
+	/// debug mission's pools.
 	/// </summary>
 	public enum ComponentTypeEnum
 	{
@@ -21,6 +22,13 @@ namespace Assets.Scripts.Missions
 		WireSequence,
 		NeedyCapacitor,
 		NeedyKnob,
-		NeedyVentGas
+		NeedyVentGas,
+		RhythmHeaven,
+		ICPath,
+		GasVent,
+		Music,
+		Oscilloscope,
+		TicTacToe,
+		TestKeypad
 	}
 }
