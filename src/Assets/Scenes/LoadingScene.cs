@@ -132,22 +132,16 @@ namespace Assets.Scenes
             });
         }
 
-        /// <summary>
-        /// Gaze and touchpad control, for the platforms that support it (not this one). The input
-        /// manager puts it on the eye unturned; the tracker and crosshair cast along their up, so
-        /// they sit turned to have it point where the eye looks.
-        /// </summary>
+        /// <summary>Gaze and touchpad control, for the platforms that support it (not this one).</summary>
         static GameObject GazeControlsPrefab()
         {
             GameObject go = SceneKit.Obj("GazeControls");
-            GameObject trackerGO = SceneKit.Obj("GazeTracker", go.transform);
-            trackerGO.transform.localRotation = Quaternion.Euler(90f, 0f, 0f);
-            GazeTracker tracker = trackerGO.Add<GazeTracker>();
+            GazeTracker tracker = go.Add<GazeTracker>();
             GazeControls gazeControls = go.Add<GazeControls>();
             tracker.GazeControls = gazeControls;
             gazeControls.Tracker = tracker;
 
-            GameObject crosshairGO = SceneKit.Box("Crosshair", trackerGO.transform, Vector3.zero, Vector3.one * 0.01f);
+            GameObject crosshairGO = SceneKit.Box("Crosshair", go.transform, Vector3.zero, Vector3.one * 0.01f);
             Crosshair crosshair = crosshairGO.Add<Crosshair>();
             crosshair.GazeTracker = tracker;
             crosshair.HitMaterial = SceneKit.BlankMaterial();
