@@ -53,9 +53,12 @@ public class ICPathComponent : BombComponent, IWireParent
 
     private ICChip AddChip(int row, int position, int availableTraces)
     {
-        Vector3 chipPos = new Vector3(TopLeft.transform.position.x + ChipHSpacing * position, TopLeft.transform.position.y, TopLeft.transform.position.z - ChipVSpacing * row);
-        ICChip chip = Instantiate(ChipPrefab, chipPos, Quaternion.identity) as ICChip;
+        Vector3 chipPos = TopLeft.transform.localPosition + new Vector3(ChipHSpacing * position, 0f, -ChipVSpacing * row);
+        ICChip chip = Instantiate(ChipPrefab) as ICChip;
         chip.transform.parent = transform;
+        chip.transform.localPosition = chipPos;
+        chip.transform.localRotation = Quaternion.identity;
+        chip.transform.localScale = Vector3.one;
         // The upper bound of Random.Range is exclusive, so this picks 1 to 3 prongs, but no more
         // than the traces left before the last one, so the chip never covers the last trace's
         // one-prong chip. With one trace left, the chip always gets 1.

@@ -12,7 +12,7 @@ namespace Game.Tests
 {
     /// <summary>
     /// The prototype modules, on the bomb of the debug mission started from the setup room's binder,
-    /// played by mouse: the rhythm module, the IC path, the music module and the gas vent.
+    /// played by mouse: the rhythm module, the IC path, the music module, the gas vent and the oscilloscope.
     /// </summary>
     public class PrototypeTests : EngineTest
     {
@@ -92,6 +92,13 @@ namespace Game.Tests
                 output |= chip.FilterSequence(sequence, 7);
             }
             Assert.Equal(7, nextTrace);
+            // Each chip lies on the module's face.
+            foreach (ICChip chip in module.GetComponentsInChildren<ICChip>())
+            {
+                Vector3 local = module.transform.InverseTransformPoint(chip.transform.position);
+                Assert.InRange(Mathf.Max(Mathf.Abs(local.x), Mathf.Abs(local.z)), 0f, 0.1f);
+                Assert.InRange(local.y, 0f, 0.04f);
+            }
             List<int> hot = Enumerable.Range(0, 7).Where(i => (output >> (6 - i) & 1) == 1).ToList();
             Assert.InRange(hot.Count, 1, 6);
 
@@ -131,6 +138,14 @@ namespace Game.Tests
             GasVentComponent module = StartPrototypes<GasVentComponent>();
             Assert.Equal(new[] { "GasVentComponent", "ICPathComponent", "MusicComponent", "OscilloscopeComponent", "RhythmHeavenComponent", "TestKeypad", "TicTacToeComponent" },
                 Bomb.BombComponents.Select(c => c.GetType().Name).Where(n => n != "BombComponent" && n != "TimerComponent").OrderBy(n => n));
+
+            // The oscilloscope's screen shows the trace it draws, which scrolls.
+            Texture2D screen = (Texture2D)Object.FindObjectOfType<Oscilloscope>().renderer.material.mainTexture;
+            System.Func<string> trace = () => string.Join(",", Enumerable.Range(0, screen.width * screen.height).Select(i => screen.GetPixel(i % screen.width, i / screen.width)));
+            string shown = trace();
+            Play.Wait(0.25f);
+            Assert.NotEqual(shown, trace());
+
             TextMeshPro readout = module.Readout.Digits;
             Assert.Equal("00", readout.text);
             Focus(module);

@@ -236,6 +236,7 @@ namespace Assets.Scenes.Gameplay
             OscilloscopeComponent module = ModuleKit.Module<OscilloscopeComponent>("OscilloscopeComponent", ComponentTypeEnum.Oscilloscope, false);
             module.IsSolvable = false;
             GameObject screen = SceneKit.Box("Screen", module.transform, new Vector3(0f, ModuleKit.PartHeight, 0f), new Vector3(0.16f, 0.005f, 0.1f));
+            screen.Add<ExcludeFromTexturePack>();
             module.Display = screen.Add<Oscilloscope>();
             return module;
         }
