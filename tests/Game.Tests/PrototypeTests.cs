@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Assets.Prototype.GasVent;
+using Assets.Scenes.Gameplay;
 using Assets.Scripts.Components;
 using Assets.Scripts.Rules;
 using TMPro;
@@ -75,7 +76,7 @@ namespace Game.Tests
             ICPathComponent module = StartPrototypes<ICPathComponent>();
 
             // The lit inputs run through the chip rows, each chip filtering its own traces; the
-            // chips of a row cover its seven traces, one chip to a trace.
+            // chips of a row cover its seven traces, one chip to a trace, and each lies on the module's face.
             int sequence = module.HotLights.Aggregate(0, (bits, light) => bits << 1 | (light.PassLight.activeSelf ? 1 : 0));
             int output = 0;
             int nextTrace = 0;
@@ -90,15 +91,11 @@ namespace Game.Tests
                 Assert.Equal(nextTrace, chip.Position);
                 nextTrace += chip.NumProngs;
                 output |= chip.FilterSequence(sequence, 7);
-            }
-            Assert.Equal(7, nextTrace);
-            // Each chip lies on the module's face.
-            foreach (ICChip chip in module.GetComponentsInChildren<ICChip>())
-            {
                 Vector3 local = module.transform.InverseTransformPoint(chip.transform.position);
-                Assert.InRange(Mathf.Max(Mathf.Abs(local.x), Mathf.Abs(local.z)), 0f, 0.1f);
+                Assert.InRange(Mathf.Max(Mathf.Abs(local.x), Mathf.Abs(local.z)), 0f, ModuleKit.Size / 2f);
                 Assert.InRange(local.y, 0f, 0.04f);
             }
+            Assert.Equal(7, nextTrace);
             List<int> hot = Enumerable.Range(0, 7).Where(i => (output >> (6 - i) & 1) == 1).ToList();
             Assert.InRange(hot.Count, 1, 6);
 
