@@ -54,6 +54,11 @@ namespace Game.Tests
             Assert.False(shadow.renderer.enabled);
             Play.Pad("RightBumper");
             Assert.True(shadow.renderer.enabled);
+
+            // The shadow goes with its source.
+            Object.Destroy(device.gameObject);
+            Play.Frames(2);
+            Assert.True(shadow == null);
         }
 
         [Fact]
