@@ -290,11 +290,16 @@ public class TextMeshProConverter : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Only reaches objects under the roots found by the last conversion; that list is null until
-	/// one has run.
+	/// Only reaches objects under the roots found by the last conversion; until one has run, it does
+	/// nothing.
 	/// </summary>
 	public void ToggleSDF()
 	{
+		if (sceneRootObjects == null)
+		{
+			return;
+		}
+
 		foreach (GameObject o in sceneRootObjects)
 		{
 			foreach (TextMeshProConversionResult m in o.GetComponentsInChildren<TextMeshProConversionResult>(true))

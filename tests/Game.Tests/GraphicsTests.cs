@@ -9,8 +9,8 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The rooms' lighting and the held objects' shadows, the lighting debug tool, and the bomb's
-    /// texture packing.
+    /// The rooms' lighting and the held objects' shadows, the lighting and text debug tools, and
+    /// the bomb's texture packing.
     /// </summary>
     public class GraphicsTests : EngineTest
     {
@@ -67,6 +67,15 @@ namespace Game.Tests
             Play.StartInSetupRoom();
             Play.Pad("RightBumper");
             Assert.True(Object.FindObjectOfType<LightmapRoom>().LightsOn);
+        }
+
+        [Fact]
+        public void TheFontToggleBeforeAnyTextConversionDoesNothing()
+        {
+            System.Environment.SetEnvironmentVariable("GAME_DEVELOPMENT_BUILD", "1");
+            Play.Start();
+            Play.Pad("Action3");
+            Assert.False(Play.Logged("Exception"));
         }
 
         static void AssertOnTheLineFromTheLight(Shadow shadow)
