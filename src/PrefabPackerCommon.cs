@@ -205,6 +205,7 @@ public class PrefabPackerCommon
         else if (mat.mainTextureScale != Vector2.one || mat.mainTextureOffset != Vector2.zero)
         {
             Debug.LogWarning(String.Format("Skipping material {0} of game object {1} because it has a texture, but the mainTextureScale is not 1 or mainTextureOffset is not 0.", mat, go), go);
+            skip = true;
         }
         else if (mat.HasProperty("_Color") && mat.color != Color.white && mat.mainTexture != null)
         {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 [Serializable]
@@ -140,6 +141,9 @@ public class TexturePacker : MonoBehaviour
                                     generatedColourTexture = true;
                                 }
                             }
+                            // Another mesh with this material has already made its colour texture.
+                            else if (tempGenColourTextures.Contains(mat.mainTexture as Texture2D))
+                                generatedColourTexture = true;
                         }
 
                         foreach (ShaderSetting ss in ShaderSettings)
@@ -223,9 +227,9 @@ public class TexturePacker : MonoBehaviour
             Material[] mats = mf.gameObject.renderer.sharedMaterials;
             Vector2[] uvs = mf.mesh.uv;
 
-            // Submesh i is matched with material i; a renderer with fewer materials than submeshes
-            // would index past the end of the array.
-            for (int i = 0; i < mf.mesh.subMeshCount; i++)
+            // Submesh i is matched with material i; submeshes past the renderer's materials are not
+            // drawn, so they are left as they are.
+            for (int i = 0; i < mf.mesh.subMeshCount && i < mats.Length; i++)
             {
                 Material origMat = mats[i];
               
@@ -255,8 +259,9 @@ public class TexturePacker : MonoBehaviour
             InstanceDestroyer.AddObjectToDestroy(mf.gameObject, mf.mesh);
         }
 
-        // The colour textures can be destroyed once the atlases that copied them exist, except in
-        // the all-same case, where the atlas is the source texture itself.
+        // The colour textures can be destroyed once the atlases that copied them exist; in the
+        // all-same case the atlas is the source texture itself, which PackMaterials has taken off
+        // this list.
         foreach (Texture2D go in tempGenColourTextures)
         {
             Destroy(go);
@@ -312,10 +317,10 @@ public class TexturePacker : MonoBehaviour
 
             //an optimazation for when all the materials use the exact same textures. still fills out lode of extra crap, but it's faster then all the atlasing and meshing stuff.
             bool allSameTexturesSoDontBother = true;
-            Texture2D firstTex = texture2Ds[0][0];
+            Texture2D[] firstTexes = texture2Ds[0];
             foreach (Texture2D[] texes in texture2Ds)
             {
-                if (texes[0] != firstTex)
+                if (!texes.SequenceEqual(firstTexes))
                 {
                     allSameTexturesSoDontBother = false;
                     break;
@@ -338,6 +343,9 @@ public class TexturePacker : MonoBehaviour
                     }
 
                     newTex = texture2Ds[0][i];
+                    // A generated colour texture used as it is belongs to the packed material now.
+                    if (tempGenColourTextures.Remove(newTex))
+                        newPackedTextures.Add(newTex);
                 }
                 else
                 {

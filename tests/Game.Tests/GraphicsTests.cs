@@ -91,12 +91,15 @@ namespace Game.Tests
         [Fact]
         public void PackingPutsTheCasePartsTexturesInOneAtlasAndEachPartsUVsInItsOwnTile()
         {
-            GameScenes.Register();
-            GameplayScenes.ConfigurePrefabs(new GameObject("Prefabs").AddComponent<Prefabs>());
-            BombGenerator generator = Object.Instantiate(Prefabs.Instance.BombGenerator) as BombGenerator;
-            GeneratorSetting settings = new GeneratorSetting { TimeLimit = 300f, NumStrikes = 3, FrontFaceOnly = true };
-            settings.ComponentPools.Add(new ComponentPool { Count = 1, ComponentTypes = new List<ComponentTypeEnum> { ComponentTypeEnum.Wires } });
-            Bomb bomb = generator.CreateBomb(settings, new GameObject("Spawn").AddComponent<HoldableSpawnPoint>(), 1);
+            Bomb bomb = CreateBomb(template =>
+            {
+                // A tiled texture stays out of the atlas; a submesh with no material is not drawn.
+                template.transform.Find("Visual/FrontFace/Backing1/Normal").renderer.sharedMaterial.mainTextureScale = new Vector2(2f, 1f);
+                template.transform.Find("Visual/Case").GetComponent<MeshFilter>().sharedMesh.subMeshCount = 2;
+            });
+            Renderer tiled = bomb.transform.Find("Visual/FrontFace/Backing1/Normal").renderer;
+            Assert.Equal("Blank", tiled.sharedMaterial.name);
+            Assert.Equal(new Rect(0f, 0f, 1f, 1f), Tile(tiled));
 
             Renderer box = bomb.transform.Find("Visual/Case").renderer;
             Renderer backing = bomb.transform.Find("Visual/RearFace/Backing0/Normal").renderer;
@@ -113,6 +116,38 @@ namespace Game.Tests
             Object.Destroy(bomb.gameObject);
             Play.Frames(2);
             Assert.True(atlas == null);
+        }
+
+        [Fact]
+        public void PartsSharingAMainTextureKeepTheirOwnNormalMapsWhenPacked()
+        {
+            Bomb bomb = CreateBomb(template =>
+            {
+                template.GetComponent<TexturePacker>().ShaderSettings.Add(new ShaderSetting { Shader = Shader.Find("Diffuse"), AdditionalTextures = new[] { "_BumpMap" } });
+                Texture2D shared = new Texture2D(8, 8);
+                foreach (Renderer r in template.GetComponentsInChildren<Renderer>(true).Where(r => r.sharedMaterial.mainTexture != null))
+                {
+                    r.sharedMaterial.mainTexture = shared;
+                    r.sharedMaterial.SetTexture("_BumpMap", new Texture2D(8, 8));
+                }
+            });
+
+            Renderer box = bomb.transform.Find("Visual/Case").renderer;
+            Renderer backing = bomb.transform.Find("Visual/RearFace/Backing0/Normal").renderer;
+            Assert.Equal("Runtime texture-packed material for Diffuse", box.sharedMaterial.name);
+            Assert.False(Tile(box).Overlaps(Tile(backing)));
+        }
+
+        /// <summary>A bomb from the generator, with one wires module, after a change to its case's template.</summary>
+        static Bomb CreateBomb(System.Action<GameObject> changeTemplate)
+        {
+            GameScenes.Register();
+            GameplayScenes.ConfigurePrefabs(new GameObject("Prefabs").AddComponent<Prefabs>());
+            BombGenerator generator = Object.Instantiate(Prefabs.Instance.BombGenerator) as BombGenerator;
+            changeTemplate(generator.bombCasePrefab);
+            GeneratorSetting settings = new GeneratorSetting { TimeLimit = 300f, NumStrikes = 3, FrontFaceOnly = true };
+            settings.ComponentPools.Add(new ComponentPool { Count = 1, ComponentTypes = new List<ComponentTypeEnum> { ComponentTypeEnum.Wires } });
+            return generator.CreateBomb(settings, new GameObject("Spawn").AddComponent<HoldableSpawnPoint>(), 1);
         }
 
         /// <summary>The part of the texture a placeholder box's UVs (the whole texture before packing) cover.</summary>
