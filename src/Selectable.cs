@@ -311,9 +311,9 @@ public class Selectable : MonoBehaviour
             return null;
         }
 
-        // The search radius is the larger of the grid's width and height. This divides by zero if
-        // the parent's ChildRowLength is 0.
-        int amount = Mathf.Max(this.Parent.ChildRowLength, this.Parent.Children.Length / this.Parent.ChildRowLength);
+        // The search radius is the larger of the grid's width and height. A ChildRowLength of 0
+        // divides as 1; GetChild then finds no child, so there is no neighbour.
+        int amount = Mathf.Max(this.Parent.ChildRowLength, this.Parent.Children.Length / Mathf.Max(1, this.Parent.ChildRowLength));
 
         // Each step widens the sideways offset a, then searches forward by a distance l. The
         // nearest straight-ahead cell wins, then the one at offset -a, then +a.

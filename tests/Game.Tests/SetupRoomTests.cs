@@ -93,6 +93,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheDPadUnderAParentWithoutARowLengthFindsNoNeighbour()
+        {
+            Play.StartInSetupRoom();
+            Play.Pad("Action1");
+            Selectable parent = new GameObject("Parent").AddComponent<Selectable>();
+            Selectable child = new GameObject("Child").AddComponent<Selectable>();
+            parent.Children = new[] { child };
+            child.Parent = parent;
+            KTInputManager.Instance.RootSelectable = parent;
+            KTInputManager.Instance.SelectRootDefault();
+
+            Play.Pad("DPadRight");
+
+            Assert.Equal(child, KTInputManager.Instance.GetCurrentSelectable());
+            Assert.False(Play.Logged("DivideByZeroException"));
+        }
+
+        [Fact]
         public void TheLastFreeplaySettingsAreKeptAcrossARestart()
         {
             Play.StartInSetupRoom();
