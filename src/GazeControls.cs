@@ -221,6 +221,12 @@ public class GazeControls : AbstractControls
 
         Vector3 currentRotation = new Vector3(targetTiltEulerAngles.x, targetTiltEulerAngles.y, targetTiltEulerAngles.z);
 
+        // Inversion swaps up and down swipes; the target keeps the tilt as it is shown.
+        if (KTInputManager.Instance.PlayerSettings.InvertTiltControls && (direction == BombGame.Direction.Up || direction == BombGame.Direction.Down))
+        {
+            direction = direction == BombGame.Direction.Up ? BombGame.Direction.Down : BombGame.Direction.Up;
+        }
+
         switch (direction)
         {
             case BombGame.Direction.Left:
@@ -307,9 +313,6 @@ public class GazeControls : AbstractControls
             default:
                 return;
         }
-
-        // Inversion flips the stored target, so the next swipe starts from the inverted value.
-        targetTiltEulerAngles.x *= KTInputManager.Instance.PlayerSettings.InvertTiltControls ? -1 : 1;
     }
 
     protected BombGame.Direction GetDirection(float selectionVertical, float selectionHorizontal)

@@ -1,11 +1,13 @@
 using System.Linq;
 using Assets.Scripts.Input;
+using Assets.Scripts.Platform;
+using Assets.Scripts.Platform.PC;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The setup room's freeplay briefcase, by mouse and by gamepad.</summary>
+    /// <summary>The setup room's freeplay briefcase, by mouse, by gamepad and by gaze's touchpad.</summary>
     public class SetupRoomTests : EngineTest
     {
         const string Device = "SetupState/SetupRoom(Clone)/FreeplayDevice";
@@ -108,6 +110,39 @@ namespace Game.Tests
 
             Assert.Equal(child, KTInputManager.Instance.GetCurrentSelectable());
             Assert.False(Play.Logged("DivideByZeroException"));
+        }
+
+        /// <summary>A platform with gaze and touchpad control besides the mouse and gamepad.</summary>
+        class GazePlatformUtil : PCPlatformUtil
+        {
+            public static void Install()
+            {
+                GameObject go = new GameObject("PlatformUtil");
+                DontDestroyOnLoad(go);
+                instance = go.AddComponent<GazePlatformUtil>();
+            }
+
+            public override bool IsControlTypeSupported(ControlType controlType)
+            {
+                return controlType == ControlType.Gaze || base.IsControlTypeSupported(controlType);
+            }
+        }
+
+        [Fact]
+        public void WithTiltInvertedASwipeUpTiltsTheCaseDownAndASidewaysSwipeKeepsIt()
+        {
+            GazePlatformUtil.Install();
+            AbstractFileUtility.Instance.Save(KTInputManager.PLAYER_SETTINGS_PATH, new Assets.Scripts.Settings.PlayerSettings { InvertTiltControls = true }, true);
+            Play.StartInSetupRoom();
+            Play.Click(Device);
+            // The tap's release takes gaze into use.
+            Play.Pad("TouchPadTap");
+
+            Play.Pad("TouchPadYAxis");
+            Play.Pad("TouchPadXAxis");
+            Play.Frames(3);
+
+            Assert.True(KTInputManager.Instance.SelectableManager.GetHeldObjectTiltEulerAngles().x < 0f);
         }
 
         [Fact]
