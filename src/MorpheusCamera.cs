@@ -111,6 +111,13 @@ public class MorpheusCamera : MonoBehaviour
         Morpheus.GetFovTangents(out m_fovTanOut, out m_fovTanIn, out m_fovTanBottom, out m_fovTanTop);
     }
 
+    void OnDestroy()
+    {
+        // The eye textures are this camera's own; they go with it.
+        Destroy(m_leftTexture);
+        Destroy(m_rightTexture);
+    }
+
     private Matrix4x4 BuildProjectionMatrix(Morpheus.eSide side)
     {
         float n = camera.nearClipPlane;

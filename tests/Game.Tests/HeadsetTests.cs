@@ -1,4 +1,6 @@
+using System.Linq;
 using Assets.Scripts.Platform;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -54,6 +56,21 @@ namespace Game.Tests
 
             Assert.False(AbstractPlatformUtil.Instance.IsVRMode());
             Assert.True(Play.Shows("Press a button or click to continue"));
+        }
+
+        [Fact]
+        public void TheHeadsetCamerasEyeTexturesGoWithIt()
+        {
+            GameObject go = new GameObject("Eye");
+            go.AddComponent<Camera>();
+            go.AddComponent<MorpheusCamera>();
+            RenderTexture[] textures = go.GetComponentsInChildren<Camera>().Select(c => c.targetTexture).Where(t => t != null).ToArray();
+            Assert.Equal(2, textures.Length);
+
+            Object.Destroy(go);
+            Play.Frames(2);
+
+            Assert.All(textures, t => Assert.True(t == null));
         }
 
         [Fact]
