@@ -93,9 +93,19 @@ public class FloatingHoldable : MonoBehaviour
 			HoldableTarget = SceneManager.Instance.PlayerController.FloatingHoldableTargetTransform;
 
 		// Hidden helper transform that tweens drive; FixedUpdate copies its pose to the rigidbody.
-		var tempGo = new GameObject("tempTweenHolder");
-		tempGo.hideFlags = HideFlags.HideInHierarchy;
-		tempTweenTransform = tempGo.transform;
+		// Made once; a later Initialize keeps it.
+		if (tempTweenTransform == null)
+		{
+			var tempGo = new GameObject("tempTweenHolder");
+			tempGo.hideFlags = HideFlags.HideInHierarchy;
+			tempTweenTransform = tempGo.transform;
+		}
+	}
+
+	protected void OnDestroy()
+	{
+		if (tempTweenTransform != null)
+			Destroy(tempTweenTransform.gameObject);
 	}
 
 	protected void FixedUpdate()
