@@ -127,7 +127,7 @@ public class KTInputManager : MonoBehaviour
         InputManager.OnDeviceAttached += OnDeviceAttached;
         InputManager.OnDeviceDetached += OnDeviceDetached;
         InputManager.OnActiveDeviceChanged += OnActiveDeviceChanged;
-        // Handlers are added in Awake and never removed in OnDestroy.
+        // Handlers are added in Awake and removed in OnDestroy.
         InputManager.EnableXInput = true;
 
         LogInputStatus();
@@ -136,6 +136,9 @@ public class KTInputManager : MonoBehaviour
     void OnDestroy()
     {
         Instance = null;
+        InputManager.OnDeviceAttached -= OnDeviceAttached;
+        InputManager.OnDeviceDetached -= OnDeviceDetached;
+        InputManager.OnActiveDeviceChanged -= OnActiveDeviceChanged;
     }
 
     // Moves gaze indicator and mouse raycast indicator to the camera.
@@ -259,7 +262,10 @@ public class KTInputManager : MonoBehaviour
                         GetCurrentSelectable().HandleDeselect(null);
                     }
                     currentControls = GazeControls;
-                    GazeControls.Enable();
+                    if (GazeControls != null)
+                    {
+                        GazeControls.Enable();
+                    }
                     break;
                 // Gamepad keeps the current selection and reselects it with false as the argument.
                 case ControlType.Gamepad:
