@@ -354,10 +354,6 @@ public class GamepadControls : AbstractControls
         {
             vibrateIntensity = intensity;
         }
-
-        // This final assignment means the latest call's intensity always wins, whatever the
-        // branches above set.
-        vibrateIntensity = intensity;
     }
 
     public void StopVibrate()
