@@ -20,14 +20,19 @@ public class TestRecenterPose : MonoBehaviour
 		Debug.Log("Tap!");
 		if (StuffToMove != null)
 		{
-			// Subscribes on every tap without unsubscribing, so the handler can run more than once
-			// per recenter after repeated taps.
+			// Subscribed once however many taps; OnDestroy unsubscribes.
+			OVRManager.display.RecenteredPose -= display_RecenteredPose;
 			OVRManager.display.RecenteredPose += display_RecenteredPose;
 		}
 
 		AbstractVRDevice.Instance.RecenterGameCamera();
 	}
 
+
+	void OnDestroy()
+	{
+		OVRManager.display.RecenteredPose -= display_RecenteredPose;
+	}
 
 	void display_RecenteredPose()
 	{
