@@ -84,6 +84,12 @@ public partial class Morpheus : MonoBehaviour
 	public static bool UpdateTracker(out Vector3 translation, out Quaternion rotation)
 	{
 		Morpheus morpheus = _GetInstance();
+		if (morpheus == null)
+		{
+			translation = Vector3.zero;
+			rotation = Quaternion.identity;
+			return false;
+		}
 		return morpheus._UpdateTracker(out translation, out rotation);
 	}
 
