@@ -183,12 +183,14 @@ public class MorpheusCamera : MonoBehaviour
                     m_cameraLeftObject.transform.parent = gameObject.transform;
                     m_cameraRightObject.transform.parent = gameObject.transform;
 
-                    // Delete tracker object
+                    // Delete tracker object and its offset
                     if (m_trackerObject != null)
                     {
                         m_trackerObject.transform.parent = null;
                         Destroy(m_trackerObject);
                         m_trackerObject = null;
+                        Destroy(offsetObject);
+                        offsetObject = null;
                     }
                 }
             }
@@ -197,8 +199,8 @@ public class MorpheusCamera : MonoBehaviour
                 // Add offset point
                 if (m_trackerObject == null)
                 {
-                    // Built once, at the camera's current pose. The tracker moves under it, and
-                    // ResetCameraOffset shifts it.
+                    // Built when head tracking comes on, at the camera's current pose. The tracker
+                    // moves under it, and ResetCameraOffset shifts it.
                     offsetObject = new GameObject("morpheus_offset");
                     offsetObject.transform.position = gameObject.transform.position;
                     offsetObject.transform.rotation = gameObject.transform.rotation;
