@@ -62,6 +62,7 @@ namespace Game.Tests
             if (hitTheDontCutPart)
             {
                 Assert.Equal(1, Bomb.NumStrikes);
+                Assert.False(module.IsSolved);
             }
             else
             {

@@ -38,6 +38,7 @@ namespace Assets.Scripts.Components
     public double ValidRegion;
 
     protected bool isValidTime;
+    protected bool leftLastPartAlone;
     protected RhythmMaker rhythmMaker;
     protected Queue actionQueue;
 
@@ -79,8 +80,9 @@ namespace Assets.Scripts.Components
         var nextSubComponent = GetNextSubCompoent();
         SubComponents.SwitchToComponent(nextSubComponent, true, (float)TickLeadInTime, 0.0f);
 
-        // Dequeuing the start button while the rhythm runs counts as solving the module.
-        if (nextSubComponent == RhythmSubComponent.SubComponentType.StartButton)
+        // Dequeuing the start button counts as solving the module only when the run was stopped by
+        // leaving its last part alone.
+        if (nextSubComponent == RhythmSubComponent.SubComponentType.StartButton && leftLastPartAlone)
         {
           HandlePass();
           rhythmMaker.StopRhythm();
@@ -322,6 +324,9 @@ namespace Assets.Scripts.Components
     {
       rhythmMaker.StopRhythm();
 
+      // Only the last part of the pool, the one before the idle action, is to be left alone; any
+      // other stop is a failure.
+      this.leftLastPartAlone = !SubComponents.CurrentSubComponent.Interacted && ((Action)actionQueue.Peek()).NextComponent == RhythmSubComponent.SubComponentType.None;
       this.actionQueue.Clear();
       // The next switch then shows the start button for a new run.
       this.actionQueue.Enqueue(new Action { NextComponent = RhythmSubComponent.SubComponentType.StartButton });
