@@ -139,6 +139,9 @@ public class SubComponentMachine : MonoBehaviour
 
         NewSubComponentDel setupNewComp = delegate
         {
+            // The outgoing part is the one shown at the swap, not at the request: a switch asked
+            // for during another's slide out finds that one's new part shown by now.
+            lastComp = subComponents[currentComp];
             // This pulls back a part that may still be parented to the flying rigidbody.
             lastComp.transform.parent = MovementParent;
 

@@ -72,6 +72,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASwitchAskedForDuringAnotherSlideOutLeavesOnlyItsOwnPartShown()
+        {
+            SubComponentMachine machine = StartPrototypes<RhythmHeavenComponent>().SubComponents;
+            machine.SwitchToComponent(RhythmSubComponent.SubComponentType.Wire, true, 0.4f);
+            Play.Frames(1);
+            machine.SwitchToComponent(RhythmSubComponent.SubComponentType.Fuse, true, 0.4f);
+            Play.Wait(1f);
+            Assert.Equal(new[] { machine.Fuse }, machine.MovementParent.GetComponentsInChildren<RhythmSubComponent>());
+        }
+
+        [Fact]
         public void ICPathIsSolvedByCuttingTheHotOutputsAndACutColdOneStrikes()
         {
             ICPathComponent module = StartPrototypes<ICPathComponent>();
