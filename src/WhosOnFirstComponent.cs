@@ -153,6 +153,8 @@ public class WhosOnFirstComponent : BombComponent, IButtonParent
 
 	protected IEnumerator SetNextState()
 	{
+		// Presses are refused for the whole change, the pause before the sinking included.
+		buttonsEmerged = false;
 		// A value of -1 marks that no word is shown during the transition between stages.
 		CurrentDisplayWordIndex = -1;
 		DisplayText.text = string.Empty;

@@ -38,9 +38,9 @@ namespace Game.Tests
 
             Play.Click(module + "/Button" + (Answer(module) + 1));
             Assert.Equal(1, component.CurrentStage);
-            // Pressed while the display is blank between stages: the rule set answers no.
+            // Pressed while the display is blank between stages, before the buttons sink: not taken.
             Play.Click(module + "/Button" + (component.Buttons[0].IsStayingDown ? 2 : 1));
-            Assert.Equal(2, Bomb.NumStrikes);
+            Assert.Equal(1, Bomb.NumStrikes);
             Play.Wait(3.5f);
 
             Play.Click(module + "/Button" + (Answer(module) + 1));
@@ -48,7 +48,7 @@ namespace Game.Tests
             Play.Click(module + "/Button" + (Answer(module) + 1));
             Assert.True(component.IsSolved);
             Assert.Equal(3, component.CurrentStage);
-            Assert.Equal(2, Bomb.NumStrikes);
+            Assert.Equal(1, Bomb.NumStrikes);
         }
 
         /// <summary>
