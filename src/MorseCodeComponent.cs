@@ -101,6 +101,10 @@ public class MorseCodeComponent : BombComponent, IButtonParent
     /// Index into the valid frequency list of the frequency currently selected by the player.
     /// </summary>
     protected int currentFrequencyIndex;
+    /// <summary>
+    /// LEDUnlit's own material, which Off puts back after CharSpace.
+    /// </summary>
+    protected Material ledUnlitMaterial;
     #region Properties
     /// <summary>
     /// The currently-selected frequency.
@@ -119,6 +123,7 @@ public class MorseCodeComponent : BombComponent, IButtonParent
     {
         base.Awake();
         ComponentType = ComponentTypeEnum.Morse;
+        ledUnlitMaterial = LEDUnlit.renderer.sharedMaterial;
     }
 
 
@@ -364,10 +369,12 @@ public class MorseCodeComponent : BombComponent, IButtonParent
             case LEDStateEnum.Off:
                 LEDLit.SetActive(false);
                 LEDUnlit.SetActive(true);
+                LEDUnlit.renderer.sharedMaterial = ledUnlitMaterial;
                 break;
             case LEDStateEnum.CharSpace:
                 LEDLit.SetActive(false);
                 LEDUnlit.SetActive(true);
+                LEDUnlit.renderer.sharedMaterial = LEDCharSpaceMat;
                 break;
         }
     }
@@ -379,8 +386,8 @@ public class MorseCodeComponent : BombComponent, IButtonParent
     {
         MorseCodeRuleSet wordDict = RuleManager.Instance.MorseCodeRuleSet;
 
-        // The selected frequency value is compared, not the index.
-        if (wordDict.ValidFrequencies[currentFrequencyIndex] != chosenFrequency)
+        // The selected frequency value is compared, not the index. Once solved, no transmit strikes.
+        if (!IsSolved && wordDict.ValidFrequencies[currentFrequencyIndex] != chosenFrequency)
         {
             Logger.DebugFormat("Transmit button pressed when selected frequency is {0} (Correct freq is {1})", 
                 wordDict.ValidFrequencies[currentFrequencyIndex], chosenFrequency);

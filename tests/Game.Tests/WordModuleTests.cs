@@ -6,6 +6,7 @@ using Assets.Scenes;
 using Assets.Scripts.Input;
 using Assets.Scripts.Logging;
 using Assets.Scripts.Missions;
+using Assets.Scripts.Records;
 using Assets.Scripts.Rules;
 using UnityEngine;
 using Xunit;
@@ -165,6 +166,11 @@ namespace Game.Tests
             Assert.Equal(1, Bomb.NumStrikes);
             Assert.Equal("", Blinks(component.LEDLit, 2f));
             Assert.False(component.LEDLit.activeSelf);
+
+            // Solved, it takes a transmit on another frequency without a strike in the record.
+            Play.Click(module + (frequency == frequencies[0] ? "/Up" : "/Down"));
+            Play.Click(module + "/Transmit");
+            Assert.Single(RecordManager.Instance.GetCurrentRecord().Strikes);
         }
 
         static readonly string[] Letters =
