@@ -75,6 +75,7 @@ public class ToneGenerator : MonoBehaviour
 
     public void StopTune()
     {
+        currentTune = null;
         frequency = QUIET;
         mIsPlaying = false;
         audio.enabled = false;

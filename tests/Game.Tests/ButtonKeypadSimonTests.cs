@@ -132,6 +132,21 @@ namespace Game.Tests
 			Assert.True(Play.Logged("Solve Progress: 0"));
 		}
 
+		/// <summary>Simon's tone generator plays tunes; once one has ended, a single frequency still sounds.</summary>
+		[Fact]
+		public void AToneGeneratorSoundsAFrequencyAfterItsTuneHasEnded()
+		{
+			GameObject speaker = new GameObject("Speaker");
+			speaker.AddComponent<AudioSource>();
+			ToneGenerator tone = speaker.AddComponent<ToneGenerator>();
+			tone.PlayTune(new[] { ToneGenerator.C });
+			Play.Wait(1f);
+			tone.PlayFrequency(ToneGenerator.A);
+			Play.Wait(0.5f);
+			Assert.Equal(ToneGenerator.A, tone.frequency);
+			Assert.True(tone.audio.enabled);
+		}
+
 		[Fact]
 		public void EachRuleSetIsTheSameForASeedAndKeepsItsShape()
 		{
