@@ -57,6 +57,7 @@ public class DotMatrixDisplay : MonoBehaviour
 					StartCoroutine (ScrollText ());
 			} else {
 				StopAllCoroutines ();
+				CenterText ();
 			}
 		}
 	}
@@ -70,7 +71,10 @@ public class DotMatrixDisplay : MonoBehaviour
 			// Bounds are re-measured for each new text, since both centering and wrap-around
 			// depend on its width.
 			MeasureTextBounds ();
-			ResetTextOffset ();
+			if (scroll)
+				ResetTextOffset ();
+			else
+				CenterText ();
 		}
 	}
 

@@ -33,6 +33,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ADotMatrixDisplayNotScrollingCentersANewText()
+        {
+            GameObject go = new GameObject("Display");
+            go.SetActive(false);
+            DotMatrixDisplay display = go.AddComponent<DotMatrixDisplay>();
+            display.DisplayTextMesh = new GameObject("Text").AddComponent<TextMesh>();
+            display.DisplayTextMesh.gameObject.AddComponent<MeshRenderer>();
+            display.DisplayTextMesh.transform.parent = go.transform;
+            display.ScrollRegionMin = -0.5f;
+            display.ScrollRegionMax = 0.5f;
+            go.SetActive(true);
+            display.Scroll = false;
+            display.Text = "DEFUSED";
+            Assert.Equal(0f, display.DisplayTextMesh.renderer.bounds.center.x, 4);
+        }
+
+        [Fact]
         public void AHeldObjectsShadowFallsFromTheLightOntoTheTableAndGoesWithTheLightsThatThePadCycles()
         {
             System.Environment.SetEnvironmentVariable("GAME_DEVELOPMENT_BUILD", "1");
