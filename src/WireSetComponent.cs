@@ -35,7 +35,7 @@ public class WireSetComponent : BombComponent, IWireParent
     Selectable selectable = GetComponent<Selectable>();
 
     // Random number between min and max
-    int random = (int)(Random.value * MAX_WIRES) + MIN_WIRES;
+    int random = (int)(Random.value * (MAX_WIRES - MIN_WIRES + 1)) + MIN_WIRES;
     int numOfWires = Mathf.Clamp(random, MIN_WIRES, MAX_WIRES);
     // If there are fewer wires than numOfWires, this is negative and nothing is removed.
     int numOfWiresToRemove = wires.Count - numOfWires;
