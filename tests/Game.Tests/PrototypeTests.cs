@@ -62,12 +62,24 @@ namespace Game.Tests
             if (hitTheDontCutPart)
             {
                 Assert.Equal(1, Bomb.NumStrikes);
+                Assert.False(module.IsSolved);
             }
             else
             {
                 Assert.Equal(0, Bomb.NumStrikes);
                 Assert.True(module.IsSolved);
             }
+        }
+
+        [Fact]
+        public void ASwitchAskedForDuringAnotherSlideOutLeavesOnlyItsOwnPartShown()
+        {
+            SubComponentMachine machine = StartPrototypes<RhythmHeavenComponent>().SubComponents;
+            machine.SwitchToComponent(RhythmSubComponent.SubComponentType.Wire, true, 0.4f);
+            Play.Frames(1);
+            machine.SwitchToComponent(RhythmSubComponent.SubComponentType.Fuse, true, 0.4f);
+            Play.Wait(1f);
+            Assert.Equal(new[] { machine.Fuse }, machine.MovementParent.GetComponentsInChildren<RhythmSubComponent>());
         }
 
         [Fact]

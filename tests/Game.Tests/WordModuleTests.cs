@@ -6,6 +6,7 @@ using Assets.Scenes;
 using Assets.Scripts.Input;
 using Assets.Scripts.Logging;
 using Assets.Scripts.Missions;
+using Assets.Scripts.Records;
 using Assets.Scripts.Rules;
 using UnityEngine;
 using Xunit;
@@ -38,9 +39,9 @@ namespace Game.Tests
 
             Play.Click(module + "/Button" + (Answer(module) + 1));
             Assert.Equal(1, component.CurrentStage);
-            // Pressed while the display is blank between stages: the rule set answers no.
+            // Pressed while the display is blank between stages, before the buttons sink: not taken.
             Play.Click(module + "/Button" + (component.Buttons[0].IsStayingDown ? 2 : 1));
-            Assert.Equal(2, Bomb.NumStrikes);
+            Assert.Equal(1, Bomb.NumStrikes);
             Play.Wait(3.5f);
 
             Play.Click(module + "/Button" + (Answer(module) + 1));
@@ -48,7 +49,7 @@ namespace Game.Tests
             Play.Click(module + "/Button" + (Answer(module) + 1));
             Assert.True(component.IsSolved);
             Assert.Equal(3, component.CurrentStage);
-            Assert.Equal(2, Bomb.NumStrikes);
+            Assert.Equal(1, Bomb.NumStrikes);
         }
 
         /// <summary>
@@ -165,6 +166,11 @@ namespace Game.Tests
             Assert.Equal(1, Bomb.NumStrikes);
             Assert.Equal("", Blinks(component.LEDLit, 2f));
             Assert.False(component.LEDLit.activeSelf);
+
+            // Solved, it takes a transmit on another frequency without a strike in the record.
+            Play.Click(module + (frequency == frequencies[0] ? "/Up" : "/Down"));
+            Play.Click(module + "/Transmit");
+            Assert.Single(RecordManager.Instance.GetCurrentRecord().Strikes);
         }
 
         static readonly string[] Letters =
