@@ -134,8 +134,10 @@ public class MissionTableOfContentsPageManager : MonoBehaviour
 		if (DemoManager.Instance.Settings.CustomToC != currentCustomToC)
 		{
 			logger.Debug("Custom ToC contents changed, rebuilding.");
+			foreach (var page in pages)
+				Destroy(page.gameObject);
 			SetupTableOfContentsMetaData();
-			pageNum = 0;
+			pageNum = currentPage = 0;
 		}
 		logger.DebugFormat("Showing ToC page {0}.", pageNum);
 

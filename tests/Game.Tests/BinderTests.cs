@@ -66,6 +66,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AContentsModeChangedSinceTheBuildShowsOnlyTheNewPagesFromTheFirst()
+		{
+			// Built with the conference contents, to reopen at a saved second page.
+			DemoManager.Instance.Initialize();
+			DemoManager.Instance.Settings.CustomToC = Assets.Scripts.Settings.DemoSettings.CustomTableOfContents.Conference;
+			SetupState.LastBombBinderTOCPage = 1;
+			BombBinder binder = OpenRoom();
+			DemoManager.Instance.Settings.CustomToC = Assets.Scripts.Settings.DemoSettings.CustomTableOfContents.None;
+
+			Play.Click(Binder);
+			Play.Wait(0.5f);
+			Assert.Single(binder.MissionTableOfContentsPageManager.GetComponentsInChildren<MissionTableOfContentsPage>());
+			Assert.Equal("Section 1: Introduction", Screen(binder.MissionTableOfContentsPageManager)[0]);
+
+			Play.Click(Contents + "/Next");
+			Assert.Equal("Section 3: Moderate", Screen(binder.MissionTableOfContentsPageManager)[0]);
+		}
+
+		[Fact]
 		public void EntriesOpenTheirDetailPagesWhoseBackAndStartWork()
 		{
 			ProgressionManager.Instance.RecordBeatMission(MissionManager.GAME_OVERVIEW_MISSION_ID);
