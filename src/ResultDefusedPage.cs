@@ -78,7 +78,13 @@ public class ResultDefusedPage : ResultMissionPage
 	{
 		Stamp.SetActive(true);
 		RemainingTimeTitle.ImmediatelyShowText();
+		// As in the reveal, only a best record gets the star (which may already be on) and the
+		// new-best line.
+		if (RecordManager.Instance.IsBestRecord(RecordManager.Instance.GetCurrentRecord()))
+		{
+			RemainingTime.FullText = RemainingTime.FullText.TrimEnd('*') + '*';
+			NewBestTime.ImmediatelyShowText();
+		}
 		RemainingTime.ImmediatelyShowText();
-		NewBestTime.ImmediatelyShowText();
 	}
 }

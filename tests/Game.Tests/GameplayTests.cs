@@ -104,7 +104,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void SolvingEveryModuleDefusesTheBombAndRecordsTheRoundThenTheResultPlaysWinMusic()
+		public void SolvingEveryModuleDefusesTheBombAndRecordsTheRoundThenTheResultPlaysWinMusicAndASkipShowsTheBestTime()
 		{
 			ProgressionManager.Instance.RecordUnlockedBombClass(ManualMetaData.BOMB_CLASSIFICATION);
 			ProgressionManager.Instance.RecordHasCompletedControlsTutorial();
@@ -134,6 +134,12 @@ namespace Game.Tests
 
 			Play.Wait(4f);
 			Assert.Equal("PostGameWin", Object.FindObjectOfType<MusicController>().GetComponent<PlaylistController>().CurrentPlaylist.playlistName);
+
+			// A press skips the reveal to the whole page: the first defusal is the best, starred.
+			const string Page = "SetupState/SetupRoom(Clone)/BombBinder/ResultDefused/";
+			Play.Click(Page + "Continue");
+			Assert.EndsWith("*", Play.Text(Page + "RemainingTime"));
+			Assert.Equal("New Best Time!", Play.Text(Page + "NewBestTime"));
 		}
 
 		[Fact]
