@@ -18,7 +18,10 @@ public class AdjustableIntensityLED : MonoBehaviour
   {
 		// If hold is true, any blink loop stops so the intensity stays at the target.
 		if (hold)
+		{
 			StopAllCoroutines ();
+			LeanTween.cancel (gameObject);
+		}
 
 		LeanTween.value (gameObject, UpdateMaterialIntensity, currentIntensity, targetIntensity, time);
   }

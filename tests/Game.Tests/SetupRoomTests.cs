@@ -70,6 +70,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void LoweringTheDifficultyAsTheLEDBlinksOnHoldsItOff()
+        {
+            Play.StartInSetupRoom();
+            Play.Click(Device);
+            Play.Wait(0.5f);
+            // 1:30 for three modules blinks the difficulty LED.
+            for (int i = 0; i < 7; i++) Play.Click(Controls + "TimeDecrement");
+            Transform glow = Play.Find(Displays + "DifficultyIndicator/RedLED/Glow").transform;
+            EngineHost.SetMousePosition(Camera.main.WorldToScreenPoint(Play.Find(Controls + "TimeIncrement").GetComponentInChildren<Collider>().bounds.center));
+            for (int i = 0; i < 60 && glow.localScale.x > 0f; i++) Play.Frames(1);
+            for (int i = 0; i < 60 && glow.localScale.x == 0f; i++) Play.Frames(1);
+
+            // The press comes as a blink starts to light up.
+            EngineHost.PressMouseButton(0);
+            Play.Frames(1);
+            EngineHost.ReleaseMouseButton(0);
+            Play.Wait(1f);
+            Assert.Equal("2:00", Play.Text(Displays + "TimeText"));
+            Assert.Equal(0f, glow.localScale.x);
+        }
+
+        [Fact]
         public void TheGamepadMovesInteractsAndCancels()
         {
             Play.StartInSetupRoom();
