@@ -49,7 +49,7 @@ public abstract class MenuAnimateInBase : MonoBehaviour
     }
 
     /// <summary>
-    /// Ends the animation where it is and reports completion; subclasses stop their tweens first.
+    /// Ends the animation at its end and reports completion; subclasses stop their tweens first.
     /// </summary>
     public virtual void CancelAndComplete()
     {

@@ -4,6 +4,7 @@ using UnityEngine;
 public class MenuAnimateInLocalScaleDefaultEase : MenuAnimateInBase
 {
     protected LTDescr tween;
+    protected Vector3 desiredScale;
 
     public override void AnimateIn(Action onComplete)
     {
@@ -11,7 +12,7 @@ public class MenuAnimateInLocalScaleDefaultEase : MenuAnimateInBase
 
         // The current scale is taken as the target before it is shrunk, so the authored scale is
         // what the item grows back to.
-        Vector3 desiredScale = this.transform.localScale;
+        this.desiredScale = this.transform.localScale;
 
         // Disabling our game object helps with some scripts that run in an Awake function and we want to then make visible, but tweening begins before our object is active again.
         this.gameObject.SetActive (false);
@@ -59,6 +60,8 @@ public class MenuAnimateInLocalScaleDefaultEase : MenuAnimateInBase
         if (this.tween != null && LeanTween.isTweening (this.tween.uniqueId))
         {
             this.tween.cancel ();
+            this.transform.localScale = this.desiredScale;
+            this.gameObject.SetActive (true);
         }
 
         this.tween = null;
