@@ -23,6 +23,7 @@ public class LoadingOverlayLabel : MonoBehaviour {
     }
 
     public void Disable() {
+        StopAllCoroutines();
         ChildOpacity.SetAnimation(global::PulseChildOpacity.AnimationState.FadeOutAndStop);
     }
 }
