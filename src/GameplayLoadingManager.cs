@@ -65,7 +65,10 @@ public class GameplayLoadingManager : MonoBehaviour
             yield return new WaitForSeconds(timeLeft);
         }
 
-        LoadGameplayScene();
+        // A press during the wait has already continued.
+        if (listenForContinue) {
+            LoadGameplayScene();
+        }
     }
 
     protected void HandleContinueTap() {
@@ -81,8 +84,8 @@ public class GameplayLoadingManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Can run more than once (a tap, the timer, Update); turning off listening and unsubscribing
-    /// first limits repeats from input.
+    /// Reached from a tap, the timer or Update; turning off listening and unsubscribing first
+    /// keeps the others from repeating it.
     /// </summary>
     public bool LoadGameplayScene() {
         listenForContinue = false;
