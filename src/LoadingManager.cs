@@ -288,6 +288,6 @@ public class LoadingManager : MonoBehaviour
 
 		// all done, revert to standard
 		loadAsyncOperation.allowSceneActivation = true;
-		AbstractPlatformUtil.Instance.SetHardwareLevelsLoading( true );
+		AbstractPlatformUtil.Instance.SetHardwareLevelsLoading( false );
 	}
 }
