@@ -86,7 +86,7 @@ public class MissionTableOfContentsMissionEntry : MissionTableOfContentsEntry
         CheckStamp.gameObject.SetActive(isStamped);
 
         if (isStamped)
-            CheckStamp.transform.localRotation *= Quaternion.Euler(0f, 0f, Random.Range(MinCheckRotation, MaxCheckRotation));
+            CheckStamp.transform.localRotation = Quaternion.Euler(0f, 0f, Random.Range(MinCheckRotation, MaxCheckRotation));
 
         // One line uses index 0; extra lines pick later scales, capped at the last entry.
         int highlightIndex = Mathf.Clamp(EntryText.textInfo.lineCount - 1, 0, HighlightYScales.Length - 1);
