@@ -55,6 +55,7 @@ public class TypewrittenText : MonoBehaviour
         }
         textMesh.text = string.Empty;
 
+        Cancel();
         routine = StartCoroutine(TypeRoutine(delay));
 
         // The total covers the letters only and does not include the delay.
