@@ -81,9 +81,9 @@ public class GameplayMusicController : MonoBehaviour
             float totalTime = SceneManager.Instance.GameplayState.GetTotalRoundTime();
 
             // With 4 songs and 50% of the time left: 4 − 0.5 × 4 = 2. At full time this gives 0,
-            // and the clamp keeps the index inside the list.
+            // and the clamp to 0..2 keeps the final song out until 30 seconds remain.
             int nextIndex = (int)(playlistLength - (timeRemaining / totalTime) * playlistLength);
-            nextIndex = Mathf.Clamp(nextIndex, 0, playlistLength - 1);
+            nextIndex = Mathf.Clamp(nextIndex, 0, playlistLength - 2);
 
             if (songIndex != nextIndex)
 	        {
