@@ -30,15 +30,16 @@ public abstract class MenuAnimateOutBase : MonoBehaviour
     }
 
     /// <summary>
-    /// The handler is cleared after it runs, so a later TweenCompleted call does nothing until
-    /// AnimateOut stores a new one.
+    /// The handler is cleared before it runs, so a later TweenCompleted call does nothing until
+    /// AnimateOut stores a new one, which the handler itself may do.
     /// </summary>
     protected void TweenCompleted ()
     {
         if (this.completeHandler != null)
         {
-            this.completeHandler ();
+            Action handler = this.completeHandler;
             this.completeHandler = null;
+            handler ();
         }
     }
 }
