@@ -98,7 +98,7 @@ public class InvisibleMazeCell : MonoBehaviour {
 		//If the position is right, move the wall right the same way as above
 		case BombGame.Direction.Right:
 			wall.transform.localScale = new Vector3(wall.transform.localScale.x, wall.transform.localScale.y, wallsDim);
-			wall.transform.localPosition = new Vector3 ((wall.transform.localScale.x/2)+0.5f,0,0);
+			wall.transform.localPosition = new Vector3 (0.5f-(wall.transform.localScale.x/2),0,0);
 			break;
 		}
 		// The offset from the switch is scaled after it is set. For Up with a wall z scale of s, z

@@ -104,17 +104,9 @@ namespace Game.Tests
 		{
 			InvisibleWallsComponent module = Start<InvisibleWallsComponent>(ComponentTypeEnum.Maze);
 			// The screen: the player's dot, the goal and the two identifier rings that tell the maze.
-			List<int[]> cells = new List<int[]>();
-			for (int x = 0; x < 6; x++)
-				for (int y = 0; y < 6; y++)
-					cells.Add(new[] { x, y });
-			System.Func<System.Func<InvisibleMazeCell, GameObject>, IEnumerable<int[]>> showing =
-				marker => cells.Where(c => marker(module.Cells[c[0]][c[1]]) != null && marker(module.Cells[c[0]][c[1]]).activeSelf);
-			int[] at = showing(c => c.PlayerIndicator).Single();
-			int[] goal = showing(c => c.Goal).Single();
-			List<int[]> identifiers = showing(c => c.Identifier1).Concat(showing(c => c.Identifier2)).ToList();
-			Assert.Equal(2, identifiers.Count);
-			Maze maze = RuleManager.Instance.MazeRuleSet.Mazes.Single(m => identifiers.All(c => m.GetCell(c[0], c[1]).IsIdentifier));
+			int[] at = Showing(module, c => c.PlayerIndicator).Single();
+			int[] goal = Showing(module, c => c.Goal).Single();
+			Maze maze = MazeOf(module);
 
 			bool bumped = false;
 			foreach (int step in Path(maze, at, goal))
@@ -138,6 +130,41 @@ namespace Game.Tests
 			Assert.True(bumped);
 			Assert.True(module.IsSolved);
 			Assert.Equal(1, Bomb.NumStrikes);
+		}
+
+		[Fact]
+		public void AWallWalkedIntoOnTheRightShowsInsideItsCell()
+		{
+			InvisibleWallsComponent module = null;
+			int[] at = null;
+			// A start with no wall on its right (inside the grid) leaves none to walk into: deal another round.
+			while (module == null || at[0] == 5 || !MazeCell.WallBetween(MazeOf(module).GetCell(at[0], at[1]), MazeOf(module).GetCell(at[0] + 1, at[1]), false))
+			{
+				EngineHost.Reset();
+				module = Start<InvisibleWallsComponent>(ComponentTypeEnum.Maze);
+				at = Showing(module, c => c.PlayerIndicator).Single();
+			}
+			Play.Click(Visual + "MazeModule(Clone)/Right");
+			Assert.Equal(1, Bomb.NumStrikes);
+			// A cell is 1/60 wide in its own space: the wall stands inside its right edge.
+			Assert.InRange(module.Cells[at[0]][at[1]].transform.Find("Wall").localPosition.x, 0f, 1f / 120f);
+		}
+
+		/// <summary>The cells (x, y) that show the given marker on the screen.</summary>
+		static IEnumerable<int[]> Showing(InvisibleWallsComponent module, System.Func<InvisibleMazeCell, GameObject> marker)
+		{
+			for (int x = 0; x < 6; x++)
+				for (int y = 0; y < 6; y++)
+					if (marker(module.Cells[x][y]) != null && marker(module.Cells[x][y]).activeSelf)
+						yield return new[] { x, y };
+		}
+
+		/// <summary>The maze that the two identifier rings on the screen tell.</summary>
+		static Maze MazeOf(InvisibleWallsComponent module)
+		{
+			List<int[]> identifiers = Showing(module, c => c.Identifier1).Concat(Showing(module, c => c.Identifier2)).ToList();
+			Assert.Equal(2, identifiers.Count);
+			return RuleManager.Instance.MazeRuleSet.Mazes.Single(m => identifiers.All(c => m.GetCell(c[0], c[1]).IsIdentifier));
 		}
 
 		/// <summary>The arrow buttons and their moves (y counts rows down).</summary>
