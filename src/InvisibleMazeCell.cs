@@ -64,7 +64,10 @@ public class InvisibleMazeCell : MonoBehaviour {
 			Destroy(Identifier2);
 		}
 		Destroy (manualWalls);
-		Destroy (hiddenWalls);
+		// Select shows the hidden walls' container, so a cell that uses them keeps it.
+		if (!useHidden) {
+			Destroy (hiddenWalls);
+		}
 	}
 
 	/// <summary>
