@@ -36,9 +36,7 @@ public class InvisibleWallsComponent : BombComponent, IButtonParent {
 		base.Awake();
 		ComponentType = ComponentTypeEnum.Maze;
 		cellPath = new Stack<InvisibleMazeCell>();
-		if (SceneManager.Instance != null) {
-			maze = Assets.Scripts.Rules.RuleManager.Instance.MazeRuleSet.GetRandomMaze();
-		}
+		maze = Assets.Scripts.Rules.RuleManager.Instance.MazeRuleSet.GetRandomMaze();
 		InitButtons();
 		// InitState must run before InitCells, which reads goalCell to mark the goal.
 		InitState();
