@@ -53,8 +53,11 @@ public class KeypadComponent : BombComponent, IButtonParent
     {
         base.BatchComplete();
 
-        // Colours the shared material, which affects every renderer using it.
-        buttons[0].SymbolImage.renderer.sharedMaterial.color = SymbolColor;
+        // Colours each symbol's material: its own copy from Awake, or the atlas it was packed into.
+        for (int i = 0; i < buttons.Length; i++)
+        {
+            buttons[i].SymbolImage.renderer.sharedMaterial.color = SymbolColor;
+        }
     }
 
     public bool ButtonDown(int index)
