@@ -12,9 +12,10 @@ public class LED : MonoBehaviour {
     #region Public API
 
     /// <summary>
-    /// State is not updated here, so it stays at its default.
+    /// State follows the light shown.
     /// </summary>
     public void SetState(bool isEnabled) {
+        State = isEnabled;
         LEDOff.SetActive(!isEnabled);
         LEDOn.SetActive(isEnabled);
     }
