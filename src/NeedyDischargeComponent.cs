@@ -57,8 +57,8 @@ public class NeedyDischargeComponent : NeedyComponent
     {
         base.Update();
 
-        // no countdown if destroyed
-        if (!Capacitor.Intact())
+        // no countdown if destroyed or the bomb is done
+        if (!Capacitor.Intact() || state == NeedyStateEnum.BombComplete)
         {
             return;
         }
@@ -119,6 +119,12 @@ public class NeedyDischargeComponent : NeedyComponent
         ToneGenerator.StopTune();
 
         base.OnTimerExpired();
+    }
+
+    public override void TurnOff(bool solved)
+    {
+        base.TurnOff(solved);
+        ToneGenerator.StopTune();
     }
 
     protected override void OnTimerWarn()
