@@ -35,7 +35,7 @@ public class MusicComponent : BombComponent, IButtonParent
     /// are compared directly with the tone generator's tune index.
     /// </summary>
     static int[] correctIndex = new int[] { 2, 1, 3, 3, 
-                                            4, 2, 1, 3, 5,
+                                            4, 2, 1, 3,
                                             3, 3, 1 };
 
 	public KeypadButton[] buttons;

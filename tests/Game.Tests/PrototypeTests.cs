@@ -114,9 +114,17 @@ namespace Game.Tests
         [Fact]
         public void MusicModuleStrikesOnAWrongStopAndPassesOnTheRightNote()
         {
-            MusicComponent module = StartPrototypes<MusicComponent>();
-            // The note to stop on, which the manual gives for the tune the player hears.
-            int correct = (int)typeof(MusicComponent).GetField("correctNote", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(module);
+            // The note to stop on, which the manual gives for the tune the player hears: 3 for the
+            // six-note A A B B C C and 1 for G G G G G G. Deal rounds until one of them plays.
+            MusicComponent module = null;
+            int correct = -1;
+            while (correct < 0)
+            {
+                Restart();
+                module = StartPrototypes<MusicComponent>();
+                int tune = (int)typeof(MusicComponent).GetField("tuneIndex", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(module);
+                correct = tune == 8 ? 3 : tune == 10 ? 1 : -1;
+            }
             Focus(module);
 
             StopOn(module, correct - 1);
