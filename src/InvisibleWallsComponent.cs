@@ -36,7 +36,9 @@ public class InvisibleWallsComponent : BombComponent, IButtonParent {
 		base.Awake();
 		ComponentType = ComponentTypeEnum.Maze;
 		cellPath = new Stack<InvisibleMazeCell>();
-		maze = Assets.Scripts.Rules.RuleManager.Instance.MazeRuleSet.GetRandomMaze();
+		if (SceneManager.Instance != null) {
+			maze = Assets.Scripts.Rules.RuleManager.Instance.MazeRuleSet.GetRandomMaze();
+		}
 		InitButtons();
 		// InitState must run before InitCells, which reads goalCell to mark the goal.
 		InitState();
