@@ -63,12 +63,13 @@ public class NeedyDischargeComponent : NeedyComponent
             return;
         }
 
-        // Holding the lever adds time back, scaled by DischargeSpeed / TotalTime, and only while
+        // Holding the lever adds time back, DischargeSpeed seconds per second held, and only while
         // the timer is not already above full.
         if (buttonHeld && timer.TimeRemaining <= timer.TotalTime)
         {
-            // With DischargeSpeed 5 and TotalTime 40, each second held restores 0.125 seconds.
-            timer.TimeRemaining = timer.TimeRemaining + (Time.deltaTime * DischargeSpeed / timer.TotalTime);
+            // With DischargeSpeed 5 the charge falls by 4 seconds' worth per second held, against
+            // the timer's own 1 s.
+            timer.TimeRemaining = timer.TimeRemaining + (Time.deltaTime * DischargeSpeed);
 
             UpdateDeathBar();
 

@@ -14,9 +14,6 @@ namespace Assets.Scenes.Gameplay
         {
             NeedyDischargeComponent module = ModuleKit.Module<NeedyDischargeComponent>("NeedyCapacitorModule", ComponentTypeEnum.NeedyCapacitor, false);
             module.gameObject.Add<Animator>();
-            // The lever gives back DischargeSpeed / TotalTime seconds of charge per second held:
-            // 5 s per s with the 40 s countdown.
-            module.DischargeSpeed = 200f;
 
             module.DeathBarParent = SceneKit.Obj("ChargeBar", module.transform, new Vector3(-0.075f, ModuleKit.PartHeight, 0f)).Add<DeathBarParent>();
 
