@@ -37,17 +37,17 @@ namespace Assets.Scripts.Components.VennWire
 			int numWires = (int)(UnityEngine.Random.value * MAX_WIRES) + MIN_WIRES;
 			int clampedWires = UnityEngine.Mathf.Clamp(numWires, MIN_WIRES, MAX_WIRES);
 
-			List<VennSnippableWire> llWIRES = new List<VennSnippableWire>(Wires);
-			llWIRES.Shuffle();
+			List<VennSnippableWire> wiresToRemove = new List<VennSnippableWire>(Wires);
+			wiresToRemove.Shuffle();
 			// Drops the kept wires from the front of the shuffled list, leaving only the wires to
 			// destroy. Wires needs at least clampedWires entries.
-			llWIRES.RemoveRange(0, clampedWires);
-			for (int i = 0; i < llWIRES.Count; i++)
+			wiresToRemove.RemoveRange(0, clampedWires);
+			for (int i = 0; i < wiresToRemove.Count; i++)
 			{
 				// Destroys the colour meshes first, so a removed wire does not keep any of its
 				// child models.
-				llWIRES[i].DestroyAllColors();
-				Destroy(llWIRES[i].gameObject);
+				wiresToRemove[i].DestroyAllColors();
+				Destroy(wiresToRemove[i].gameObject);
 			}
 
 			ActiveWires = new VennSnippableWire[clampedWires];
@@ -58,7 +58,7 @@ namespace Assets.Scripts.Components.VennWire
 			for (int i = 0; i < Wires.Length; i++)
 			{
 				VennSnippableWire curWire = Wires[i];
-				if (!llWIRES.Contains(curWire))
+				if (!wiresToRemove.Contains(curWire))
 				{
 					ActiveWires[activeWireIndex] = curWire;
 					ActiveWires[activeWireIndex].WireIndex = activeWireIndex;
@@ -112,23 +112,23 @@ namespace Assets.Scripts.Components.VennWire
 			// returns 0 and the indexing fails.
 			VennWireState wireState = validStates[UnityEngine.Random.Range(0, validStates.Count)];
 			// States with neither red nor blue map to white. Red with blue becomes Red|Blue.
-			VennWireColor color_ = VennWireColor.White;
+			VennWireColor forcedColor = VennWireColor.White;
 			if (wireState.HasRed)
 			{
-				color_ = VennWireColor.Red;
+				forcedColor = VennWireColor.Red;
 				if (wireState.HasBlue)
 				{
-					color_ |= VennWireColor.Blue;
+					forcedColor |= VennWireColor.Blue;
 				}
 			}
 			else if (wireState.HasBlue)
 			{
-				color_ = VennWireColor.Blue;
+				forcedColor = VennWireColor.Blue;
 			}
 			// This overwrites one random wire, so the module always has at least one wire that
 			// must be cut.
 			VennSnippableWire wire = ActiveWires[UnityEngine.Random.Range(0, ActiveWires.Length)];
-			wire.SetState(color_, wireState.HasLED, wireState.HasSymbol);
+			wire.SetState(forcedColor, wireState.HasLED, wireState.HasSymbol);
 
 			// now look at all the wires, and see which ones shouldn't be cut and destroy their other colors
 			for (int i = 0; i < ActiveWires.Length; i++)
