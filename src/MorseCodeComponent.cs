@@ -167,13 +167,13 @@ public class MorseCodeComponent : BombComponent, IButtonParent
     /// </summary>
     protected void PickRandomWord()
     {
-        MorseCodeRuleSet wordDict = RuleManager.Instance.MorseCodeRuleSet;
+        MorseCodeRuleSet ruleSet = RuleManager.Instance.MorseCodeRuleSet;
         // The int overload of Random.Range excludes its maximum, so the index runs from 0 to Count
         // - 1.
-        chosenFrequency = wordDict.ValidFrequencies[Random.Range(0, wordDict.ValidFrequencies.Count)];
+        chosenFrequency = ruleSet.ValidFrequencies[Random.Range(0, ruleSet.ValidFrequencies.Count)];
         // Every valid frequency needs an entry in WordDict; a missing one throws
         // KeyNotFoundException.
-        chosenWord = wordDict.WordDict[chosenFrequency];
+        chosenWord = ruleSet.WordDict[chosenFrequency];
         Logger.DebugFormat("Chosen word is: {0} (freq={1}).", chosenWord, chosenFrequency);
     }
 
@@ -384,13 +384,13 @@ public class MorseCodeComponent : BombComponent, IButtonParent
     /// </summary>
     public void OnButtonTransmitPushed()
     {
-        MorseCodeRuleSet wordDict = RuleManager.Instance.MorseCodeRuleSet;
+        MorseCodeRuleSet ruleSet = RuleManager.Instance.MorseCodeRuleSet;
 
         // The selected frequency value is compared, not the index. Once solved, no transmit strikes.
-        if (!IsSolved && wordDict.ValidFrequencies[currentFrequencyIndex] != chosenFrequency)
+        if (!IsSolved && ruleSet.ValidFrequencies[currentFrequencyIndex] != chosenFrequency)
         {
             Logger.DebugFormat("Transmit button pressed when selected frequency is {0} (Correct freq is {1})", 
-                wordDict.ValidFrequencies[currentFrequencyIndex], chosenFrequency);
+                ruleSet.ValidFrequencies[currentFrequencyIndex], chosenFrequency);
             HandleStrike(InteractionTypeEnum.PushButton);
             return;
         }
