@@ -150,16 +150,16 @@ public class WireSequenceComponent : BombComponent
     wireSequence.Shuffle();
 
     // If there are no wires on the first page of the sequence, fix it
-    bool hasWireInFirstHalf = false;
+    bool hasWireOnFirstPage = false;
     for (int i = 0; i < WireSequenceRuleSetGenerator.NUM_PER_PAGE; ++i)
     {
       if (!wireSequence[i].NoWire)
       {
-        hasWireInFirstHalf = true;
+        hasWireOnFirstPage = true;
       }
     }
 
-    if (!hasWireInFirstHalf)
+    if (!hasWireOnFirstPage)
     {
       // The first page holds only blanks here, so the slot that replaceIndex overwrites is a blank
       // and no wire is lost. Moving the first wire found forward leaves a blank where it was.
@@ -390,25 +390,25 @@ public class WireSequenceComponent : BombComponent
   {
     var sb = new StringBuilder();
     sb.Append("WireSequenceComponent configuration:\n");
+    int slot = 0;
     int page = 0;
-    int count = 0;
     for (int i = 0; i < this.wireSequence.Count; i++)
     {
       var wire = this.wireSequence[i];
       if (wire.NoWire)
       {
-        sb.AppendFormat("{0}) [Blank]\n", count);
+        sb.AppendFormat("{0}) [Blank]\n", page);
       }
       else
       {
-        sb.AppendFormat("{0}) {1} from {2} to {3}{4}\n", count, wire.Color.ToString(), page, wire.To, wire.IsSnipped ? " [snipped]" : string.Empty);
+        sb.AppendFormat("{0}) {1} from {2} to {3}{4}\n", page, wire.Color.ToString(), slot, wire.To, wire.IsSnipped ? " [snipped]" : string.Empty);
       }
 
-      ++page;
-      if (page >= WireSequenceRuleSetGenerator.NUM_PER_PAGE)
+      ++slot;
+      if (slot >= WireSequenceRuleSetGenerator.NUM_PER_PAGE)
       {
-        page = 0;
-        ++count;
+        slot = 0;
+        ++page;
       }
     }
 

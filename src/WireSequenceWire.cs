@@ -117,13 +117,13 @@ public class WireSequenceWire : InteractiveObject
         }
 
         // Inactive children are included, so both the snipped and unsnipped models get the colour.
-        foreach (MeshRenderer var in gameObject.GetComponentsInChildren<MeshRenderer>(true)) {
+        foreach (MeshRenderer meshRenderer in gameObject.GetComponentsInChildren<MeshRenderer>(true)) {
             // Renderers tagged Highlight keep their own material.
-            if (var.gameObject.tag != "Highlight") {
-                var.material = newMaterial;
+            if (meshRenderer.gameObject.tag != "Highlight") {
+                meshRenderer.material = newMaterial;
                 // The material now on the renderer is registered with InstanceDestroyer together
                 // with its object.
-                InstanceDestroyer.AddObjectToDestroy(var.gameObject, var.material);
+                InstanceDestroyer.AddObjectToDestroy(meshRenderer.gameObject, meshRenderer.material);
             }
 
         }
