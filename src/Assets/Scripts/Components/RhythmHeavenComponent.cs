@@ -231,10 +231,9 @@ namespace Assets.Scripts.Components
           break;
       }
 
-      int dontCut = dontCutNumber;
-      // The pool holds dontCut actions: warning actions of other types plus threshold of the
-      // chosen type. DontCutNumber 7 and threshold 3 give 4 others and 3 targets.
-      int warning = dontCut - threshold;
+      // The pool holds dontCutNumber actions: warning actions of other types plus threshold of
+      // the chosen type. DontCutNumber 7 and threshold 3 give 4 others and 3 targets.
+      int warning = dontCutNumber - threshold;
 
       // Supply components of the opposite type
       var supplyList = new List<Action>();
