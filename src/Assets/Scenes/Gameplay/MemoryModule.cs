@@ -1,4 +1,5 @@
 using Assets.Scripts.Missions;
+using Assets.Scripts.Rules;
 using UnityEngine;
 
 namespace Assets.Scenes.Gameplay
@@ -16,7 +17,7 @@ namespace Assets.Scenes.Gameplay
             MemoryComponent module = ModuleKit.Module<MemoryComponent>("MemoryModule", ComponentTypeEnum.Memory);
             Transform root = module.transform;
             module.DisplayText = SceneKit.Text("Display", root, new Vector3(-0.015f, ModuleKit.PartHeight, 0.05f), "");
-            module.Buttons = new KeypadButton[4];
+            module.Buttons = new KeypadButton[MemoryRuleSetGenerator.NUM_BUTTONS];
             Selectable[] children = new Selectable[module.Buttons.Length];
             for (int i = 0; i < module.Buttons.Length; i++)
             {

@@ -1,4 +1,5 @@
 using Assets.Scripts.Missions;
+using Assets.Scripts.Rules;
 using UnityEngine;
 
 namespace Assets.Scenes.Gameplay
@@ -17,7 +18,7 @@ namespace Assets.Scenes.Gameplay
             WhosOnFirstComponent module = ModuleKit.Module<WhosOnFirstComponent>("WhosOnFirstModule", ComponentTypeEnum.WhosOnFirst);
             Transform root = module.transform;
             module.DisplayText = SceneKit.Text("Display", root, new Vector3(-0.02f, ModuleKit.PartHeight, 0.065f), "");
-            module.Buttons = new KeypadButton[6];
+            module.Buttons = new KeypadButton[WhosOnFirstRuleSetGenerator.NUM_BUTTONS];
             Selectable[] children = new Selectable[module.Buttons.Length];
             for (int i = 0; i < module.Buttons.Length; i++)
             {
