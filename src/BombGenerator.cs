@@ -61,16 +61,16 @@ public class BombGenerator : MonoBehaviour
 		bomb.Seed = seed;
 		bomb.SetSpawnPoint(spawn.transform.position);
 
-		((MonoBehaviour)bomb).GetComponent<FloatingHoldable>().HoldableTarget = spawn.HoldableTarget;
+		bomb.GetComponent<FloatingHoldable>().HoldableTarget = spawn.HoldableTarget;
 
 		validBombFaces = new List<BombFace>(bomb.Faces);
 		List<Transform> validSpawnPoints = new List<Transform>();
-		Selectable bombSelectable = ((MonoBehaviour)bomb).GetComponent<Selectable>();
+		Selectable bombSelectable = bomb.GetComponent<Selectable>();
 		if (settings.FrontFaceOnly)
 		{
 			validSpawnPoints.AddRange(bomb.Faces[0].Anchors);
 			bombSelectable.Children = new Selectable[1];
-			bombSelectable.Children[0] = ((MonoBehaviour)bomb.Faces[0]).GetComponent<Selectable>();
+			bombSelectable.Children[0] = bomb.Faces[0].GetComponent<Selectable>();
 
 			// Wipe out the other bomb faces that we're not using so there are no empty slots
 			logger.Debug("Filling in non-front faces with empty components.");
@@ -88,7 +88,7 @@ public class BombGenerator : MonoBehaviour
 
 			bombSelectable.Children = new Selectable[bomb.Faces.Count];
 			for (int i = 0; i < bombSelectable.Children.Length; i++)
-				bombSelectable.Children[i] = ((MonoBehaviour)bomb.Faces[i]).GetComponent<Selectable>();
+				bombSelectable.Children[i] = bomb.Faces[i].GetComponent<Selectable>();
 		}
 
 		bombSelectable.Init();
@@ -255,11 +255,11 @@ public class BombGenerator : MonoBehaviour
 			spawnPoint.Backing.CurrentBacking = BombComponentBacking.BackingType.Deep;
 		}
 
-		Selectable newComponentSelectable = ((MonoBehaviour)newComponent).GetComponent<Selectable>();
+		Selectable newComponentSelectable = newComponent.GetComponent<Selectable>();
 		if (newComponentSelectable != null)
         {
 			// Add it to the selection array
-			Selectable faceSelectable = ((MonoBehaviour)selectedFace).GetComponent<Selectable>();
+			Selectable faceSelectable = selectedFace.GetComponent<Selectable>();
 
 			int index = spawnPoint.SelectableIndex;
 
