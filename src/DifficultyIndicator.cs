@@ -40,18 +40,16 @@ public class DifficultyIndicator : MonoBehaviour
 	{
 		// moduleCount 0 divides to infinity, 1/∞ is 0 and difficulty becomes 0; 300 s with 5
 		// modules gives 1 minute per module.
-		float minutesPerBomb = (secondsToSolve / 60) / moduleCount;
+		float minutesPerModule = (secondsToSolve / 60) / moduleCount;
 		// At 1 minute per module this is e − 1 ≈ 1.72; shorter times grow exponentially and are
 		// clamped to 10.
-		float difficulty = Mathf.Exp(1f / minutesPerBomb) - 1f;
+		float difficulty = Mathf.Exp(1f / minutesPerModule) - 1f;
 		if (needyIncluded)
 			difficulty += 1;
 
 		if (hardcoreMode)
 			difficulty += 2;
 
-		var difficultyRounded = Mathf.Clamp(difficulty, 0f, 10f);
-		
-		Difficulty = difficultyRounded;
+		Difficulty = Mathf.Clamp(difficulty, 0f, 10f);
 	}
 }
