@@ -110,13 +110,13 @@ public class StrikeIndicator : MonoBehaviour
 	protected void OnEnable()
 	{
 		BombEvents.OnBombSolved += this.OnBombSolved;
-		BombEvents.OnBombDetonated += this.OnBomDetonated;
+		BombEvents.OnBombDetonated += this.OnBombDetonated;
     }
 
 	protected void OnDisable()
 	{
 		BombEvents.OnBombSolved -= this.OnBombSolved;
-		BombEvents.OnBombDetonated -= this.OnBomDetonated;
+		BombEvents.OnBombDetonated -= this.OnBombDetonated;
     }
 
 	protected void StartPanic()
@@ -159,7 +159,7 @@ public class StrikeIndicator : MonoBehaviour
 	/// <summary>
 	/// When it pops just go off please
 	/// </summary>
-	protected void OnBomDetonated()
+	protected void OnBombDetonated()
 	{
 		this.StopPanic();
 		this.SetAllIndicatorsOff();
