@@ -52,7 +52,7 @@ public class KTVolumeControl : MonoBehaviour
             SwitchRenderMode(RenderModeEnum.Visible);
 
             // Update the offset to change the part of the texture that's visible.
-            renderer.sharedMaterial.mainTextureOffset = new Vector2(0, (maxVolume - AbstractVRDevice.Instance.GetVolumeLevel()) / 16f);
+            renderer.sharedMaterial.mainTextureOffset = new Vector2(0, (maxVolume - AbstractVRDevice.Instance.GetVolumeLevel()) / (float)numVolumeImages);
 
             if (crosshairTransform != null)
             {
