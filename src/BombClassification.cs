@@ -7,7 +7,6 @@ public class BombClassification : MonoBehaviour
     void Awake()
     {
         // Replaces whatever text the label had with the manual's classification.
-        TextMeshPro tmPro = GetComponent<TextMeshPro>();
-        tmPro.text = ManualMetaData.BOMB_CLASSIFICATION;
+        GetComponent<TextMeshPro>().text = ManualMetaData.BOMB_CLASSIFICATION;
     }
 }

@@ -85,8 +85,7 @@ namespace Assets.Scripts
 
         public TextAsset GetTextAsset()
         {
-            TextAsset asset = Resources.Load<TextAsset>(BUILD_INFO_PATH);
-            return asset;
+            return Resources.Load<TextAsset>(BUILD_INFO_PATH);
         }
     }
 }
