@@ -32,21 +32,21 @@ namespace Assets.Scenes
 
             // The controls stay active: a Selectable makes its hit area when it first starts. Only
             // the displays hide while the lid is shut.
-            GameObject contents = SceneKit.Obj("Controls", go.transform);
+            GameObject controls = SceneKit.Obj("Controls", go.transform);
             GameObject displays = SceneKit.Obj("Displays", go.transform);
             device.ObjectsToDisableOnLidClose = new List<GameObject> { displays };
 
-            device.TimeDecrement = Button(contents, "TimeDecrement", -0.14f, 0.07f);
+            device.TimeDecrement = Button(controls, "TimeDecrement", -0.14f, 0.07f);
             device.TimeText = Label(displays, "TimeText", -0.09f, 0.07f);
-            device.TimeIncrement = Button(contents, "TimeIncrement", -0.04f, 0.07f);
-            device.ModuleCountDecrement = Button(contents, "ModuleCountDecrement", -0.14f, 0f);
+            device.TimeIncrement = Button(controls, "TimeIncrement", -0.04f, 0.07f);
+            device.ModuleCountDecrement = Button(controls, "ModuleCountDecrement", -0.14f, 0f);
             device.ModuleCountText = Label(displays, "ModuleCountText", -0.09f, 0f);
-            device.ModuleCountIncrement = Button(contents, "ModuleCountIncrement", -0.04f, 0f);
-            device.NeedyToggle = Toggle(contents, "NeedyToggle", -0.14f, -0.07f);
+            device.ModuleCountIncrement = Button(controls, "ModuleCountIncrement", -0.04f, 0f);
+            device.NeedyToggle = Toggle(controls, "NeedyToggle", -0.14f, -0.07f);
             device.NeedyText = Label(displays, "NeedyText", -0.1f, -0.07f);
-            device.HardcoreToggle = Toggle(contents, "HardcoreToggle", -0.06f, -0.07f);
+            device.HardcoreToggle = Toggle(controls, "HardcoreToggle", -0.06f, -0.07f);
             device.HardcoreText = Label(displays, "HardcoreText", -0.02f, -0.07f);
-            device.StartButton = Button(contents, "StartButton", 0.1f, -0.07f);
+            device.StartButton = Button(controls, "StartButton", 0.1f, -0.07f);
 
             GameObject screenGO = SceneKit.Obj("Screen", displays.transform, new Vector3(0.1f, Top, 0.06f));
             FreeplayScreen screen = screenGO.Add<FreeplayScreen>();
