@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Missions;
-using TMPro;
 using UnityEngine;
 
 namespace Assets.Scenes.Gameplay
@@ -114,8 +113,7 @@ namespace Assets.Scenes.Gameplay
             SerialNumber serial = go.Add<SerialNumber>();
             serial.SizeX = 2;
             serial.SizeZ = 1;
-            TextMeshPro text = SceneKit.Text("Serial", go.transform, new Vector3(0f, 0.011f, 0f), "");
-            serial.SerialText = text;
+            serial.SerialText = SceneKit.Text("Serial", go.transform, new Vector3(0f, 0.011f, 0f), "");
             return serial;
         }
     }
