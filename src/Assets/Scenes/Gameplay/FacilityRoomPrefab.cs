@@ -89,7 +89,7 @@ namespace Assets.Scenes.Gameplay
         }
 
         /// <summary>
-        /// A stand-in for the dossier (MenuScreens.Dossier builds the real one): a holdable folder
+        /// A plain dossier (MenuScreens.Dossier builds the full one): a holdable folder
         /// with the MainMenu and its setup page's two buttons.
         /// </summary>
         static MainMenu Dossier(Transform parent, Vector3 position, HoldableTarget target)
