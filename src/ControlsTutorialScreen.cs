@@ -459,8 +459,8 @@ public class ControlsTutorialScreen : MenuScreen
         // Send focus to bomb
         if (selectionActive)
         {
-            Selectable bomb1Selectable = GetComponent<Selectable>();
-            KTInputManager.Instance.RootSelectable = bomb1Selectable;
+            Selectable rootSelectable = GetComponent<Selectable>();
+            KTInputManager.Instance.RootSelectable = rootSelectable;
             KTInputManager.Instance.SelectRootDefault(true);
         }
 
