@@ -19,11 +19,11 @@ public class LoadingOverlayLabel : MonoBehaviour {
     }
 
     protected void EnableLabel() {
-        ChildOpacity.SetAnimation(global::PulseChildOpacity.AnimationState.FadeIn);
+        ChildOpacity.SetAnimation(PulseChildOpacity.AnimationState.FadeIn);
     }
 
     public void Disable() {
         StopAllCoroutines();
-        ChildOpacity.SetAnimation(global::PulseChildOpacity.AnimationState.FadeOutAndStop);
+        ChildOpacity.SetAnimation(PulseChildOpacity.AnimationState.FadeOutAndStop);
     }
 }
