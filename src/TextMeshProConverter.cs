@@ -67,8 +67,7 @@ public class TextMeshProConverter : MonoBehaviour
 		// Match original font to replacement font
 		for (int i = 0; i < ConversionParams.Length; i++)
 		{
-			Font originalFont = ConversionParams[i].OriginalFont;
-			if (originalFont == textMesh.font)
+			if (ConversionParams[i].OriginalFont == textMesh.font)
 			{
 				// Ok, we found the right font. Now let's do the conversion.
 				fontMatched = true;
@@ -86,7 +85,7 @@ public class TextMeshProConverter : MonoBehaviour
 
 				bool isInactive = false;
 				Transform inactiveParent = null;
-				bool wasInactiveSelf = true;
+				bool wasActiveSelf = true;
 
 				// An inactive object is detached from its parent and activated for the duration of
 				// AddComponent, then restored afterwards.
@@ -94,7 +93,7 @@ public class TextMeshProConverter : MonoBehaviour
 				{
 					isInactive = true;
 					inactiveParent = textMesh.transform.parent;
-					wasInactiveSelf = textMesh.gameObject.activeSelf;
+					wasActiveSelf = textMesh.gameObject.activeSelf;
 					textMesh.transform.parent = null;
 					textMesh.gameObject.SetActive(true);
 				}
@@ -112,7 +111,7 @@ public class TextMeshProConverter : MonoBehaviour
 				{
 					// Set the parent back after setting the new properties
 					textMesh.transform.parent = inactiveParent;
-					textMesh.gameObject.SetActive(wasInactiveSelf);
+					textMesh.gameObject.SetActive(wasActiveSelf);
 				}
 
 				resultTMPConv.NewFont = ConversionParams[i].TMProFont;
