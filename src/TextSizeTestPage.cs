@@ -101,39 +101,39 @@ public class TextSizeTestPage : MonoBehaviour {
 	protected void FixedUpdate()
 	{
 		// Font sizes change by 0.0005 and the hold distance by 0.001 m per fixed step.
-		float dec = 0.0005f;
-		float holdDec = 0.001f;
+		float fontSizeStep = 0.0005f;
+		float holdDistanceStep = 0.001f;
 
 		if (increaseLabelSize)
 		{
-			LabelText.fontSize += dec;
+			LabelText.fontSize += fontSizeStep;
 		}
 
 		if (decreaseLabelSize)
 		{
-			LabelText.fontSize -= dec;
+			LabelText.fontSize -= fontSizeStep;
 		}
 
 		if (increaseTextSize)
 		{
-			MainText.fontSize += dec;
+			MainText.fontSize += fontSizeStep;
 		}
 		
 		if (decreaseTextSize)
 		{
-			MainText.fontSize -= dec;
+			MainText.fontSize -= fontSizeStep;
 		}
 
 		if (increaseHoldSize)
 		{
-			BombBinder.GetComponent<FloatingHoldable>().FocusDistance += holdDec;
+			BombBinder.GetComponent<FloatingHoldable>().FocusDistance += holdDistanceStep;
 			// Hold is called again so the binder moves to the new distance straight away.
 			BombBinder.GetComponent<FloatingHoldable>().Hold();
 		}
 		
 		if (decreaseHoldSize)
 		{
-			BombBinder.GetComponent<FloatingHoldable>().FocusDistance -= holdDec;
+			BombBinder.GetComponent<FloatingHoldable>().FocusDistance -= holdDistanceStep;
 			BombBinder.GetComponent<FloatingHoldable>().Hold();
 		}
 
