@@ -262,9 +262,9 @@ public class TexturePacker : MonoBehaviour
         // The colour textures can be destroyed once the atlases that copied them exist; in the
         // all-same case the atlas is the source texture itself, which PackMaterials has taken off
         // this list.
-        foreach (Texture2D go in tempGenColourTextures)
+        foreach (Texture2D tex in tempGenColourTextures)
         {
-            Destroy(go);
+            Destroy(tex);
         }
 
         tempGenColourTextures.Clear();
