@@ -31,8 +31,7 @@ public class Shadow : MonoBehaviour
                 if (shadowInfo.ShadowPlane.Raycast(ray, out distance))
                 {
                     shouldEnable = true;
-                    Vector3 shadowPosition = ray.GetPoint(distance);
-                    transform.position = shadowPosition;
+                    transform.position = ray.GetPoint(distance);
                 }
             }
         }
