@@ -35,9 +35,9 @@ namespace Assets.Scripts.Test
 
         private void DoVerboseLogging()
         {
-            bool k1 = Input.GetKeyDown(KeyCode.Escape);
-            bool k2 = Input.GetKey(KeyCode.Escape);
-            bool k3 = Input.GetKeyUp(KeyCode.Escape);
+            bool keyDown = Input.GetKeyDown(KeyCode.Escape);
+            bool keyHeld = Input.GetKey(KeyCode.Escape);
+            bool keyUp = Input.GetKeyUp(KeyCode.Escape);
 
             // Starts a new history line every 150 frames, or on the first call when the list is
             // empty, so each logged entry holds at most 150 samples.
@@ -50,9 +50,9 @@ namespace Assets.Scripts.Test
             StringBuilder currentLine = history[history.Count - 1];
             // Each frame appends three digits (pressed this frame, held, released this frame), so
             // "010, " means the key is held with no edge.
-            currentLine.Append(k1 ? "1" : "0");
-            currentLine.Append(k2 ? "1" : "0");
-            currentLine.Append(k3 ? "1" : "0");
+            currentLine.Append(keyDown ? "1" : "0");
+            currentLine.Append(keyHeld ? "1" : "0");
+            currentLine.Append(keyUp ? "1" : "0");
             currentLine.Append(", ");
             count++;
 
