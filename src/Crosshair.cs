@@ -72,11 +72,11 @@ public class Crosshair : MonoBehaviour
 
         // Only layer 11 is tested, so colliders on other layers neither stop the ray nor show the
         // reticle.
-        int layerMask1 = 1 << 11;
+        int selectionLayerMask = 1 << 11;
         RaycastHit hit;
 
         // Add a ray in the UP direction for show the reticule directly on the button
-        bool isHit = Physics.Raycast(ray, out hit, 100, layerMask1);
+        bool isHit = Physics.Raycast(ray, out hit, 100, selectionLayerMask);
         if (isHit)
         {
             // Kept across frames, so on a miss the reticle stays at the last hit distance while it

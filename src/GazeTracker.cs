@@ -17,7 +17,7 @@ public class GazeTracker : MonoBehaviour
         Debug.DrawRay(ray.origin, ray.direction);
         RaycastHit hit;
 
-        int layerMask1 = 1 << 11;
+        int selectionLayerMask = 1 << 11;
 
         // Raycast off of the four sides of the camera plane to see if we're still staring at the selectable
         bool foundControl = false;
@@ -31,7 +31,7 @@ public class GazeTracker : MonoBehaviour
         foreach (Ray r in rays)
         {
             Debug.DrawRay(r.origin, r.direction);
-            RaycastHit[] hits = Physics.RaycastAll(r, 100, layerMask1);
+            RaycastHit[] hits = Physics.RaycastAll(r, 100, selectionLayerMask);
             foreach (RaycastHit raycastHit in hits)
             {
                 if (raycastHit.collider.gameObject.GetComponent<SelectableArea>() != null)
@@ -65,7 +65,7 @@ public class GazeTracker : MonoBehaviour
             selectable = null;
         }
 
-        bool isHit = Physics.Raycast(ray, out hit, 100, layerMask1);
+        bool isHit = Physics.Raycast(ray, out hit, 100, selectionLayerMask);
 
         if (isHit)
         {
