@@ -80,45 +80,45 @@ public class GazeControls : AbstractControls
     /// </summary>
     protected void HandleRotation()
     {
-        Vector3 rotatation = selectableManager.GetHeldObjectTiltEulerAngles();
+        Vector3 rotation = selectableManager.GetHeldObjectTiltEulerAngles();
 
         // Shifts the current z by 360 so the lerp below takes the short way round, e.g. target 180
         // and current -170 becomes 190.
-        if (targetTiltEulerAngles.z - rotatation.z > 180f)
+        if (targetTiltEulerAngles.z - rotation.z > 180f)
         {
-            rotatation.z += 360f;
+            rotation.z += 360f;
         }
 
-        if (targetTiltEulerAngles.z - rotatation.z < -180f)
+        if (targetTiltEulerAngles.z - rotation.z < -180f)
         {
-            rotatation.z -= 360f;
+            rotation.z -= 360f;
         }
 
-        float sp = rotateSpeed;
+        float speed = rotateSpeed;
         if (selectableManager != null && selectableManager.GetCurrentFloatingHoldable() != null && selectableManager.GetCurrentFloatingHoldable().RestrictRotation)
         {
             // Restricted holdables snap targets within 5 degrees back to 0, so a small tilt
             // settles rather than holding.
-            if (Mathf.Abs(targetTiltEulerAngles.z - rotatation.z) < 5)
+            if (Mathf.Abs(targetTiltEulerAngles.z - rotation.z) < 5)
             {
                 targetTiltEulerAngles.z = 0;
             }
 
-            if (Mathf.Abs(targetTiltEulerAngles.x - rotatation.x) < 5)
+            if (Mathf.Abs(targetTiltEulerAngles.x - rotation.x) < 5)
             {
                 targetTiltEulerAngles.x = 0;
             }
-            sp = restrictedRotateSpeed;
+            speed = restrictedRotateSpeed;
         }
 
         Vector3 targetTiltEulerAnglesRespectingFace = new Vector3(targetTiltEulerAngles.x, 0f, 0f);
         targetTiltEulerAnglesRespectingFace *= (selectableManager.StartedOnBackFace() ? -1 : 1);
-        rotatation.x = Mathf.Lerp(rotatation.x, targetTiltEulerAnglesRespectingFace.x, sp * Time.deltaTime);
-        rotatation.z = Mathf.Lerp(rotatation.z, targetTiltEulerAngles.z, sp * Time.deltaTime);
+        rotation.x = Mathf.Lerp(rotation.x, targetTiltEulerAnglesRespectingFace.x, speed * Time.deltaTime);
+        rotation.z = Mathf.Lerp(rotation.z, targetTiltEulerAngles.z, speed * Time.deltaTime);
 
-        selectableManager.SetHeldObjectTiltEulerAngles(rotatation);
+        selectableManager.SetHeldObjectTiltEulerAngles(rotation);
 
-        selectableManager.SetHeldObjectRotation(selectableManager.GetBaseHeldObjectTransform().rotation * Quaternion.Euler(rotatation));
+        selectableManager.SetHeldObjectRotation(selectableManager.GetBaseHeldObjectTransform().rotation * Quaternion.Euler(rotation));
         // Spin is set from the target, not the eased angle, offset by 180 when reset on the rear
         // face.
         selectableManager.SetZSpin(targetTiltEulerAngles.z + origZSpin);
@@ -204,19 +204,19 @@ public class GazeControls : AbstractControls
 
     public void HandleSwipe(BombGame.Direction direction)
     {
-        float[] angles;
-        float[] angles2;
+        float[] horizontalAngles;
+        float[] verticalAngles;
 
         // An empty holdable falls through to the restricted angle sets.
         if (selectableManager.GetCurrentFloatingHoldable() && !selectableManager.GetCurrentFloatingHoldable().RestrictRotation)
         {
-            angles = horizontalEulerAngles;
-            angles2 = verticalEulerAngles;
+            horizontalAngles = horizontalEulerAngles;
+            verticalAngles = verticalEulerAngles;
         }
         else
         {
-            angles = restrictedHorizontalEulerAngles;
-            angles2 = restrictedVerticalEulerAngles;
+            horizontalAngles = restrictedHorizontalEulerAngles;
+            verticalAngles = restrictedVerticalEulerAngles;
         }
 
         Vector3 currentRotation = new Vector3(targetTiltEulerAngles.x, targetTiltEulerAngles.y, targetTiltEulerAngles.z);
@@ -231,10 +231,10 @@ public class GazeControls : AbstractControls
         {
             case BombGame.Direction.Left:
                 // Get the lowest bracketting euler angles
-                float val = angles[0];
+                float val = horizontalAngles[0];
                 // Steps left to the largest stop below the current target; e.g. from 0 in the full
                 // set the target becomes -90.
-                for (int i = 0; i < angles.Length; i++)
+                for (int i = 0; i < horizontalAngles.Length; i++)
                 {
                     // At or beyond -180, wraps to the positive side so left swipes keep turning;
                     // restricted holdables never wrap.
@@ -242,9 +242,9 @@ public class GazeControls : AbstractControls
                     {
                         currentRotation.z += 360;
                     }
-                    if (currentRotation.z > angles[i])
+                    if (currentRotation.z > horizontalAngles[i])
                     {
-                        val = angles[i];
+                        val = horizontalAngles[i];
                     }
                     else
                     {
@@ -258,16 +258,16 @@ public class GazeControls : AbstractControls
 
             case BombGame.Direction.Right:
                 // Get the highest bracketting euler angles
-                val = angles[angles.Length - 1];
-                for (int i = angles.Length - 1; i >= 0; i--)
+                val = horizontalAngles[horizontalAngles.Length - 1];
+                for (int i = horizontalAngles.Length - 1; i >= 0; i--)
                 {
                     if (currentRotation.z >= 180 && !selectableManager.GetCurrentFloatingHoldable().RestrictRotation)
                     {
                         currentRotation.z -= 360;
                     }
-                    if (currentRotation.z < angles[i])
+                    if (currentRotation.z < horizontalAngles[i])
                     {
-                        val = angles[i];
+                        val = horizontalAngles[i];
                     }
                     else
                     {
@@ -279,12 +279,12 @@ public class GazeControls : AbstractControls
 
             case BombGame.Direction.Up:
                 // Get the highest bracketting euler angles
-                float valX = angles2[angles2.Length - 1];
-                for (int i = angles2.Length - 1; i >= 0; i--)
+                float valX = verticalAngles[verticalAngles.Length - 1];
+                for (int i = verticalAngles.Length - 1; i >= 0; i--)
                 {
-                    if (currentRotation.x < angles2[i])
+                    if (currentRotation.x < verticalAngles[i])
                     {
-                        valX = angles2[i];
+                        valX = verticalAngles[i];
                     }
                     else
                     {
@@ -296,12 +296,12 @@ public class GazeControls : AbstractControls
 
             case BombGame.Direction.Down:
                 // Get the lowest bracketting euler angles
-                valX = angles2[0];
-                for (int i = 0; i < angles2.Length; i++)
+                valX = verticalAngles[0];
+                for (int i = 0; i < verticalAngles.Length; i++)
                 {
-                    if (currentRotation.x > angles2[i])
+                    if (currentRotation.x > verticalAngles[i])
                     {
-                        valX = angles2[i];
+                        valX = verticalAngles[i];
                     } else
                     {
                         targetTiltEulerAngles.x = valX;
