@@ -321,44 +321,44 @@ public class Selectable : MonoBehaviour
         {
             for (int l = 1; l < amount; l++)
             {
-                Selectable right = null;
-                Selectable left = null;
+                Selectable minusSide = null;
+                Selectable plusSide = null;
 
                 switch (direction)
                 {
                     case BombGame.Direction.Up:
                         {
-                            right = this.Parent.GetChild(this.x - a, this.y - l);
-                            left = this.Parent.GetChild(this.x + a, this.y - l);
+                            minusSide = this.Parent.GetChild(this.x - a, this.y - l);
+                            plusSide = this.Parent.GetChild(this.x + a, this.y - l);
                         }
                         break;
                     case BombGame.Direction.Down:
                         {
-                            right = this.Parent.GetChild(this.x - a, this.y + l);
-                            left = this.Parent.GetChild(this.x + a, this.y + l);
+                            minusSide = this.Parent.GetChild(this.x - a, this.y + l);
+                            plusSide = this.Parent.GetChild(this.x + a, this.y + l);
                         }
                         break;
                     case BombGame.Direction.Left:
                         {
-                            right = this.Parent.GetChild(this.x - l, this.y - a);
-                            left = this.Parent.GetChild(this.x - l, this.y + a);
+                            minusSide = this.Parent.GetChild(this.x - l, this.y - a);
+                            plusSide = this.Parent.GetChild(this.x - l, this.y + a);
                         }
                         break;
                     case BombGame.Direction.Right:
                         {
-                            right = this.Parent.GetChild(this.x + l, this.y - a);
-                            left = this.Parent.GetChild(this.x + l, this.y + a);
+                            minusSide = this.Parent.GetChild(this.x + l, this.y - a);
+                            plusSide = this.Parent.GetChild(this.x + l, this.y + a);
                         }
                         break;
                 }
 
-                if (right != null)
+                if (minusSide != null)
                 {
-                    return right;
+                    return minusSide;
                 }
-                if (left != null)
+                if (plusSide != null)
                 {
-                    return left;
+                    return plusSide;
                 }
             }
         }
