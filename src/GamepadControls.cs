@@ -98,7 +98,7 @@ public class GamepadControls : AbstractControls
 
             // Rotate the camera around the bomb
             HandleViewRotation(!isZooming);
-            selectableManager.HandleFaceSelection(/*mouse*/true);
+            selectableManager.HandleFaceSelection(/*showHighlight*/true);
             
             // Left-joy as selection wheel
             float selectionVertical      = InputManager.ActiveDevice.Direction.Y;

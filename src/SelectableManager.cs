@@ -29,9 +29,9 @@ public class SelectableManager : MonoBehaviour
 
     void Start()
     {
-        var bhot = new GameObject("BaseHeldObjectTransform");
-        bhot.transform.parent = this.transform;
-        this.baseHeldObjectTransform = bhot.transform;
+        var baseHeldObject = new GameObject("BaseHeldObjectTransform");
+        baseHeldObject.transform.parent = this.transform;
+        this.baseHeldObjectTransform = baseHeldObject.transform;
 
         this.anchor = new GameObject("Anchor");
         this.anchor.transform.parent = this.transform;
