@@ -358,7 +358,7 @@ public partial class Morpheus : MonoBehaviour
             byte[] dataBuf = new byte[sliceSizeBytes];
             // eye 0 feeds the left material and eye 1 the right, matching eSide. color 0..2 map to
             // rDistortion, gDistortion and bDistortion.
-            for (ushort eye = 0; eye < (ushort)2; eye++) {
+            for (ushort eye = 0; eye < 2; eye++) {
                 for (ushort color = 0; color < NUM_DISTORTION_MAP_SLICES; color++) {
                     while ((err = PrxHmdTrackerGetDistortionMapSlice(_hmdHandle, eye, color, dataBuf, sliceSizeBytes)) != (int)hmdError.Success) {
                         if (err != (int)hmdError.NotReady) {

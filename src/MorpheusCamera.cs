@@ -120,23 +120,23 @@ public class MorpheusCamera : MonoBehaviour
 
     private Matrix4x4 BuildProjectionMatrix(Morpheus.eSide side)
     {
-        float n = camera.nearClipPlane;
-        float f = camera.farClipPlane;
+        float near = camera.nearClipPlane;
+        float far = camera.farClipPlane;
 
-        float t = m_fovTanTop * n;
-        float c = m_fovTanBottom * n;
-        float b = m_fovTanIn * n;
-        float a = m_fovTanOut * n;
+        float top = m_fovTanTop * near;
+        float bottom = m_fovTanBottom * near;
+        float inside = m_fovTanIn * near;
+        float outside = m_fovTanOut * near;
 
         // The outer tangent is on the left for the left eye and on the right for the right eye, so
         // the two frusta mirror each other. Bottom is negated because it lies below the axis.
         if (side == Morpheus.eSide.Left)
         {
-            return Frustum(-a, b, -c, t, n, f);
+            return Frustum(-outside, inside, -bottom, top, near, far);
         }
         else
         {
-            return Frustum(-b, a, -c, t, n, f);
+            return Frustum(-inside, outside, -bottom, top, near, far);
         }
     }
 
