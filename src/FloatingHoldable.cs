@@ -77,7 +77,7 @@ public class FloatingHoldable : MonoBehaviour
 
 	protected void Awake()
 	{
-		cachedRigidbody = base.GetComponent<Rigidbody>();
+		cachedRigidbody = GetComponent<Rigidbody>();
 		Initialize();
 	}
 
@@ -183,7 +183,7 @@ public class FloatingHoldable : MonoBehaviour
         //Add in base rotation
         newLocalRotation *= BaseRotation;
 		if (rotateBaseObject)
-			KTInputManager.Instance.RotateBaseObject(base.transform.rotation, newLocalRotation, time);
+			KTInputManager.Instance.RotateBaseObject(transform.rotation, newLocalRotation, time);
 
 		if(rotateControls)
 			KTInputManager.Instance.RotateControlsToFocus(newLocalRotation, time);
@@ -198,7 +198,7 @@ public class FloatingHoldable : MonoBehaviour
 			localPositionOfFocus = new Vector3(localPositionOfFocus.x * t.lossyScale.x, localPositionOfFocus.y * t.lossyScale.y, localPositionOfFocus.z * t.lossyScale.z);
 		}
 
-		tempTweenTransform.position = base.transform.position;
+		tempTweenTransform.position = transform.position;
 		// Cancels any running move so two tweens do not fight over the helper.
 		LeanTween.cancel(tempTweenTransform.gameObject);
 		LeanTween.move(tempTweenTransform.gameObject, newOffsetPosition - localPositionOfFocus, time).setEase(LeanTweenType.easeInOutSine);
@@ -250,8 +250,8 @@ public class FloatingHoldable : MonoBehaviour
 				break;
 		}
 
-		tempTweenTransform.position = base.transform.position;
-		tempTweenTransform.rotation = base.transform.rotation;
+		tempTweenTransform.position = transform.position;
+		tempTweenTransform.rotation = transform.rotation;
 		LeanTween.cancel(tempTweenTransform.gameObject);
 		// Only the move tween calls OnLetGoTweenComplete; the rotate tween runs for the same time.
 		LeanTween.move(tempTweenTransform.gameObject, targetRestPosition, ReturnToPositionTime).setEase(LeanTweenType.easeInOutSine).setOnComplete(OnLetGoTweenComplete);
