@@ -81,24 +81,24 @@ namespace UnityEngine
 				Finish(c);
 				return;
 			}
-			object y = c.routine.Current;
+			object yielded = c.routine.Current;
 			c.resumeTime = -1f;
 			c.atEndOfFrame = false;
 			c.waitingFor = null;
 			c.waitingForOperation = null;
 			c.resumeFrame = Time.frameCount + 1;
-			if (y is WaitForSeconds)
+			if (yielded is WaitForSeconds)
 			{
-				c.resumeTime = Time.time + ((WaitForSeconds)y).seconds;
+				c.resumeTime = Time.time + ((WaitForSeconds)yielded).seconds;
 			}
-			else if (y is WaitForEndOfFrame)
+			else if (yielded is WaitForEndOfFrame)
 			{
 				c.atEndOfFrame = true;
 				c.resumeFrame = EngineHost.InEndOfFrame ? Time.frameCount + 1 : Time.frameCount;
 			}
-			else if (y is Coroutine)
+			else if (yielded is Coroutine)
 			{
-				Coroutine inner = (Coroutine)y;
+				Coroutine inner = (Coroutine)yielded;
 				if (!inner.done)
 				{
 					c.waitingFor = inner;
@@ -109,9 +109,9 @@ namespace UnityEngine
 					c.resumeFrame = Time.frameCount;
 				}
 			}
-			else if (y is AsyncOperation)
+			else if (yielded is AsyncOperation)
 			{
-				c.waitingForOperation = (AsyncOperation)y;
+				c.waitingForOperation = (AsyncOperation)yielded;
 			}
 		}
 
